@@ -9,15 +9,8 @@ using System.IO.Ports;
 using System.ComponentModel.Composition;
 using System.Xml.Serialization;
 
-using static WintoolNET209.Globals;
-using WintoolNET209.uPMSystemFake;
-using static WintoolNET209.Languages;
-using static WintoolNET209.Settings;
-using static WintoolNET209.ModbusRTU;
-using static WintoolNET209.PsGlobal;
 
-using static WintoolNET209.DeviceTypes;
-using WintoolNET209.uPMBackups;
+using WintoolNET209.DeviceTypes;
 
 namespace WintoolNET209
 {

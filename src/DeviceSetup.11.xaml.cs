@@ -3,11 +3,8 @@ using System.Threading;
 using System.Windows;
 using System.Windows.Controls;
 using WintoolNET209.Classes;
-using WintoolNET209.Classes.DeviceClasses.Universal.UPM6100;
 using System.ComponentModel.Composition.Hosting;
 using System.ComponentModel.Composition;
-using WintoolNET209.Classes.Language;
-using WintoolNET209.Classes.Export;
 
 namespace WintoolNET209
 {

@@ -7,7 +7,7 @@ using System.Windows.Threading;
 using System.Windows.Interop;
 using Ookii.Dialogs.Wpf;
 using System.IO.Ports;
-using WintoolNET209.Classes.Options;
+using static WintoolNET209.Classes.Options;
 
 namespace WintoolNET209
 {

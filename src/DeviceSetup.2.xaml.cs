@@ -8,7 +8,6 @@ namespace WintoolNET209
     using System.Windows;
     using System.Windows.Controls;
     using System.Windows.Threading;
-    using WintoolNET209.XMLTools;
     using WintoolNET209.Windows;
 
 
@@ -20,6 +19,31 @@ namespace WintoolNET209
         #region Global Variables
 
         DispatcherTimer recordingsRefreshTimer = new DispatcherTimer();
+
+		/// <summary>
+		/// Set by whoever hosts this control. It is not assigned anywhere in this class.
+		/// </summary>
+		MainWindow                         ParentMainWindow;
+        /// <summary>
+        /// Background thread started by StartTimeRoutine. It is null until then, and
+        /// StopTimeRoutine relies on that null check.
+        /// </summary>
+        private Thread DateTimeControlThread;
+
+		/// <summary>
+		/// UpdateDateTimeValues marshals through this window's Dispatcher, so it must be assigned
+		/// before StartTimeRoutine is called.
+		/// </summary>
+		SerialSetup 					   serialSetupWindow;
+		ConnectionParameters               connectionParametersWindow;
+		                    
+		IUserControlNotification           _ParentWindow;
+		GUIHandler							 _gui;
+		
+	    /// <summary>
+	    /// Tracks which controls the user has edited.
+	    /// </summary>
+	    CustomHashTable ControlChangedState;
 
         #region GUI Handler Addition
 

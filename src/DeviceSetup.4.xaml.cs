@@ -1,13 +1,8 @@
-using Jalsalix;
 using Microsoft.Win32;
-using ModbusMaster;
-using ModbusMaster.Metering;
-using NetSerialPort;
 using System;
 using System.Threading;
 using System.Windows;
 using System.Windows.Controls;
-using Wintool;
 
 namespace WintoolNET209
 {

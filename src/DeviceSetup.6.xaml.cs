@@ -87,10 +87,10 @@ namespace WintoolNET209
                         else
                             Value = 2000 - Value;
                     }
-                    // In Magnitude sign mode a negative value is sent as its absolute value with
+                    // In BitSign mode a negative value is sent as its absolute value with
                     // the top bit of byte 0 set. For example, -300 goes out as 80 00 00 00 00 00
                     // 01 2C. In any other mode the value goes out in two's complement.
-                    if (Value < 0 && CurrentDevice.options.signMode == Device.SignMode.Magnitude)
+                    if (Value < 0 && CurrentDevice.options.signMode == Classes.Options.SignMode.BitSign)
                     {
                         Value = -Value;
                         Data[0] = (byte)(Value >> 56);
@@ -129,7 +129,7 @@ namespace WintoolNET209
                             Value = 2000 - Value;
                     }
                     // Magnitude mode sets the sign bit here exactly as it does for the low limit.
-                    if (Value < 0 && CurrentDevice.options.signMode == Device.SignMode.Magnitude)
+                    if (Value < 0 && CurrentDevice.options.signMode == Classes.Options.SignMode.BitSign)
                     {
                         Value = -Value;
                         Data[0] = (byte)(Value >> 56);

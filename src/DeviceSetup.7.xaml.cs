@@ -243,7 +243,7 @@ namespace WintoolNET209
                     {
                         // The Standard/Enhanced availability test uses the UPM315 rules for every
                         // meter type.
-                        if (Var.AvailableInStandard == DeviceTypes.UPM315.RegisterAvailability.Both ||
+                        if (Var.AvailableInStandard == DeviceTypes.UPM315.RegisterAvailability.All ||
                             (DeviceTypes.UPM315.IsEnhancedAvailable(CurrentDevice.Flags) && Var.AvailableInStandard == DeviceTypes.UPM315.RegisterAvailability.EnhancedOnly) ||
                             (!DeviceTypes.UPM315.IsEnhancedAvailable(CurrentDevice.Flags) && Var.AvailableInStandard == DeviceTypes.UPM315.RegisterAvailability.StandardOnly))
                         {
@@ -266,7 +266,7 @@ namespace WintoolNET209
                     cbSetPointVariable.Items.Clear();
                     foreach (Variable Var in VarList)
                     {
-                        if (Var.AvailableInStandard == DeviceTypes.UPM315.RegisterAvailability.Both ||
+                        if (Var.AvailableInStandard == DeviceTypes.UPM315.RegisterAvailability.All ||
                             (DeviceTypes.UPM315.IsEnhancedAvailable(CurrentDevice.Flags) && Var.AvailableInStandard == DeviceTypes.UPM315.RegisterAvailability.EnhancedOnly) ||
                             (!DeviceTypes.UPM315.IsEnhancedAvailable(CurrentDevice.Flags) && Var.AvailableInStandard == DeviceTypes.UPM315.RegisterAvailability.StandardOnly))
                         {
@@ -287,7 +287,7 @@ namespace WintoolNET209
                         cbExternalModuleVariable.Items.Clear();
                         foreach (Variable Var in DeviceTypes.UPM3100.VariableList)
                         {
-                            if (Var.AvailableInStandard == DeviceTypes.UPM315.RegisterAvailability.Both ||
+                            if (Var.AvailableInStandard == DeviceTypes.UPM315.RegisterAvailability.All ||
                                 (DeviceTypes.UPM315.IsEnhancedAvailable(CurrentDevice.Flags) && Var.AvailableInStandard == DeviceTypes.UPM315.RegisterAvailability.EnhancedOnly) ||
                                 (!DeviceTypes.UPM315.IsEnhancedAvailable(CurrentDevice.Flags) && Var.AvailableInStandard == DeviceTypes.UPM315.RegisterAvailability.StandardOnly))
                             {
@@ -651,7 +651,7 @@ namespace WintoolNET209
                             }
                         case "SN":
                             {
-                                CurrentDevice.Serial = StringValue;
+                                CurrentDevice.SerialNumber = StringValue;
                                 break;
                             }
                         case "RS485_ID":
@@ -1062,7 +1062,7 @@ namespace WintoolNET209
 
                         // Serial Number2
                         case "SN2":
-                            CurrentDevice.Serial = StringValue;
+                            CurrentDevice.SerialNumber = StringValue;
                             break;
                     }
                 }));

@@ -155,7 +155,7 @@ namespace WintoolNET209
                                 // variants, or only in the variant the device flags report.
                                 // Enhanced-only registers are hidden on standard devices, and
                                 // standard-only ones on enhanced devices.
-                                if (variable.AvailableInStandard == DeviceTypes.UPM315.RegisterAvailability.Both ||
+                                if (variable.AvailableInStandard == DeviceTypes.UPM315.RegisterAvailability.All ||
                                     (DeviceTypes.UPM315.IsEnhancedAvailable(CurrentDevice.Flags) && variable.AvailableInStandard == DeviceTypes.UPM315.RegisterAvailability.EnhancedOnly) ||
                                     (!DeviceTypes.UPM315.IsEnhancedAvailable(CurrentDevice.Flags) && variable.AvailableInStandard == DeviceTypes.UPM315.RegisterAvailability.StandardOnly))
                                 {
@@ -188,7 +188,7 @@ namespace WintoolNET209
                             {
                                 // UPM310 and UPM3060 read their variables from the UPM310 table
                                 // but use the UPM315 availability rules and flag test.
-                                if (variable.AvailableInStandard == DeviceTypes.UPM315.RegisterAvailability.Both ||
+                                if (variable.AvailableInStandard == DeviceTypes.UPM315.RegisterAvailability.All ||
                                     (DeviceTypes.UPM315.IsEnhancedAvailable(CurrentDevice.Flags) && variable.AvailableInStandard == DeviceTypes.UPM315.RegisterAvailability.EnhancedOnly) ||
                                     (!DeviceTypes.UPM315.IsEnhancedAvailable(CurrentDevice.Flags) && variable.AvailableInStandard == DeviceTypes.UPM315.RegisterAvailability.StandardOnly))
                                 {
@@ -219,7 +219,7 @@ namespace WintoolNET209
                             {
                                 // UPM3100 and UPM6100 use the UPM315 availability rules too. Their
                                 // pulse duration is locked at 500 instead of 150.
-                                if (variable.AvailableInStandard == DeviceTypes.UPM315.RegisterAvailability.Both ||
+                                if (variable.AvailableInStandard == DeviceTypes.UPM315.RegisterAvailability.All ||
                                     (DeviceTypes.UPM315.IsEnhancedAvailable(CurrentDevice.Flags) && variable.AvailableInStandard == DeviceTypes.UPM315.RegisterAvailability.EnhancedOnly) ||
                                     (!DeviceTypes.UPM315.IsEnhancedAvailable(CurrentDevice.Flags) && variable.AvailableInStandard == DeviceTypes.UPM315.RegisterAvailability.StandardOnly))
                                 {
@@ -426,7 +426,7 @@ namespace WintoolNET209
                         cbDigitalOutputVariable.Items.Clear();
                         foreach (Variable variable in DeviceTypes.UPM315.VariableList)
                         {
-                            if (variable.AvailableInStandard == DeviceTypes.UPM315.RegisterAvailability.Both ||
+                            if (variable.AvailableInStandard == DeviceTypes.UPM315.RegisterAvailability.All ||
                                 (DeviceTypes.UPM315.IsEnhancedAvailable(CurrentDevice.Flags) && variable.AvailableInStandard == DeviceTypes.UPM315.RegisterAvailability.EnhancedOnly) ||
                                  (!DeviceTypes.UPM315.IsEnhancedAvailable(CurrentDevice.Flags) && variable.AvailableInStandard == DeviceTypes.UPM315.RegisterAvailability.StandardOnly))
                             {
@@ -449,7 +449,7 @@ namespace WintoolNET209
                         cbDigitalOutputVariable.Items.Clear();
                         foreach (Variable variable in DeviceTypes.UPM310.VariableList)
                         {
-                            if (variable.AvailableInStandard == DeviceTypes.UPM315.RegisterAvailability.Both ||
+                            if (variable.AvailableInStandard == DeviceTypes.UPM315.RegisterAvailability.All ||
                                 (DeviceTypes.UPM315.IsEnhancedAvailable(CurrentDevice.Flags) && variable.AvailableInStandard == DeviceTypes.UPM315.RegisterAvailability.EnhancedOnly) ||
                                 (!DeviceTypes.UPM315.IsEnhancedAvailable(CurrentDevice.Flags) && variable.AvailableInStandard == DeviceTypes.UPM315.RegisterAvailability.StandardOnly))
                             {
@@ -470,7 +470,7 @@ namespace WintoolNET209
                         cbDigitalOutputVariable.Items.Clear();
                         foreach (Variable variable in DeviceTypes.UPM3100.VariableList)
                         {
-                            if (variable.AvailableInStandard == DeviceTypes.UPM315.RegisterAvailability.Both ||
+                            if (variable.AvailableInStandard == DeviceTypes.UPM315.RegisterAvailability.All ||
                                 (DeviceTypes.UPM315.IsEnhancedAvailable(CurrentDevice.Flags) && variable.AvailableInStandard == DeviceTypes.UPM315.RegisterAvailability.EnhancedOnly) ||
                                 (!DeviceTypes.UPM315.IsEnhancedAvailable(CurrentDevice.Flags) && variable.AvailableInStandard == DeviceTypes.UPM315.RegisterAvailability.StandardOnly))
                             {

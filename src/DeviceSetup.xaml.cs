@@ -12,31 +12,6 @@ namespace WintoolNET209
 {
     public partial class DeviceSetup : UserControl, IUserControlInvoke    
     {
-		/// <summary>
-		/// Set by whoever hosts this control. It is not assigned anywhere in this class.
-		/// </summary>
-		MainWindow                         ParentMainWindow;
-        /// <summary>
-        /// Background thread started by StartTimeRoutine. It is null until then, and
-        /// StopTimeRoutine relies on that null check.
-        /// </summary>
-        private Thread DateTimeControlThread;
-
-		/// <summary>
-		/// UpdateDateTimeValues marshals through this window's Dispatcher, so it must be assigned
-		/// before StartTimeRoutine is called.
-		/// </summary>
-		SerialSetup 					   serialSetupWindow;
-		ConnectionParameters               connectionParametersWindow;
-		                    
-		IUserControlNotification           _ParentWindow;
-		GUIHandler							 _gui;
-		
-	    /// <summary>
-	    /// Tracks which controls the user has edited.
-	    /// </summary>
-	    CustomHashTable ControlChangedState;
-				
         public DeviceSetup()
         {            
             // Thread culture is set before the translations load and before InitializeComponent

@@ -2,7 +2,7 @@
 
 namespace WintoolNET209
 {
-    public partial class DeviceSetup : System.Windows.Controls.UserControl, IUserControlInvoke, System.Windows.Markup.IComponentConnector
+    public partial class DeviceSetup : System.Windows.Controls.UserControl, IUserControlInvoke
     {
         private sealed partial class o
         {

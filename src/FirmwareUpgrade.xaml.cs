@@ -4,7 +4,6 @@ using System.Windows.Controls;
 using System.IO;
 using System.Threading;
 using Ookii.Dialogs.Wpf;
-using WintoolNET209.DeviceTypes.UPM315;
 
 namespace WintoolNET209
 {

@@ -11,7 +11,6 @@ using System.IO.Ports;
 using System.Threading;
 using System.Timers;
 using WintoolNET209.Classes;
-using WintoolNET209.UserControlObjects;
 
 using System.IO;
 using System.Windows.Threading;
@@ -19,8 +18,6 @@ using System.Reflection;
 using System.Runtime.InteropServices;
 using WintoolNET209.Windows;
 using System.Net.Sockets;
-using h_lib;
-using dnd_lib;
 
 namespace WintoolNET209
 {

@@ -14,8 +14,6 @@ using System.Windows.Controls;
 using System.Windows.Media;
 using System.Windows.Threading;
 using WintoolNET209.Classes;
-using WintoolNET209.Controls;
-using WintoolNET209.VirtualKeyboard;
 using WintoolNET209;
 using System.IO.Compression;
 using Ookii.Dialogs.Wpf;

@@ -444,14 +444,6 @@ namespace WintoolNET209 {
 			
 			FirmwareUpgrade = 4,
 		}
-		
-		private enum XmlRegion : int {
-			
-			SerialPort = 0,
-			
-			Modem = 1,
-			
-			Device = 2,
-		}
+
 	}
 }

@@ -1046,7 +1046,7 @@ namespace WintoolNET209
                         DeviceTypes.UPM315.IsEnhancedAvailable(_dev.Flags)) ||
                         ((currentRegister.Availability == DeviceTypes.UPM315.RegisterAvailability.StandardOnly) &&
                         !DeviceTypes.UPM315.IsEnhancedAvailable(_dev.Flags)) ||
-                        (currentRegister.Availability == DeviceTypes.UPM315.RegisterAvailability.StandardAndEnhanced)) &&
+                        (currentRegister.Availability == DeviceTypes.UPM315.RegisterAvailability.All)) &&
                         !(currentRegister.Parameter.Contains("TOU" + (DeviceTypes.UPM315.GetNumberOfTOU(_dev.Flags) + 4))) &&
                         !(currentRegister.Parameter.Contains("TOU" + (DeviceTypes.UPM315.GetNumberOfTOU(_dev.Flags) + 5)));
                 }

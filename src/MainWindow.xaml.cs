@@ -60,6 +60,17 @@ namespace WintoolNET209
 
         public static SerialPort SerialComPort;
 
+        public static bool WriteParameters;
+        public static bool DataCallConnectionActive;
+        public static bool DebugEnabled;
+        public static bool CaptureEnabled;
+        public static string GSMSignalStrength = "";
+        public static DebugWindow dw;
+        public static Semaphore SendOverTCPSemaphore = new Semaphore(1, 1);
+        public static ManualResetEvent tcpThreadStop = new ManualResetEvent(false);
+        private ManualResetEvent threadStop = new ManualResetEvent(false);
+        private int ECModel;
+
         private Dictionary<ModBusSlaveFunctions, UserControl> _dictionaryTreeModBusSlaveFunctionsHandler;
         public SerialPort _COMPort;
         public bool SerialPortClosedMessageShowed;

@@ -1,6 +1,6 @@
 using System;
 using System.Xml.Serialization;
-using WintoolNET209.DeviceTypes.UPM315;
+using static WintoolNET209.DeviceTypes.UPM315;
 
 namespace WintoolNET209
 {

@@ -2,7 +2,6 @@ using System;
 using System.IO.Ports;
 using System.Windows;
 using System.Windows.Controls;
-using MaskedNameSpace;
 
 namespace WintoolNET209
 {

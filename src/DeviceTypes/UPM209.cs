@@ -6,7 +6,7 @@ using System.Windows.Threading;
 
 namespace WintoolNET209.DeviceTypes
 {
-    class UPM209
+    partial class UPM209
     {
         #region AOValue
 

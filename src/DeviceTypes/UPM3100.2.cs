@@ -1,9 +1,4 @@
-using Classes;
-using FileMediatorProgrammer;
-using FileMediatorProgrammer.Enums;
-using WintoolNET209.Enums;
 using WintoolNET209.Classes;
-using WintoolNET209.ViewModel;
 
 namespace WintoolNET209.DeviceTypes
 {

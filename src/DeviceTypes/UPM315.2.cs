@@ -1,5 +1,4 @@
 using System.Linq;
-using WintoolNET209.Handling;
 
 namespace WintoolNET209.DeviceTypes {
   public partial class UPM315 {
