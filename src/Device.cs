@@ -26,6 +26,17 @@ namespace WintoolNET209
         }
 
         /// <summary>
+        /// Digital output mode codes, as DrawControls tags them (threshold upper 1, lower 2 as for
+        /// UPM209; pulse 3).
+        /// </summary>
+        public enum DigitalOutputProgrammingMode
+        {
+            ThresholdWithUpperLimit = 1,
+            ThresholdWithLowerLimit = 2,
+            Pulse = 3
+        }
+
+        /// <summary>
         /// Each member is a single bit in a long. Zero is not a member, so until wiringMode is set
         /// GetSignalValue answers "N/A".
         /// </summary>
@@ -235,7 +246,8 @@ namespace WintoolNET209
                     MaxWriteRTU = UPM315.MaxWriteRTU;
                     MaxReadTCP = UPM315.MaxReadTCP;
                     MaxWriteTCP = UPM315.MaxWriteTCP;
-                    MBRegisters = UPM315.MBRegisters;
+                    // The old tariff generation (flag bit 18) has its own map of the TOU counters.
+                    MBRegisters = (UPM315.GetTypeOfTOU(Flags) == UPM315.TypeOfTOU.Old) ? UPM315.MBRegistersOld : UPM315.MBRegisters;
                     MBSetupRegisters = UPM315.MBSetupRegisters;
                     ModbusRegisterGroups = UPM315.ModbusRegisterGroups;
                     break;

@@ -10,6 +10,14 @@ namespace WintoolNET209
 {
   public partial class DeviceSetup : UserControl, IUserControlInvoke
   {
+    // State shared by ParametersFC and the Dispatcher calls it makes: the value read from a
+    // control, the bytes of the register write (at most three words), the register found and
+    // whether the PC port has already been switched.
+    int Value;
+    byte[] Data = new byte[6];
+    ModbusRegister Register;
+    bool ActiveComPort;
+
     /// <summary>
     /// Writes every setting the user changed to the connected device, choosing register names and
     /// encodings by CurrentDevice.Type. Controls are only touched through Dispatcher.Invoke, while
@@ -196,8 +204,8 @@ namespace WintoolNET209
                   if (!ActiveComPort)
                     break;
 
-                  // A reply after switching means the device answered in RTU. The PC is then
-                  // switched back to ASCII.
+                  // A reply after switching means the device answered in RTU. The connection
+                  // settings then take that mode.
                   Dispatcher.Invoke(new Action(DeviceModbusModeASCII));
                   break;
                 }
@@ -1244,14 +1252,9 @@ namespace WintoolNET209
                 { 
                   UpdateModbusRegister(Register, Data);
                   // After the address register is written, the cached address is updated. Later
-                  // requests in this run, and the read button label, then target the new address.
+                  // requests in this run, and the connection settings, then target the new address.
                   CurrentDevice.ModbusAddress = (Byte)Value;
-                  Dispatcher.Invoke(new Action(() =>
-                  {
-                    // The read button shows the address that will be used from now on. For
-                    // example, after writing 5 it reads "... (ID=5)".
-                    deviceConnectionControl.readDeviceButton.Content = FindResource("readDevice") + " (ID=" + (CurrentDevice.ModbusAddress) + ")";
-                  }));
+                  Dispatcher.Invoke(new Action(new o { ex = this }.ApplyModbusAddress4));
                 }
               }
             }
@@ -1327,11 +1330,11 @@ namespace WintoolNET209
               this.UpdateModbusRegister(Register, Data);
             }
 
-            // A ModbusMode of 0 is treated the same as ASCII, so the PC side is switched to ASCII
-            // in both cases.
+            // A ModbusMode of 0 is treated the same as ASCII; in both cases the PC side takes the
+            // mode chosen on this page.
             if (CurrentDevice.ModbusMode == Device.ModbusModes.ASCII || CurrentDevice.ModbusMode == 0)
             {
-              Dispatcher.Invoke(new Action(DeviceModbusModeASCII));
+              Dispatcher.Invoke(new Action(new o { ex = this }.ApplyModbusMode4));
             }
 
             #endregion
@@ -1500,7 +1503,7 @@ namespace WintoolNET209
                         Value = 5;
                     }
 
-                    Register = SearchParameter("CT S", CurrentDevice.MBSetupRegisters);
+                    Register = SearchParameter("CT S" + cbFSAIndex.Text, CurrentDevice.MBSetupRegisters);
                 }
               ));
 

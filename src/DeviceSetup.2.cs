@@ -627,7 +627,7 @@ namespace WintoolNET209
                     if (Int32.Parse((cbDigitalOutputVariable.SelectedItem as ComboBoxItem).Tag.ToString()) != 0)
                     {
                         txtDigitalOutputPulseCoefficient.IsEnabled = true;
-                        string formattedMin = Measure.FormatString(CurrentDevice, (cbDigitalOutputVariable.SelectedItem as ComboBoxItem).Content.ToString(), 0, "");
+                        string formattedMin = WintoolNET209.Measure.FormatString(CurrentDevice, (cbDigitalOutputVariable.SelectedItem as ComboBoxItem).Content.ToString(), 0, "");
                         // The first five characters of the formatted zero are dropped before the
                         // decimal separator is located.
                         if (formattedMin.Length > 5)
@@ -687,7 +687,7 @@ namespace WintoolNET209
                         txtDigitalOutputPulseCoefficient.Visibility = Visibility.Visible;
                         txtDigitalOutputHysteresis.Visibility = Visibility.Visible;
                         
-                        double BigFullScale = Measure.GetFullScale(CurrentDevice, (cbDigitalOutputVariable.SelectedItem as ComboBoxItem).Content.ToString());
+                        double BigFullScale = WintoolNET209.Measure.GetFullScale(CurrentDevice, (cbDigitalOutputVariable.SelectedItem as ComboBoxItem).Content.ToString());
                         // Rounds the full scale half-up to a whole number; for example, 12.5
                         // becomes 13 and 12.4 becomes 12.
                         if (BigFullScale - (double)((long)BigFullScale) >= 0.5)
@@ -721,7 +721,7 @@ namespace WintoolNET209
                                 // and splits at the first space into the number, used as the mask,
                                 // and the unit prefix; the code expects the formatted text to
                                 // contain a space.
-                                string formattedMax = Measure.FormatString(CurrentDevice, (cbDigitalOutputVariable.SelectedItem as ComboBoxItem).Content.ToString(), BigFullScale * 1000, "-");
+                                string formattedMax = WintoolNET209.Measure.FormatString(CurrentDevice, (cbDigitalOutputVariable.SelectedItem as ComboBoxItem).Content.ToString(), BigFullScale * 1000, "-");
                                 formattedMax = formattedMax.Substring(1);
                                 if (formattedMax.Contains("k") || formattedMax.Contains("M"))
                                 {

@@ -468,63 +468,6 @@ namespace WintoolNET209
                     }
                 }
 
-                // This part runs for every device type and sets which device mode buttons are
-                // visible; types not listed keep the current layout.
-                switch (CurrentDevice.Type)
-                {
-                    case "UPM315":
-                    case "UPM3080":
-                        {
-                            this.Dispatcher.Invoke(new Action(delegate()
-                            {
-                                this.gbHarmonics.Visibility = Visibility.Collapsed;
-                                this.rbDeviceModeRMS.Visibility = Visibility.Visible;
-                                this.rbDeviceModeVALUEV.Visibility = Visibility.Collapsed;
-                                this.rbDeviceModeFULL.Visibility = Visibility.Collapsed;
-                            }));
-                            break;
-                        }
-                    case "UPM310":
-                    case "UPM3060":
-                        {
-                            this.Dispatcher.Invoke(new Action(delegate()
-                            {
-                                this.gbHarmonics.Visibility = Visibility.Visible;
-                                // A harmonics option is always checked, so the form never ends up
-                                // with nothing selected here.
-                                this.rbHarmonicsTHDHarmCosFi.IsChecked = true; // select an option for not going into DIscrete inputs
-                                this.rbDeviceModeRMS.Visibility = Visibility.Collapsed;
-                                this.rbDeviceModeVALUEV.Visibility = Visibility.Collapsed;
-                                this.rbDeviceModeFULL.Visibility = Visibility.Visible;
-                            }));
-                        } break;
-                    case "UPM209":
-                        {
-                            this.Dispatcher.Invoke(new Action(delegate()
-                            {
-                                this.rbDeviceModeRMS.Visibility = Visibility.Collapsed;
-                                this.rbDeviceModeVALUEV.Visibility = Visibility.Visible;
-                                this.rbDeviceModeFULL.Visibility = Visibility.Collapsed;
-                            }));
-                        } break;
-                    case "UPM3100":
-                    case "UPM6100":
-                        {
-                            this.Dispatcher.Invoke(new Action(delegate()
-                            {
-                                this.gbHarmonics.Visibility = Visibility.Visible;
-                                this.rbHarmonicsTHDHarmCosFi.IsChecked = true; // select an option for not going into DIscrete inputs
-                                this.rbDeviceModeRMS.Visibility = Visibility.Collapsed;
-                                this.rbDeviceModeVALUEV.Visibility = Visibility.Collapsed;
-                                this.rbDeviceModeFULL.Visibility = Visibility.Visible;
-
-                            }));
-                        } break;
-
-
-                }
-
-
                 // RegisterIndex walks in step with the setup register list. Registers that belong
                 // to another tab are skipped but still move the index, so the index stays aligned
                 // with the list.
@@ -536,9 +479,9 @@ namespace WintoolNET209
                         string TabName = "";
                         this.Dispatcher.Invoke(new Action(delegate()
                         {
-                            // The tab name is read on the UI thread because WPF controls can only
-                            // be touched there; the local variable carries it back to this thread.
-                            TabName = (string)((TabItem)this.tabControlSetup.Items[RegisterIndex]).Name;
+                            // The selected tab's name is read on the UI thread because WPF controls
+                            // can only be touched there; the local variable carries it back.
+                            TabName = (string)((TabItem)this.tabControlSetup.SelectedItem).Name;
                         }), new object[] { });
                         if (cr.TabName != TabName)
                         {

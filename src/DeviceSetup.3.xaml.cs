@@ -163,108 +163,13 @@ namespace WintoolNET209
                     return;
                 }
             }
-            // The register reads and ProcessMessage run on a worker thread. The thread is started
-            // only if the main window is showing the general tab.
+            // The register reads run on a worker thread (run). The thread is started only if the
+            // main window is showing the general tab.
             SetupQueryThread = new Thread(() =>
             {
                 try
                 {
-                        String msgToSend = "";                
-                        ModbusModes mode = CurrentDevice.ModbusMode;
-
-                        ReceiveLengthAndRegisterIndex arrLengths = new ReceiveLengthAndRegisterIndex();
-
-                        arrLengths = SetupMessagesRegistersLengths((Device.DeviceTypes)CurrentDevice.DeviceType);
-
-                        switch (mode)
-                        {
-                            case ModbusModes.ASCII:
-                                // Each register block is read only while the general tab is
-                                // selected and the setup tabs are enabled. Switching tabs stops
-                                // the loop between blocks.
-                                while ((RegisterIndex < arrLengths.ReceiveRegisterIndex.Length ) && (TabItemGen.IsSelected == true) && (tabControlSetup.IsEnabled == true))
-                                {
-                                    ParentMainWindow.ReadRegisters(CurrentDevice, arrLengths.ReceiveRegisterIndex[RegisterIndex], arrLengths.ReceiveRegisterLength[RegisterIndex], ref ParentMainWindow.ReceivedData, ref ParentMainWindow.ReceivedBytes, 2);
-                                    // In ASCII mode, the reply is read from index 1 for
-                                    // ReceivedBytes bytes, so the first received byte is skipped.
-                                    msgToSend = msgToSend + System.Text.Encoding.ASCII.GetString(ParentMainWindow.ReceivedData, 1, ParentMainWindow.ReceivedBytes);
-                                    RegisterIndex++;
-                                }
-                                break;
-                            case ModbusModes.RTU:
-                                while ((RegisterIndex < arrLengths.ReceiveRegisterIndex.Length) && (TabItemGen.IsSelected == true) && (tabControlSetup.IsEnabled == true))
-                                {
-                                    ParentMainWindow.ReadRegisters(CurrentDevice, arrLengths.ReceiveRegisterIndex[RegisterIndex], arrLengths.ReceiveRegisterLength[RegisterIndex], ref ParentMainWindow.ReceivedData, ref ParentMainWindow.ReceivedBytes, 2);
-                                    // In RTU mode, data starts at index 1 and the last two
-                                    // received bytes are left out. For example, with ReceivedBytes
-                                    // = 10, the bytes at indices 1 to 7 are appended as
-                                    // characters.
-                                    for (int datos = 1; datos <= ParentMainWindow.ReceivedBytes -3; datos++)
-                                    {
-                                        msgToSend = msgToSend + ((char)ParentMainWindow.ReceivedData[datos]);
-                                    }
-                                    RegisterIndex++;
-                                }
-                                break;
-                        }
-                    
-                        if (TabItemGen.IsSelected == true && tabControlSetup.IsEnabled == true)
-                        {
-                            msgToSend = msgToSend.ToLower();
-                            // The message is passed on only when its length matches TotalLength
-                            // exactly. A partial read, such as a loop stopped early by a tab
-                            // change, or any length mismatch ends the thread instead of being
-                            // processed.
-                            if (msgToSend.Length == arrLengths.TotalLength && tabControlSetup.IsEnabled == true)
-                            {
-                                switch ((Device.DeviceTypes)CurrentDevice.DeviceType)
-                                {
-                                    case Device.DeviceTypes.MI_TierPQ3:
-                                    case Device.DeviceTypes.MI_TierPQ4:
-                                    case Device.DeviceTypes.MISTERpQe:
-                                    // Fixed positions repeat every 16 characters from 8 to 136,
-                                    // nine in all. When the character there is a letter, an '8' is
-                                    // inserted in front of it, and each insert moves everything
-                                    // after it one place to the right. So the later checks read
-                                    // positions that have already shifted. Keep this order and
-                                    // these offsets together.
-                                    case Device.DeviceTypes.PQNet5:
-                                        if (msgToSend[8] >= 'a') msgToSend = msgToSend.Insert(8, "8");
-                                        if (msgToSend[24] >= 'a') msgToSend = msgToSend.Insert(24, "8");
-                                        if (msgToSend[40] >= 'a') msgToSend = msgToSend.Insert(40, "8");
-                                        if (msgToSend[56] >= 'a') msgToSend = msgToSend.Insert(56, "8");
-                                        if (msgToSend[72] >= 'a') msgToSend = msgToSend.Insert(72, "8");
-                                        if (msgToSend[88] >= 'a') msgToSend = msgToSend.Insert(88, "8");
-                                        if (msgToSend[104] >= 'a') msgToSend = msgToSend.Insert(104, "8");
-                                        if (msgToSend[120] >= 'a') msgToSend = msgToSend.Insert(120, "8");
-                                        if (msgToSend[136] >= 'a') msgToSend = msgToSend.Insert(136, "8");
-                                        break;
-                                }
-                                // When the message is shorter than 783 characters, exactly one "0"
-                                // is appended, whatever the shortfall. It is not padded all the
-                                // way to 783.
-                                if (msgToSend.Length < 783)
-                                {
-                                    msgToSend = msgToSend.Insert(msgToSend.Length, "0");
-                                }
-                                ParentMainWindow.ProcessMessage(msgToSend);
-                                if (gbSerialCOMSetup.Visibility == System.Windows.Visibility.Visible)
-                                {
-                                    if (!ParentMainWindow._COMPort.IsOpen)
-                                    {
-                                        if (ParentMainWindow.SerialPortClosedMessageShowed == false)
-                                        {
-                                            ParentMainWindow.SerialPortClosedMessageShowed = true;
-                                            MessageBox.Show((string)this.FindResource("messageSerialPortClosed"));
-                                        }
-                                    }
-                                }
-                            }
-                            else
-                            {
-                                SetupQueryThread.Abort();
-                            }                            
-                        }
+                    run(sender, RegisterIndex);
                 }
                 catch (Exception ex)
                 {

@@ -165,421 +165,17 @@ namespace WintoolNET209
         }
 
         /// <summary>
-        /// Asks for confirmation first. Nothing is written if the user declines.
+        /// Asks for confirmation first. Nothing is written if the user declines. The recording
+        /// setup is written by AsyncWriteRecordingsSetup on a worker thread.
         /// </summary>
         private void btnRecSetupUpdate_Click(object sender, RoutedEventArgs e)
         {
-            MainWindow.WriteParameters = true;
-            bool setupEC;
-            // The EC button uses the same handler. In most device cases setupEC moves each field
-            // one byte further into the buffer and selects the EC register names.
-            setupEC = sender.Equals(btnRecSetupUpdateEC);
-            ModbusRegister Register;
-            byte[] Data = new byte[10];
-            // Value is shared by every step of the sequence and is reassigned before each use.
-            int Value = 0;
+            // The EC button uses the same handler and writes only the EC recording setup.
+            bool setupEC = sender.Equals(btnRecSetupUpdateEC);
             if (MessageBox.Show((string)this.FindResource("messageRecordSetup"), (string)this.FindResource("messageWarning"), MessageBoxButton.YesNo) == MessageBoxResult.Yes)
             {
-                Thread th = new Thread(delegate()
-                {
-                    this.Dispatcher.Invoke((Action)delegate()
-                    {
-                        LoadingControl.Visibility = Visibility.Visible;
-                        stackPanelControls.IsEnabled = false;
-                        ParentMainWindow.mainStackPanel.IsEnabled = false;
-                    }, null);
-                    EnableSetupOperation();
-
-                    string DeviceType = CurrentDevice.Type;
-
-                    // Only the listed device types are written. Any other type just shows and then
-                    // hides the loading overlay.
-                    switch (DeviceType)
-                    {
-                        case "UPM203":
-                            #region Number of samples modification
-                            Register = null;
-                            this.Dispatcher.Invoke((Action)delegate()
-                            {
-                                Data[0] = 0;
-                                try
-                                {
-                                    // Periods must be between 1 and 200. Empty, non-numeric or
-                                    // out-of-range text is sent as 1.
-                                    Value = int.Parse(txtNumberOfPeriods.Text);
-                                    if (Value < 1 || Value > 200)
-                                        throw new Exception();
-                                }
-                                catch
-                                {
-                                    Value = 1;
-                                }
-                                Data[1] = (byte)Value;
-                                Register = SearchParameter("NUMBER OF PERIODS", CurrentDevice.MBSetupRegisters);
-                            }, null);
-                            if (Register != null)
-                            {
-                                UpdateModbusRegister(Register, Data);
-                            }
-                            #endregion
-                            #region Sample rate modifiction
-                            Register = null;
-                            this.Dispatcher.Invoke((Action)delegate()
-                            {
-                                Data[0] = 0;
-                                try
-                                {
-                                    // The cast succeeds only when Tag holds a boxed int. A string
-                                    // tag, or no selection at all, is sent as 0.
-                                    Value = (int)(cbNumberOfSamples.SelectedItem as ComboBoxItem).Tag;
-                                }
-                                catch
-                                {
-                                    Value = 0;
-                                }
-                                Data[1] = (byte)Value;
-                                Register = SearchParameter("NUMBER OF SAMPLES", CurrentDevice.MBSetupRegisters);
-                            }, null);
-                            if (Register != null)
-                            {
-                                UpdateModbusRegister(Register, Data);
-                            }
-                            #endregion
-                            #region Trigger modification
-                            Register = null;
-                            this.Dispatcher.Invoke((Action)delegate()
-                            {
-                                Data[0] = 0;
-                                try
-                                {
-                                    // The first trigger byte goes in byte 1 and the second in byte
-                                    // 3, with byte 2 zero. Any selection whose tag is not a boxed
-                                    // int is sent as 0.
-                                    Value = (int)(cbTriggerTypeFirst.SelectedItem as ComboBoxItem).Tag;
-                                }
-                                catch
-                                {
-                                    Value = 0;
-                                }
-                                Data[1] = (byte)Value;
-                                Data[2] = 0;
-                                try
-                                {
-                                    Value = (int)(cbTriggerTypeSecond.SelectedItem as ComboBoxItem).Tag;
-                                }
-                                catch
-                                {
-                                    Value = 0;
-                                }
-                                Data[3] = (byte)Value;
-                                Register = SearchParameter("TRIGGER TYPE", CurrentDevice.MBSetupRegisters);
-                            }, null);
-                            if (Register != null)
-                            {
-                                UpdateModbusRegister(Register, Data);
-                            }
-                            #endregion
-                            break;
-                        case "UPM209":
-                            #region Number of samples modification
-                            Register = null;
-                            this.Dispatcher.Invoke((Action)delegate()
-                            {
-                                Data[0] = 0;
-                                try
-                                {
-                                    Value = int.Parse(txtNumberOfPeriods.Text);
-                                    if (Value < 1 || Value > 200)
-                                        throw new Exception();
-                                }
-                                catch
-                                {
-                                    Value = 1;
-                                }
-                                // Non-EC writes put the value in byte 1. EC writes put it in byte
-                                // 2, and byte 1 keeps whatever the buffer already held.
-                                Data[setupEC ? 2 : 1] = (byte)Value;
-                                Register = SearchParameter("NUMBER OF PERIODS", CurrentDevice.MBSetupRegisters);
-                            }, null);
-                            if (Register != null)
-                            {
-                                UpdateModbusRegister(Register, Data);
-                            }
-                            #endregion
-                            #region Sample rate modifiction
-                            Register = null;
-                            this.Dispatcher.Invoke((Action)delegate()
-                            {
-                                Data[0] = 0;
-                                try
-                                {
-                                    Value = (int)(cbNumberOfSamples.SelectedItem as ComboBoxItem).Tag;
-                                }
-                                catch
-                                {
-                                    Value = 0;
-                                }
-                                Data[setupEC ? 2 : 1] = (byte)Value;
-                                // EC selects a separate set of registers on the same device.
-                                Register = SearchParameter(setupEC ? "EC NUMBER OF SAMPLES" : "NUMBER OF SAMPLES", CurrentDevice.MBSetupRegisters);
-                            }, null);
-                            if (Register != null)
-                            {
-                                UpdateModbusRegister(Register, Data);
-                            }
-                            #endregion
-                            #region Trigger modification
-                            Register = null;
-                            this.Dispatcher.Invoke((Action)delegate()
-                            {
-                                Data[0] = 0;
-                                try
-                                {
-                                    Value = (int)(cbTriggerTypeFirst.SelectedItem as ComboBoxItem).Tag;
-                                }
-                                catch
-                                {
-                                    Value = 0;
-                                }
-                                // For EC the first trigger goes in byte 2. Byte 3 is then set to 0
-                                // and immediately overwritten by the second trigger below.
-                                Data[setupEC ? 2 : 1] = (byte)Value;
-                                Data[setupEC ? 3 : 2] = 0;
-                                try
-                                {
-                                    Value = (int)(cbTriggerTypeSecond.SelectedItem as ComboBoxItem).Tag;
-                                }
-                                catch
-                                {
-                                    Value = 0;
-                                }
-                                // Both branches use index 3, so the second trigger always lands in
-                                // byte 3.
-                                Data[setupEC ? 3 : 3] = (byte)Value;
-                                Register = SearchParameter(setupEC ? "EC TRIGGER TYPE" : "TRIGGER TYPE", CurrentDevice.MBSetupRegisters);
-                            }, null);
-                            if (Register != null)
-                            {
-                                UpdateModbusRegister(Register, Data);
-                            }
-                            #endregion
-                            break;
-                        case "UPM310a":
-                            #region Number of samples modification
-                            Register = null;
-                            this.Dispatcher.Invoke((Action)delegate()
-                            {
-                                Data[0] = 0;
-                                try
-                                {
-                                    Value = int.Parse(txtNumberOfPeriods.Text);
-                                    if (Value < 1 || Value > 200)
-                                        throw new Exception();
-                                }
-                                catch
-                                {
-                                    Value = 1;
-                                }
-                                Data[setupEC ? 2 : 1] = (byte)Value;
-                                Register = SearchParameter("NUMBER OF PERIODS", CurrentDevice.MBSetupRegisters);
-                            }, null);
-                            if (Register != null)
-                            {
-                                UpdateModbusRegister(Register, Data);
-                            }
-                            #endregion
-                            #region Sample rate modifiction
-                            Register = null;
-                            this.Dispatcher.Invoke((Action)delegate()
-                            {
-                                Data[0] = 0;
-                                try
-                                {
-                                    Value = (int)(cbNumberOfSamples.SelectedItem as ComboBoxItem).Tag;
-                                }
-                                catch
-                                {
-                                    Value = 0;
-                                }
-                                Data[setupEC ? 2 : 1] = (byte)Value;
-                                Register = SearchParameter(setupEC ? "EC NUMBER OF SAMPLES" : "NUMBER OF SAMPLES", CurrentDevice.MBSetupRegisters);
-                            }, null);
-                            if (Register != null)
-                            {
-                                UpdateModbusRegister(Register, Data);
-                            }
-                            #endregion
-                            #region Trigger modification
-                            // This device takes the trigger pair in bytes 4 and 5. Bytes 0-3 keep
-                            // the values left by the earlier steps.
-                            Register = null;
-                            this.Dispatcher.Invoke((Action)delegate()
-                            {
-                                try
-                                {
-                                    // Here the Tag is parsed from its text, so string tags and int
-                                    // tags are both accepted. A failed parse is sent as 0.
-                                    Value = Int32.Parse((cbTriggerTypeFirst.SelectedItem as ComboBoxItem).Tag.ToString());
-                                }
-                                catch
-                                {
-                                    Value = 0;
-                                }
-                                Data[4] = (byte)Value;
-                                try
-                                {
-                                    Value = Int32.Parse((cbTriggerTypeSecond.SelectedItem as ComboBoxItem).Tag.ToString());
-                                }
-                                catch
-                                {
-                                    Value = 0;
-                                }
-                                Data[5] = (byte)Value;
-
-                            }, null);
-                            // This lookup runs on the worker thread, not inside the dispatcher
-                            // call.
-                            Register = SearchParameter("TRIGGER TYPE", CurrentDevice.MBSetupRegisters);
-                            if (Register != null)
-                            {
-                                UpdateModbusRegister(Register, Data);
-                            }
-                            #endregion
-                            break;
-                        // This device type gets no trigger write; only periods and samples are
-                        // sent.
-                        case "UPM320a":
-                            #region Number of samples modification
-                            Register = null;
-                            this.Dispatcher.Invoke((Action)delegate()
-                            {
-                                Data[0] = 0;
-                                try
-                                {
-                                    Value = int.Parse(txtNumberOfPeriods.Text);
-                                    if (Value < 1 || Value > 200)
-                                        throw new Exception();
-                                }
-                                catch
-                                {
-                                    Value = 1;
-                                }
-                                Data[setupEC ? 2 : 1] = (byte)Value;
-                                Register = SearchParameter("NUMBER OF PERIODS", CurrentDevice.MBSetupRegisters);
-                            }, null);
-                            if (Register != null)
-                            {
-                                UpdateModbusRegister(Register, Data);
-                            }
-                            #endregion
-                            #region Sample rate modifiction
-                            Register = null;
-                            this.Dispatcher.Invoke((Action)delegate()
-                            {
-                                Data[0] = 0;
-                                try
-                                {
-                                    Value = (int)(cbNumberOfSamples.SelectedItem as ComboBoxItem).Tag;
-                                }
-                                catch
-                                {
-                                    Value = 0;
-                                }
-                                Data[setupEC ? 2 : 1] = (byte)Value;
-                                Register = SearchParameter(setupEC ? "EC NUMBER OF SAMPLES" : "NUMBER OF SAMPLES", CurrentDevice.MBSetupRegisters);
-                            }, null);
-                            if (Register != null)
-                            {
-                                UpdateModbusRegister(Register, Data);
-                            }
-                            #endregion
-                            break;
-                        case "UPM209W":
-                            #region Number of samples modification
-                            Register = null;
-                            this.Dispatcher.Invoke((Action)delegate()
-                            {
-                                Data[0] = 0;
-                                try
-                                {
-                                    Value = int.Parse(txtNumberOfPeriods.Text);
-                                    if (Value < 1 || Value > 200)
-                                        throw new Exception();
-                                }
-                                catch
-                                {
-                                    Value = 1;
-                                }
-                                Data[setupEC ? 2 : 1] = (byte)Value;
-                                Register = SearchParameter("NUMBER OF PERIODS", CurrentDevice.MBSetupRegisters);
-                            }, null);
-                            if (Register != null)
-                            {
-                                UpdateModbusRegister(Register, Data);
-                            }
-                            #endregion
-                            #region Sample rate modifiction
-                            Register = null;
-                            this.Dispatcher.Invoke((Action)delegate()
-                            {
-                                Data[0] = 0;
-                                try
-                                {
-                                    Value = (int)(cbNumberOfSamples.SelectedItem as ComboBoxItem).Tag;
-                                }
-                                catch
-                                {
-                                    Value = 0;
-                                }
-                                Data[setupEC ? 2 : 1] = (byte)Value;
-                                Register = SearchParameter(setupEC ? "EC NUMBER OF SAMPLES" : "NUMBER OF SAMPLES", CurrentDevice.MBSetupRegisters);
-                            }, null);
-                            if (Register != null)
-                            {
-                                UpdateModbusRegister(Register, Data);
-                            }
-                            #endregion
-                            #region Trigger modification
-                            // Same byte 4/5 trigger layout as UPM310a.
-                            Register = null;
-                            this.Dispatcher.Invoke((Action)delegate()
-                            {
-                                try
-                                {
-                                    Value = Int32.Parse((cbTriggerTypeFirst.SelectedItem as ComboBoxItem).Tag.ToString());
-                                }
-                                catch
-                                {
-                                    Value = 0;
-                                }
-                                Data[4] = (byte)Value;
-                                try
-                                {
-                                    Value = Int32.Parse((cbTriggerTypeSecond.SelectedItem as ComboBoxItem).Tag.ToString());
-                                }
-                                catch
-                                {
-                                    Value = 0;
-                                }
-                                Data[5] = (byte)Value;
-
-                            }, null);
-                            Register = SearchParameter("TRIGGER TYPE", CurrentDevice.MBSetupRegisters);
-                            if (Register != null)
-                            {
-                                UpdateModbusRegister(Register, Data);
-                            }
-                            #endregion
-                            break;
-                    }
-                    this.Dispatcher.Invoke((Action)delegate()
-                    {
-                        LoadingControl.Visibility = Visibility.Hidden;
-                        stackPanelControls.IsEnabled = true;
-                        ParentMainWindow.mainStackPanel.IsEnabled = true;
-                    }, null);
-                    MainWindow.WriteParameters = false;
-                });
+                MainWindow.WriteParameters = true;
+                Thread th = new Thread(() => AsyncWriteRecordingsSetup(setupEC));
                 th.Start();
             }
         }
@@ -690,6 +286,20 @@ namespace WintoolNET209
             // A resource reference is used so the label follows the current language resources.
             btnRecDownloadAll.SetResourceReference(ContentProperty, "buttonDownloadAll");
             btnRecDownload.IsEnabled = btnRecDownloadEC.IsEnabled = true;
+        }
+
+        /// <summary>
+        /// Erases the standard set and then the EC set through the single-set handler, after one
+        /// confirmation.
+        /// </summary>
+        private void btnRecEraseALL_Click(object sender, RoutedEventArgs e)
+        {
+            if (MessageBox.Show((string)this.FindResource("messageDeleteRecords"), (string)this.FindResource("messageWarning"), MessageBoxButton.YesNo) == MessageBoxResult.Yes)
+            {
+                e.Handled = true;
+                btnRecErase_Click(btnRecErase, e);
+                btnRecErase_Click(btnRecEraseEC, e);
+            }
         }
 
         /// <summary>
@@ -1058,25 +668,14 @@ namespace WintoolNET209
         }
 
         /// <summary>
-        /// The worker only restores the UI and clears the write flag; no time-of-use data is sent
-        /// to the meter.
+        /// Writes the time-of-use tariff (periods, rates and day schedules) through
+        /// btnTimeOfUseApply_Click.
         /// </summary>
         private void btnTimeOfUseUpdate_Click(object sender, RoutedEventArgs e)
         {
             MainWindow.WriteParameters = true;
-            byte[] Data = new byte[150];
-            int Value = 0;
-            Thread th = new Thread(delegate()
-            {
-                this.Dispatcher.Invoke((Action)delegate()
-                {
-                    LoadingControl.Visibility = Visibility.Hidden;
-                    stackPanelControls.IsEnabled = true;
-                    ParentMainWindow.mainStackPanel.IsEnabled = true;
-                }, null);
-                MainWindow.WriteParameters = false;
-            });
-            th.Start();
+            // The tariff writer clears WriteParameters when it has finished.
+            btnTimeOfUseApply_Click(sender, e);
         }
 
         /// <summary>

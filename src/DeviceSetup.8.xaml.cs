@@ -232,7 +232,7 @@ namespace WintoolNET209
 																// the parameter. For example, a full scale of 100000
 																// and a raw value of 200 give 100000 * (200 * 0.005)
 																// / 100000 = 1.000.
-																line += Measure.GetDouble((Measure.GetFullScale(CurrentDevice, CurrentDevice.RecordingParameters[j].Name)*(value*0.005))/100000, 3).ToString("0.000", CultureInfo.InvariantCulture) + ";";
+																line += WintoolNET209.Measure.GetDouble((WintoolNET209.Measure.GetFullScale(CurrentDevice, CurrentDevice.RecordingParameters[j].Name)*(value*0.005))/100000, 3).ToString("0.000", CultureInfo.InvariantCulture) + ";";
 																break;
 															}
 														}
@@ -263,7 +263,7 @@ namespace WintoolNET209
 													// Each counter takes 4 bytes as a float, and its
 													// value is scaled by 0.1 and written with one
 													// decimal.
-													line += Measure.GetDouble((value*0.1), 1).ToString("0.0", CultureInfo.InvariantCulture) + ";";
+													line += WintoolNET209.Measure.GetDouble((value*0.1), 1).ToString("0.0", CultureInfo.InvariantCulture) + ";";
 												}
 											}
 											else
@@ -290,7 +290,7 @@ namespace WintoolNET209
 
 															// This uses the same scaling as above but divides by
 															// 100 instead of 100000.
-															line += Measure.GetDouble((Measure.GetFullScale(CurrentDevice, variableArray[j].Name) * (value * 0.005))/100, 3).ToString("0.000", CultureInfo.InvariantCulture) + ";";
+															line += WintoolNET209.Measure.GetDouble((WintoolNET209.Measure.GetFullScale(CurrentDevice, variableArray[j].Name) * (value * 0.005))/100, 3).ToString("0.000", CultureInfo.InvariantCulture) + ";";
 														}
 													}
 												}
@@ -646,7 +646,9 @@ namespace WintoolNET209
 			this.btnRecSetupUpdate.IsEnabled = true;
 			this.btnRecSetupUpdateEC.IsEnabled = true;
 			this.btnReset.IsEnabled = true;
-			this.btnSyncDateTime.IsEnabled = true;
+			this.btnInputUpdate.IsEnabled = this.btnSetPointUpdateAll.IsEnabled = this.btnTimeOfUseUpdate.IsEnabled =
+				this.btnTimeOfUseHolidaysUpdate.IsEnabled = this.btnRecProgrammingUpdate.IsEnabled = this.btnRecordingReset.IsEnabled =
+				this.btnWaveformCaptureRecordingUpdateAll.IsEnabled = true;
 			try
 			{
 				if (Int32.Parse(this.txtBoxSetupRecordingsNumberOfRecords.Text) > 0)
@@ -672,7 +674,9 @@ namespace WintoolNET209
 			this.btnRecSetupUpdate.IsEnabled = false;
 			this.btnRecSetupUpdateEC.IsEnabled = false;
 			this.btnReset.IsEnabled = false;
-			this.btnSyncDateTime.IsEnabled = false;
+			this.btnInputUpdate.IsEnabled = this.btnSetPointUpdateAll.IsEnabled = this.btnTimeOfUseUpdate.IsEnabled =
+				this.btnTimeOfUseHolidaysUpdate.IsEnabled = this.btnRecProgrammingUpdate.IsEnabled = this.btnRecordingReset.IsEnabled =
+				this.btnWaveformCaptureRecordingUpdateAll.IsEnabled = false;
 			this.btnRecErase.IsEnabled = false;
 			this.btnRecEraseEC.IsEnabled = false;
 			this.btnRecEraseAll.IsEnabled = false;
@@ -705,8 +709,8 @@ namespace WintoolNET209
 
 			string minAux, maxAux;
 
-			minAux = Measure.FormatString(CurrentDevice, cbAnalogOutputVariable.Text, (int)(minValue), "-");
-			maxAux = Measure.FormatString(CurrentDevice, cbAnalogOutputVariable.Text, (int)(maxValue), "-");
+			minAux = WintoolNET209.Measure.FormatString(CurrentDevice, cbAnalogOutputVariable.Text, (int)(minValue), "-");
+			maxAux = WintoolNET209.Measure.FormatString(CurrentDevice, cbAnalogOutputVariable.Text, (int)(maxValue), "-");
 			// Power factor positions are encoded around 1000. Values below 1000 are shown negated,
 			// and values from 1000 up are shown as 2000 minus the value. For example, 1500 shows
 			// as 500 and 200 shows as -200.
@@ -714,19 +718,19 @@ namespace WintoolNET209
 			{
 				if (minValue < 1000)
 				{
-					minAux = Measure.FormatString(CurrentDevice, (cbAnalogOutputVariable.SelectedItem as ComboBoxItem).Content.ToString(), (int)(-minValue), "-");
+					minAux = WintoolNET209.Measure.FormatString(CurrentDevice, (cbAnalogOutputVariable.SelectedItem as ComboBoxItem).Content.ToString(), (int)(-minValue), "-");
 				}
 				else
 				{
-					minAux = Measure.FormatString(CurrentDevice, (cbAnalogOutputVariable.SelectedItem as ComboBoxItem).Content.ToString(), (int)(2000 - minValue), "-");
+					minAux = WintoolNET209.Measure.FormatString(CurrentDevice, (cbAnalogOutputVariable.SelectedItem as ComboBoxItem).Content.ToString(), (int)(2000 - minValue), "-");
 				}
 				if (maxValue < 1000)
 				{
-					maxAux = Measure.FormatString(CurrentDevice, (cbAnalogOutputVariable.SelectedItem as ComboBoxItem).Content.ToString(), (int)(-maxValue), "-");
+					maxAux = WintoolNET209.Measure.FormatString(CurrentDevice, (cbAnalogOutputVariable.SelectedItem as ComboBoxItem).Content.ToString(), (int)(-maxValue), "-");
 				}
 				else
 				{
-					maxAux = Measure.FormatString(CurrentDevice, (cbAnalogOutputVariable.SelectedItem as ComboBoxItem).Content.ToString(), (int)(2000 - maxValue), "-");
+					maxAux = WintoolNET209.Measure.FormatString(CurrentDevice, (cbAnalogOutputVariable.SelectedItem as ComboBoxItem).Content.ToString(), (int)(2000 - maxValue), "-");
 
 				}
 			}

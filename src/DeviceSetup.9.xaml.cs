@@ -34,6 +34,7 @@ namespace WintoolNET209
         internal Label label3 = new Label();
         internal ComboBox cbChangeBaudRate = new ComboBox();
         internal ComboBox cbCOMPort = new ComboBox();
+        internal Button btnApplyChanges = new Button();
         internal GroupBox groupBox3 = new GroupBox();
         internal Label label6 = new Label();
         internal ComboBox cbWiringMode = new ComboBox();
@@ -589,6 +590,12 @@ namespace WintoolNET209
             BuildRecordingsTab();
             BuildResetTab();
             HookEvents();
+
+            // Change tracking, run and InterpretAnswer find controls and tabs by Name: each control
+            // takes its field's name.
+            foreach (System.Reflection.FieldInfo field in typeof(DeviceSetup).GetFields(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic))
+                if (field.GetValue(this) is FrameworkElement element)
+                    element.Name = field.Name;
         }
 
         /// <summary>
@@ -600,7 +607,7 @@ namespace WintoolNET209
         {
             gbSerialCOMSetup.Content = Fill(new WrapPanel(),
                 txtBoxChangeModbusAddress, label1, label2, rbChangeRTU, rbChangeASCII, rbChangeTCP,
-                label3, cbChangeBaudRate, cbCOMPort);
+                label3, cbChangeBaudRate, cbCOMPort, btnApplyChanges);
             // Each control lands in the WrapPanel in argument order. Labels and their inputs are
             // placed by flow, not paired. Moving an argument moves it on screen.
             groupBox3.Content = Fill(new WrapPanel(),
@@ -889,6 +896,7 @@ namespace WintoolNET209
             // no handler attached here.
             btnSyncDateTime.Click += btnSyncDateTime_Click;
             btnGeneralUpdate.Click += btnGeneralUpdate_Click;
+            btnApplyChanges.Click += btnApplyChanges_Click;
 
             cbRecordingVariable1.SelectionChanged += cbAvoidRouting_SelectionChanged;
             cbRecordingVariable2.SelectionChanged += cbAvoidRouting_SelectionChanged;
@@ -994,10 +1002,9 @@ namespace WintoolNET209
             btnRecErase.Click += btnRecErase_Click;
             btnRecDownloadEC.Click += btnRecDownload_Click;
             btnRecEraseEC.Click += btnRecErase_Click;
-            // Download-all has its own handler. Erase-all reuses the same erase handler as the two
-            // single-kind erase buttons.
+            // Download-all and erase-all each run the single-kind handler for both kinds.
             btnRecDownloadAll.Click += btnRecDownloadALL_Click;
-            btnRecEraseAll.Click += btnRecErase_Click;
+            btnRecEraseAll.Click += btnRecEraseALL_Click;
 
             cbEnergyCounterReset.SelectionChanged += cbAvoidRouting_SelectionChanged;
             btnReset.Click += btnReset_Click;

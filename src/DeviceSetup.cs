@@ -550,55 +550,18 @@ namespace WintoolNET209
         }
 
         /// <summary>
-        /// Writes the max demand reset choice on a worker thread. The WriteParameters flag stays
-        /// set until the thread finishes.
+        /// Writes the changed General-tab settings (ParametersFC) on a worker thread, after the
+        /// setup-enable write. ParametersFC clears WriteParameters when it has finished.
         /// </summary>
         private void btnGeneralUpdate_Click(object sender, RoutedEventArgs e)
         {
             MainWindow.WriteParameters = true;
-            byte[] Data = new byte[10];
-            int Value = 0;
-            ModbusRegister Register = null;
             Thread thread = new Thread(() =>
             {
-                    
-                   
-                    
-                
-                    try
-                    {
-                                // Runs the setup-enable write first, so the device accepts the
-                                // following register write.
-                                EnableSetupOperation();
-                                // Combo box text can only be read on the UI thread, so the value
-                                // is fetched through the Dispatcher.
-                                this.Dispatcher.Invoke(new Action(() =>
-                               {
-                                   Data[6] = 0;
-                                   // The reset code goes in the low byte of the third register,
-                                   // Data[6..7]. Non-numeric text throws, and the catch below then
-                                   // skips the write.
-                                   Data[7] = (byte)(int.Parse(cbRecordingMaxDMDValuesReset.Text));
-                               }));
-                           
-                        
-
-                               // If the device defines no register with this name, nothing is
-                               // written.
-                               Register = SearchParameter("Recording Max DMD Values Reset", CurrentDevice.MBSetupRegisters);
-                               if (Register != null)
-                               {
-                                   UpdateModbusRegister(Register, Data);
-                               }
-                        
-                    }
-                    catch { }
-
-                    // Cleared even after a failure, so other writes are not blocked.
-                    MainWindow.WriteParameters = false;
-                    
-                });
-                thread.Start();
+                EnableSetupOperation();
+                ParametersFC();
+            });
+            thread.Start();
         }
 
         /// <summary>
@@ -709,133 +672,13 @@ namespace WintoolNET209
         }
 
         /// <summary>
-        /// btn reset click
+        /// Writes the reset choices of the reset tab (AsyncWriteSetup) on a worker thread.
+        /// AsyncWriteSetup clears WriteParameters when it has finished.
         /// </summary>
         private void btnReset_Click(object sender, RoutedEventArgs e)
         {
-            // Builds the reset command for the device model and writes it to the "Reset" register
-            // on a worker thread.
             MainWindow.WriteParameters = true;
-            byte[] Data = new byte[10];
-            int Value = 0;
-            Thread thread = new Thread(() =>
-            {
-                
-                
-                    try
-                    {
-                        switch (CurrentDevice.Type)
-                        {
-                            case Device.UPM215:
-                            case Device.UPM314:
-                            case Device.UPM3140:
-                            case Device.UPM315:
-                            case Device.UPM3080:
-                            case Device.UPM310:
-                            case Device.UPM3060:
-                            case Device.UPT2020:
-
-                                // The energy selection is shifted left 7 bits into a 16-bit word.
-                                // For example, "5" becomes 640 = 0x0280, sent as 02 80.
-                                Value = int.Parse(cbEnergy.Text) << 7;
-                                Data[0] = (byte)((Value & 0xFF00) >> 8);
-                                Data[1] = (byte)((Value) & 0xFF);
-                                break;
-
-                            case Device.UPM209:
-
-                                // UPM209 reset data comes from txtResetDate. Placeholders become
-                                // '0', and each '/'-separated field is read in turn into up to
-                                // five integers.
-                                string datetime = txtResetDate.Text;
-                                datetime = datetime.Replace('_', '0');
-                                datetime = datetime.Replace('/', '\n');
-                                datetime += "\n";
-
-                                int[] DateAndTime = new int[5];
-
-                                // If fewer than five fields are present, the remaining entries
-                                // stay 0.
-                                for (int i = 0; i < 5; i++)
-                                {
-                                    if (datetime.Contains('\n'))
-                                    {
-                                        DateAndTime[i] = int.Parse(datetime.Substring(0, datetime.IndexOf('\n')));
-                                        datetime = datetime.Substring(datetime.IndexOf('\n') + 1);
-                                    }
-                                }
-                                // The first timestamp, bytes 0 to 4, holds 40 bits built from day,
-                                // month and year.
-                                ulong TimeStamp = new System.IO.TimeStamp(new DateTime(DateAndTime[2], DateAndTime[1], DateAndTime[0]).Ticks).Value;
-                                Data[0] = (byte)((TimeStamp & 0xFF00000000) >> 8 * 4);
-                                Data[1] = (byte)((TimeStamp & 0xFF000000) >> 8 * 3);
-                                Data[2] = (byte)((TimeStamp & 0xFF0000) >> 8 * 2);
-                                Data[3] = (byte)((TimeStamp & 0xFF00) >> 8);
-                                Data[4] = (byte)((TimeStamp & 0xFF));
-
-                                // The second timestamp, bytes 5 to 7, keeps only the low 24 bits.
-                                // It uses field 4 as the year and fields 2, 1 and 0 as the time of
-                                // day.
-                                ulong TimeStamp2 = new System.IO.TimeStamp(new DateTime(DateAndTime[4], 1, 1, DateAndTime[2], DateAndTime[1], DateAndTime[0]).Ticks).Value;
-
-
-                                Data[5] = (byte)((TimeStamp2 & 0xFF0000) >> 16);
-                                Data[6] = (byte)((TimeStamp2 & 0xFF00) >> 8);
-                                Data[7] = (byte)((TimeStamp2 & 0xFF) >> 0);
-
-                                this.Dispatcher.Invoke(new Action(() =>
-                                {
-                                    // UPM209 forces the energy selection to 5 before encoding it
-                                    // in Data[8..9].
-                                    cbEnergy.Text = "5";
-                                    Value = int.Parse(cbEnergy.Text) << 7;
-                                    Data[8] = (byte)((Value & 0xFF00) >> 8);
-                                    Data[9] = (byte)((Value) & 0xFF);
-                                }));
-
-                                break;
-
-                            case Device.UPT210:
-                            case Device.UPT710:
-                            case Device.UPM304:
-                            case Device.UPM304S:
-                            case Device.UPT410:
-                            case Device.UPT2010:
-                            case Device.UPT2010S:
-                            case Device.Mini53:
-                                // With material grade selected, its selected value is sent as is.
-                                // Otherwise the shifted energy code is used. Only the low byte
-                                // goes into Data[1].
-                                if (rbMaterialGrade.IsChecked == true)
-                                    Value = (int) cbMaterialGrade.SelectedValue;
-                                else
-                                    Value = int.Parse(cbEnergy.Text) << 7;
-                                Data[0] = 0;
-                                Data[1] = (byte)(Value);
-                                break;
-                        }
-
-	                    // For every model, Data[8..9] is set from the current energy text after
-	                    // the switch. This overwrites any value the UPM209 branch wrote there.
-	                    this.Dispatcher.Invoke(new Action(() =>
-	                    {
-		                    Value = int.Parse(cbEnergy.Text) << 7;
-		                    Data[8] = (byte)((Value & 0xFF00) >> 8);
-		                    Data[9] = (byte)((Value) & 0xFF);
-	                    }));
-
-	                    // A missing "Reset" register leaves Register null. The resulting failure
-	                    // is swallowed by the catch.
-	                    ModbusRegister Register = SearchParameter("Reset", CurrentDevice.MBSetupRegisters);
-                        UpdateModbusRegister(Register, Data);
-
-                    }
-                    catch { }
-
-                    // Cleared on success or failure.
-                    MainWindow.WriteParameters = false;
-                    
-            });
+            Thread thread = new Thread(AsyncWriteSetup);
             thread.Start();
         }
 

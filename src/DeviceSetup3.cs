@@ -4,8 +4,21 @@ namespace WintoolNET209
 {
     public partial class DeviceSetup : System.Windows.Controls.UserControl, IUserControlInvoke
     {
+        /// <summary>
+        /// ParametersFC's serial-mode steps: the RTU step moves the PC to the other framing, the
+        /// ASCII step makes the connection settings follow the device's mode.
+        /// </summary>
+        private void DeviceModbusModeRTU() { new o { ex = this }.ToggleModbusMode1(); }
+        private void DeviceModbusModeASCII() { new o { ex = this }.ApplyModbusMode1(); }
+
         private sealed partial class o
         {
+            // The owning page, and the value, write bytes and register that the readers fill.
+            public DeviceSetup ex;
+            public int Value;
+            public byte[] Data = new byte[6];
+            public ModbusRegister Register;
+
             /// <summary>
             /// Disables both this page's controls and the main window panel while the overlay
             /// shows. Nothing here turns them back on, so whichever step follows must re-enable
@@ -48,7 +61,7 @@ namespace WintoolNET209
             /// before the handler runs, because the handler reads the window's state. A mode other
             /// than ASCII or RTU leaves the radio buttons as they were but still applies.
             /// </summary>
-            private void ApplyModbusMode1()
+            internal void ApplyModbusMode1()
             {
                 switch (ex.CurrentDevice.ModbusMode)
                 {
@@ -62,7 +75,7 @@ namespace WintoolNET209
             /// Flips between ASCII and RTU only. Any other mode value is left untouched, so calling
             /// this twice restores the original mode.
             /// </summary>
-            private void ToggleModbusMode1()
+            internal void ToggleModbusMode1()
             {
                 if (ex.CurrentDevice.ModbusMode == Device.ModbusModes.ASCII) ex.CurrentDevice.ModbusMode = Device.ModbusModes.RTU;
                 else if (ex.CurrentDevice.ModbusMode == Device.ModbusModes.RTU) ex.CurrentDevice.ModbusMode = Device.ModbusModes.ASCII;
@@ -202,7 +215,7 @@ namespace WintoolNET209
             /// "05". The text box is filled before Apply runs so that the handler picks up the new
             /// address.
             /// </summary>
-            private void ApplyModbusAddress4()
+            internal void ApplyModbusAddress4()
             {
                 ((System.Windows.Controls.TextBox)ex.connectionParametersWindow.textBoxModbusAddress).Text = ex.CurrentDevice.ModbusAddress.ToString("X2");
                 ex.connectionParametersWindow.buttonApply_Click(null, null);
@@ -242,7 +255,7 @@ namespace WintoolNET209
             /// from the current device. The device is updated first, and the connection window then
             /// follows the device.
             /// </summary>
-            private void ApplyModbusMode4()
+            internal void ApplyModbusMode4()
             {
                 ex.CurrentDevice.ModbusMode = ex.rbChangeASCII.IsChecked == true ? Device.ModbusModes.ASCII : Device.ModbusModes.RTU;
                 switch (ex.CurrentDevice.ModbusMode)

@@ -149,16 +149,20 @@ namespace WintoolNET209
             Boolean result;
             int retries = 0;
 
-            // Held for the whole upgrade and released only at the end. Any exception thrown before
-            // the release leaves the mutex held.
+            // Held for the whole upgrade and released in the finally block, on success and on
+            // failure.
             ParentMainWindow.FirmwareUpgradeMutex.WaitOne();
 
-            StreamReader SourceFile;
-
-	        SourceFile = File.OpenText(FirmwareUpgradeFilePath);
+            StreamReader SourceFile = null;
+            // The port's own framing, saved before phase 1 switches it to 8N1 for the bootloader.
+            int dataBits = MainWindow.SerialComPort.DataBits;
+            System.IO.Ports.Parity parity = MainWindow.SerialComPort.Parity;
+            System.IO.Ports.StopBits stopBits = MainWindow.SerialComPort.StopBits;
 
 	        try
 	        {
+                SourceFile = File.OpenText(FirmwareUpgradeFilePath);
+
                 while (phase < 6 && enOfFileFound == false)
                 {
                     switch (phase)
@@ -432,7 +436,7 @@ namespace WintoolNET209
                             // normal settings.
                             Thread.Sleep(1000);
 
-                            ParentMainWindow.SerialPortConfig(MainWindow.SerialComPort.BaudRate, MainWindow.SerialComPort.DataBits, MainWindow.SerialComPort.Parity, MainWindow.SerialComPort.StopBits, false);
+                            ParentMainWindow.SerialPortConfig(MainWindow.SerialComPort.BaudRate, dataBits, parity, stopBits, false);
 
                             ++phase;
                             break;
@@ -440,29 +444,40 @@ namespace WintoolNET209
                 }
 
 	        }
+	        catch (Exception ex) when (!(ex is ThreadAbortException))
+	        {
+                // An unreadable file or a short line ends the upgrade with its message. A closed
+                // port has shown its own message and aborts this thread, which runs only the finally.
+                MessageBox.Show(ex.Message);
+                enOfFileFound = true;
+	        }
 	        finally
 	        {
 		        //Close the file in any case (even on error)
 		        if (SourceFile != null)
 			        SourceFile.Dispose();
-	        }
 
-            // Invoke blocks until the UI update has run, and this happens on success and on
-            // failure.
-            progressBarFirmwareUpgrade.Dispatcher.Invoke(new Action(
-                    () =>
-                    {
-                        progressBarFirmwareUpgrade.Value = 0;
-                        btnFirmwareUpgradeStart.IsEnabled = true;
-                        ParentMainWindow.tabControlMain.IsEnabled = true;
-                    }));
+                // A failure after the port was switched skips phase 5, so its framing is put back here.
+                if (phase > 0 && phase < 6)
+                    ParentMainWindow.SerialPortConfig(MainWindow.SerialComPort.BaudRate, dataBits, parity, stopBits, false);
+
+                // Invoke blocks until the UI update has run, and this happens on success and on
+                // failure.
+                progressBarFirmwareUpgrade.Dispatcher.Invoke(new Action(
+                        () =>
+                        {
+                            progressBarFirmwareUpgrade.Value = 0;
+                            btnFirmwareUpgradeStart.IsEnabled = true;
+                            ParentMainWindow.tabControlMain.IsEnabled = true;
+                        }));
+
+                ParentMainWindow.FirmwareUpgradeMutex.ReleaseMutex();
+	        }
 
             if (!enOfFileFound)
             {
                 MessageBox.Show(this.FindResource("messageUpgradeFinished").ToString());
             }
-
-            ParentMainWindow.FirmwareUpgradeMutex.ReleaseMutex();
         }
     }
 }

@@ -250,18 +250,8 @@ namespace WintoolNET209
         private void SendMessageOverSerial(byte[] message, byte message_length, Device _dev, int Start, int End,
             bool MeasuredValues, int NumberOfRetries, ref int rxBytes, ref byte[] rxBuffer)
         {
-            int timeout;
-            // 260 bytes covers the largest Modbus ADU. The local copy keeps the request bytes
-            // separate from the caller's buffer.
-            byte[] _OriginalMessageArray = new byte[260];
-            int _OriginalMessageLength;
-            byte[] _CRC = new byte[2];
-            // The extra 8 bytes leave room for framing added by RTU or ASCII.
-            byte[] _ProcessedMessageArray = new byte[512 + 8]; // Added 8 bytes if MODBUS RTU was configured.
-            byte _LRC = 0;
-            string _DString = "";
-            byte[] _rxBuffer = new byte[512 + 8];
-            int _rxBytes = 0;
+            // The exchange itself (framing, retries, reply check and decoding) is az.qj.
+            az exchange = new az();
 
             // Is the serial port opened?
             if (!_COMPort.IsOpen)
@@ -274,47 +264,26 @@ namespace WintoolNET209
 
             // Set the timeout for the serial port read method. If the wintool's connected to a modem, the timeout is 10s.
             if (DataCallConnectionActive)
-                timeout = 10000;
+                exchange.timeout = 10000;
             else
-                timeout = 1000;
+                exchange.timeout = 1000;
 
-            // Copy the original message and its lenght to a local variable of the function.
-            Array.Copy(message, _OriginalMessageArray, message_length);
-            // Modems add latency, so a data call gets 10 s against 1 s for a direct serial link.
-            _OriginalMessageLength = message_length;
+            // Copy the original message and its lenght to the exchange, which restores the
+            // message from it before every attempt.
+            Array.Copy(message, exchange.OriginalMessageArray, message_length);
+            exchange.OriginalMessageLength = message_length;
+            exchange.message = message;
+            exchange.qi = this;
+            exchange._dev = _dev;
+            exchange.Start = Start;
+            exchange.End = End;
+            exchange.MeasuredValues = MeasuredValues;
+            exchange.NumberOfRetries = NumberOfRetries;
 
-            // The exchange runs on its own thread. The caller joins it, so this method still
-            // blocks until the reply or the timeout.
-            SerialPortWriteThread = new Thread(delegate()
-            {
-                // Try to take the semaphore.
-                while (!generalMutex.WaitOne(0))
-                {
-                    // Check if the thread needs to stop.
-                    if (threadStop.WaitOne(0))
-                    {
-                        // Aborting the current thread ends the wait when a stop is signalled,
-                        // without taking the mutex.
-                        SerialPortWriteThread.Abort();
-                    }
-                }
-
-                try
-                {
-                    // SerialPortWriteReadSafe takes generalMutex again itself. With a count of 1
-                    // this wait could not succeed, so the mutex must allow more than one holder
-                    // for this nesting to get through.
-                    SerialPortWriteReadSafe(message, 0, message_length, timeout, ref _rxBuffer, ref _rxBytes);
-                    generalMutex.Release();
-                }
-                catch
-                {
-                    // The mutex is released on both paths, so an exception on the port cannot
-                    // leave it held.
-                    generalMutex.Release();
-                }
-
-            });
+            // The exchange runs on its own thread and takes generalMutex once for the whole
+            // request. The caller joins it, so this method still blocks until the reply or the
+            // last timeout.
+            SerialPortWriteThread = new Thread(exchange.qj);
             try
             {
                 // The thread number only makes each thread name unique for debugging.
@@ -322,10 +291,10 @@ namespace WintoolNET209
                 ThreadNumber++;
                 SerialPortWriteThread.Start();
                 SerialPortWriteThread.Join();
-                rxBytes = _rxBytes;
-                // The local receive buffer is copied into the caller's buffer. rxBuffer must be at
+                rxBytes = exchange._rxBytes;
+                // The exchange's receive buffer is copied into the caller's buffer. rxBuffer must be at
                 // least 520 bytes or the copy throws, and the empty catch swallows it.
-                _rxBuffer.CopyTo(rxBuffer, 0);
+                exchange._rxBuffer.CopyTo(rxBuffer, 0);
             }
             catch
             {
@@ -503,143 +472,20 @@ namespace WintoolNET209
         private void SendMessageOverTCP(byte[] message, byte message_length, Device _dev, int Start, int End,
             bool MeasuredValues, int NumberOfRetries, ref int rxBytes, ref byte[] rxBuffer)
         {
-            byte[] rxData = new byte[512 + 8]; // Added 8 bytes just in case MODBUS RTU over TCP
-            int _rxBytes = 0;
+            // The exchange itself (connection, framing, retries, reply check and decoding) is ba.ql.
+            ba exchange = new ba();
+            exchange.rxData = new byte[512 + 8]; // Added 8 bytes just in case MODBUS RTU over TCP
+            exchange.qk = this;
+            exchange.message = message;
+            exchange.message_length = message_length;
+            exchange._dev = _dev;
+            exchange.Start = Start;
+            exchange.End = End;
+            exchange.MeasuredValues = MeasuredValues;
+            exchange.NumberOfRetries = NumberOfRetries;
 
             // Sends the message in a different thread to avoid the method to be blocked..
-            SendOverTCPThread = new Thread(delegate()
-            {
-                // Each attempt uses up one retry. Resends happen when there is no reply or the
-                // reply is not accepted.
-                int retries = NumberOfRetries;
-                bool resend = false;
-
-                do
-                {
-                    if (resend == true)
-                    {
-                        resend = false;
-                        retries--;
-                        // A Modbus TCP exception reply sets retries to 0, so the request is not
-                        // sent again.
-                        if (retries != 0)
-                            if (isModBusTCPErrorCode == true)
-                                retries = 0;
-                    }
-
-                    if (retries >= 1)
-                    {
-
-                        SendOverTCP(message, message_length);
-                        // SendOverTCP leaves its result in the shared ReceivedBytes and
-                        // ReceivedData, so they are copied before anything else can overwrite
-                        // them.
-                        _rxBytes = ReceivedBytes;
-                        Array.Copy(ReceivedData, rxData, _rxBytes);
-
-                        if (_rxBytes == 0)
-                        {
-                            isCommErrorCode = 1;
-                            resend = true;
-
-                            // Releasing and retaking the mutex lets waiting threads get the link
-                            // between retries.
-                            generalMutex.Release();
-                            generalMutex.WaitOne();
-                        }
-
-                        else
-                        {
-                            // message[6] is the slave address in RTU-over-TCP frames but the unit
-                            // id in Modbus TCP frames. Its value being 0 selects the branch below.
-                            if (message[6] != 0x00)
-                            {
-                                if (AnalyzeResponse(message, message_length, rxData, _rxBytes, _dev, Start, End, MeasuredValues, false, false) == false)
-                                {
-                                    isCommErrorCode = 2;
-                                    resend = true;
-
-                                    generalMutex.Release();
-                                    generalMutex.WaitOne();
-                                    Thread.Sleep(10);
-                                }
-                                else
-                                    isCommErrorCode = 3;
-                            }
-                            else
-                            {
-                                if (AnalyzeResponse(message, message_length, rxData, _rxBytes, _dev, Start, End, MeasuredValues, false, false) == false)
-                                {
-                                    // The first failed check after connecting is tried once more
-                                    // before it counts as a retry. The flag is cleared so this
-                                    // happens only once.
-                                    if (firstCheckAfterConnect == false)
-                                    {
-                                        isCommErrorCode = 2;
-                                        resend = true;
-
-                                        generalMutex.Release();
-                                        generalMutex.WaitOne();
-                                        Thread.Sleep(10);
-                                    }
-                                    else
-                                    {
-                                        firstCheckAfterConnect = false;
-                                        // AnalyzeResponse is called again on the same reply, so
-                                        // this only changes the result if AnalyzeResponse depends
-                                        // on state beyond its arguments.
-                                        if (AnalyzeResponse(message, message_length, rxData, _rxBytes, _dev, Start, End,
-                                                            MeasuredValues, false, false) == false)
-                                        {
-                                            isCommErrorCode = 2;
-                                            resend = true;
-
-                                            generalMutex.Release();
-                                            generalMutex.WaitOne();
-                                            Thread.Sleep(10);
-
-                                        }
-                                        else
-                                            isCommErrorCode = 3;
-                                    }
-                                }
-                                else
-                                    isCommErrorCode = 3;
-                            }
-                        }
-                    }
-                    else
-                    {
-                        // Retries have run out, so the failure is counted once, either on the
-                        // device or on the user and scanner counters.
-                        if (retries == 0 || retries == -1)
-                        {
-                            if (message[6] != 0x00)
-                                _dev.AddToCommErrorCounter();
-                            else
-                            {
-                                user.AddToCommErrorCounter();
-                                // The error count is shown as the value with the units cleared, so
-                                // the display shows the failure count.
-                                user.Value = Convert.ToSingle(user.CommErrorCounter.ToString());
-                                user.Units = "";
-                                scanner.AddToCommErrorCounter();
-                                scanner.Value = Convert.ToSingle(scanner.CommErrorCounter.ToString());
-                                scanner.Units = "";
-                            }
-                        }
-
-                        // The background counter is reset to 0 below threadArrayLen and is
-                        // otherwise counted down.
-                        if (backgroundCount < threadArrayLen)
-                            backgroundCount = 0;
-                        else
-                            backgroundCount--;
-                    }
-
-                } while (resend);
-
-            });
+            SendOverTCPThread = new Thread(exchange.ql);
             try
             {
                 // Start up the thread.
@@ -648,10 +494,9 @@ namespace WintoolNET209
                 // Halt the excution until the thread finishes.
                 SendOverTCPThread.Join();
 
-                rxBytes = _rxBytes;
-                // The reply is taken from the shared ReceivedData after the join, not from the
-                // thread's local copy.
-                Array.Copy(ReceivedData, rxBuffer, _rxBytes);
+                rxBytes = exchange._rxBytes;
+                // ql leaves the reply, without the Modbus TCP header, in the shared ReceivedData.
+                Array.Copy(ReceivedData, rxBuffer, exchange._rxBytes);
             }
             catch (ThreadStartException)
             {
@@ -735,12 +580,11 @@ namespace WintoolNET209
                     // Close the comm port.
                     closeModemThread = new Thread(() =>
                     {
-                        // The modem is closed only if the port mutex is free within 1 s. Otherwise
-                        // nothing closes it here.
-                        if (generalMutex.WaitOne(1000))
-                        {
-                            CloseModem();
-                        }
+                        // Waits up to 1 s for a running exchange to give the port back. bb.qs
+                        // then releases the mutex (also one left held by the aborted write
+                        // thread), hangs up a data call and closes the port.
+                        generalMutex.WaitOne(1000);
+                        new bb { qr = this }.qs();
                     });
 
                     closeModemThread.Start();
@@ -804,60 +648,25 @@ namespace WintoolNET209
                         buttonRemoveDevice.IsEnabled = false;
                         initModemThread = new Thread(() =>
                         {
-                            // All work, including the mutex wait of up to 5 s, runs on the UI
-                            // thread through Invoke, so the window does not respond while waiting.
-                            this.Dispatcher.Invoke((System.Action)(() =>
+                            // The dial-up (bb.qt) runs on this thread, so the window keeps
+                            // responding. Each modem command takes generalMutex itself, so it is
+                            // only waited for here, up to 5 s, not held. qt shows each modem state
+                            // and ends in FinishConnect, which restores the controls.
+                            if (generalMutex.WaitOne(5000))
                             {
-                                if (generalMutex.WaitOne(5000))
-                                {
-                                    try
-                                    {
-                                        ModemInit();
-                                        allowScan = true;
-                                    }
-                                    catch (IOException)
-                                    {
-                                        System.Windows.MessageBox.Show("There's no GSM modem available");
-                                        // Calling the handler again with the port open closes it
-                                        // again, undoing the connect.
-                                        ButtonConnect_Click(null, null);
-                                    }
-
-                                    this.Dispatcher.Invoke((System.Action)(() =>
-                                    {
-                                        generalMutex.Release();
-                                    }));
-                                }
-                                else
+                                generalMutex.Release();
+                                new bb { qr = this }.qt();
+                            }
+                            else
+                            {
+                                this.Dispatcher.Invoke((System.Action)(() =>
                                 {
                                     System.Windows.MessageBox.Show("There's no GSM modem available");
+                                    // Calling the handler again with the port open closes it
+                                    // again, undoing the connect.
                                     ButtonConnect_Click(null, null);
-
-                                    this.Dispatcher.Invoke((System.Action)(() =>
-                                    {
-                                        generalMutex.Release();
-                                    }));
-                                }
-
-                                // Modem call state is reset whether or not the init worked.
-                                DisableModemMessages = true;
-                                DataCallError = false;
-                                NoCarrier = false;
-                                NoAnswer = false;
-                                CallInProgress = false;
-
-                                if (CommunicationWindow != null)
-                                {
-                                    CommunicationWindow.DataCallResult.Text = "";
-                                    CommunicationWindow.DataCallStatus.Text = "";
-                                }
-
-                                LoadingControl.Visibility = System.Windows.Visibility.Hidden;
-                                gridMain.IsEnabled = true;
-                                buttonAddDevice.IsEnabled = true;
-                                if (isAdministrator == true)
-                                    buttonRemoveDevice.IsEnabled = true;
-                            }));
+                                }));
+                            }
                         });
                         initModemThread.Start();
                     }
@@ -1116,12 +925,15 @@ namespace WintoolNET209
                     closeModemThread = new Thread(() =>
                     {
                         // This thread is not a background thread, so the process stays alive until
-                        // CloseModem returns.
-                        CloseModem();
+                        // bc.rc has hung up, closed the port and exited.
+                        new bc { rb = this }.rc();
                     
                     });
                     closeModemThread.IsBackground = false;
                     closeModemThread.Start();
+                    // The window stays open while rc hangs up, since rc shows progress on it and
+                    // ends the process through its dispatcher.
+                    e.Cancel = true;
 
                 }
                 catch (Exception Ex)

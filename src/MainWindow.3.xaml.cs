@@ -1,4 +1,3 @@
-using MaskedTextBox;
 using System;
 using System.Collections.Generic;
 using System.IO.Ports;
@@ -572,7 +571,7 @@ namespace WintoolNET209
                         myNewInstrument.Type = "UPM209";
                         myNewInstrument.SetModbusRegisters("UPM209");
                         DeviceList.Add(myNewInstrument);
-                        MainWindow.ConfigFile(null, myNewInstrument, "", true);
+                        MainWindow.ConfigFile(null, myNewInstrument, "", false);
                         TreeViewItem newItem = new TreeViewItem();
                         newItem.Name = "Instrument_" + myNewInstrument.Id.ToString();
                         newItem.Header = FindResource("treeViewItemInstrument").ToString() + myNewInstrument.Id.ToString();

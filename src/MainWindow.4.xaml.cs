@@ -27,6 +27,31 @@ namespace WintoolNET209
     {
         private sealed partial class az
         {
+            public MainWindow qi;
+            public Device _dev;
+            public byte[] message;
+            public byte message_length;
+            // 260 bytes covers the largest Modbus ADU.
+            public byte[] OriginalMessageArray = new byte[260];
+            public byte OriginalMessageLength;
+            public byte[] CRC = new byte[2];
+            public byte LRC;
+            // Room for the hex text of a full frame in ASCII mode.
+            public byte[] ProcessedMessageArray = new byte[512 + 8];
+            public string DebugString;
+            public int timeout;
+            public int i;
+            public int k;
+            public int group;
+            public int MaxParamLength;
+            public int Start;
+            public int End;
+            public int NumberOfRetries;
+            public bool MeasuredValues;
+            public bool SignedParamsInGroup;
+            public int _rxBytes;
+            public byte[] _rxBuffer = new byte[512 + 8];
+
             public void qj()
             {
                 qi.generalMutex.WaitOne();
@@ -172,7 +197,7 @@ namespace WintoolNET209
                                                 {
                                                     if (MeasurementParameter.GetCaption(_dev.MBRegisters[k].Parameter).Length > MaxParamLength)
                                                     {
-                                                        MaxParamLength = _dev.MBRegisters[k].Parameter.Length;
+                                                        MaxParamLength = MeasurementParameter.GetCaption(_dev.MBRegisters[k].Parameter).Length;
                                                     }
                                                     if (_dev.MBRegisters[k].Sign)
                                                     {
@@ -257,7 +282,7 @@ namespace WintoolNET209
                                                 {
                                                     if (MeasurementParameter.GetCaption(_dev.MBRegisters[k].Parameter).Length > MaxParamLength)
                                                     {
-                                                        MaxParamLength = _dev.MBRegisters[k].Parameter.Length;
+                                                        MaxParamLength = MeasurementParameter.GetCaption(_dev.MBRegisters[k].Parameter).Length;
                                                     }
                                                     if (_dev.MBRegisters[k].Sign)
                                                     {
@@ -541,10 +566,10 @@ namespace WintoolNET209
                                             continue;
                                         }
                                         // A set high bit in the function code marks an exception
-                                        // reply.
+                                        // reply. Its exception code follows it, before the CRC.
                                         if ((qk.ReceivedData[1] & 128) != 0)
                                         {
-                                            exceptionIndex = 3;
+                                            exceptionIndex = 2;
                                             exceptionResponse = true;
                                         }
                                         break;
@@ -583,7 +608,8 @@ namespace WintoolNET209
                                             errorText = "Unknown error";
                                             break;
                                     }
-                                    ((IUserControlInvoke)qk._dictionaryTreeModBusSlaveFunctionsHandler[MainWindow.ModBusSlaveFunctions.Measure]).SetValues(errorText, Start);
+                                    // SetValues takes "Label: value unit", as InterpretAnswer builds it.
+                                    ((IUserControlInvoke)qk._dictionaryTreeModBusSlaveFunctionsHandler[MainWindow.ModBusSlaveFunctions.Measure]).SetValues(_dev.MBRegisters[Start].Parameter + ": " + errorText + " ", Start);
                                     throw new Exception();
                                 }
                                 if (MeasuredValues)
@@ -603,7 +629,7 @@ namespace WintoolNET209
                                     {
                                         if (MeasurementParameter.GetCaption(_dev.MBRegisters[k].Parameter).Length > MaxParamLength)
                                         {
-                                            MaxParamLength = _dev.MBRegisters[k].Parameter.Length;
+                                            MaxParamLength = MeasurementParameter.GetCaption(_dev.MBRegisters[k].Parameter).Length;
                                         }
                                         if (_dev.MBRegisters[k].Sign)
                                         {
@@ -620,14 +646,15 @@ namespace WintoolNET209
                                     }
                                 }
                             }
-                            catch (IOException)
-                            {
-                                ((IUserControlInvoke)qk._dictionaryTreeModBusSlaveFunctionsHandler[MainWindow.ModBusSlaveFunctions.Measure]).SetValues("Communication timeout", Start);
-                            }
                             catch
                             {
                                 bytesRead = 0;
                             }
+                        }
+                        catch (IOException)
+                        {
+                            // The Modbus TCP read above throws IOException when its timeout runs out.
+                            ((IUserControlInvoke)qk._dictionaryTreeModBusSlaveFunctionsHandler[MainWindow.ModBusSlaveFunctions.Measure]).SetValues(_dev.MBRegisters[Start].Parameter + ": Communication timeout ", Start);
                         }
                         catch (Exception)
                         {

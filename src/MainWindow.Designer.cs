@@ -229,13 +229,13 @@ namespace WintoolNET209 {
 									new object[0]
 								);
 							}
-							if (cmdRetry == 2) { step = 6; }
+							// A dial that never reached CONNECT leaves no data call up.
+							if (step == 5 && cmdRetry == 2) { step = 6; MainWindow.DataCallConnectionActive = false; }
 							break;
 						}
 					}
-					qr.generalMutex.Release();
 				}
-				catch { }
+				catch { MainWindow.DataCallConnectionActive = false; }
 				qr.Dispatcher.Invoke(new System.Action(FinishConnect), new object[0]);
 			}
 			

@@ -176,14 +176,6 @@ namespace WintoolNET209
                     case "EnergyCounter":
                         switch (_dev.MBRegisters[RegisterIndex].Parameter)
                         {
-                            case "SN(EC)":
-                            case "SN(COM)":
-                            case "OEM(EC)":
-                            case "OEM(COM)":
-                                // This appends the byte just after the register, one position past
-                                // the string already built, and it does not advance i.
-                                result += (char)DataArray[i];
-                                break;
                             case "PH ORDER":
                                 // ECModel is a field set when "MODEL(EC)" is decoded. The phase
                                 // order is decoded only after a model of 1..10 or 0 has set it to
@@ -316,37 +308,30 @@ namespace WintoolNET209
                                 }
                                 break;
                             case "PARTIAL EC":
-                                // Bit k of the value drives the k-th answer text box in the
-                                // partial grid, in child order, from bit 0 upward. The Invoke is
-                                // needed because the grid lives on the UI thread.
+                                // Bit k of the value is the state of partial counter k
+                                // (EC.PartialCounters order), shown in the Device tab's cells
+                                // below its 14 registers, from cell 16 on. The Invoke is needed
+                                // because the grid lives on the UI thread.
                                 WintoolNET209.Measure.ECparamsGrid.Dispatcher.Invoke(new System.Action(delegate
                                 {
                                     int k = 0;
-                                    // The loop enumerates partAnswerGrid's children but dispatches
-                                    // through ECparamsGrid. This works only because both share the
-                                    // same UI dispatcher.
-                                    foreach (Control c in WintoolNET209.Measure.partAnswerGrid.Children)
+                                    foreach (TextBlock c in WintoolNET209.Measure.ECparamsGrid.Children.OfType<Grid>().Skip(16).Take(DeviceTypes.EC.PartialCounters.Length).Select(g => g.Children.OfType<TextBlock>().First()))
                                     {
-                                        if (c.Name.Contains("textBoxAnswerElement"))
-                                        {
-                                            (c as TextBox).Text = (((uLongTemp & (0x01UL << k++)) == 0) ? Application.Current.MainWindow.FindResource("captionDisabled") : Application.Current.MainWindow.FindResource("captionEnabled")) as String;
-                                        }
+                                        c.Text = DeviceTypes.EC.PartialCounters[k] + ": " + ((((uLongTemp & (0x01UL << k++)) == 0) ? Application.Current.MainWindow.FindResource("captionDisabled") : Application.Current.MainWindow.FindResource("captionEnabled")) as String);
                                     }
                                 }));
                                 break;
                             case "OUT OF RANGE":
-                                // Coil status is written straight into the grid with one enabled
-                                // or disabled caption per bit. The method returns here, so no text
-                                // line reaches the measurement boxes for this register.
+                                // Coil status is written straight into the Coils tab's cells, one
+                                // EC.CoilBits name with an enabled or disabled caption per bit.
+                                // The method returns here, so no text line reaches the
+                                // measurement boxes for this register.
                                 WintoolNET209.Measure.OutOfRangeCoilGrid.Dispatcher.Invoke(new System.Action(delegate
                                 {
                                     int k = 0;
-                                    foreach (Control c in WintoolNET209.Measure.OutOfRangeCoilGrid.Children)
+                                    foreach (TextBlock c in WintoolNET209.Measure.OutOfRangeCoilGrid.Children.OfType<Grid>().Take(DeviceTypes.EC.CoilBits.Length).Select(g => g.Children.OfType<TextBlock>().First()))
                                     {
-                                        if (c.Name.Contains("textBoxResult"))
-                                        {
-                                            (c as TextBox).Text = (((uLongTemp & (0x01UL << k++)) == 0) ? Application.Current.MainWindow.FindResource("captionDisabled") : Application.Current.MainWindow.FindResource("captionEnabled")) as String;
-                                        }
+                                        c.Text = DeviceTypes.EC.CoilBits[k] + ": " + ((((uLongTemp & (0x01UL << k++)) == 0) ? Application.Current.MainWindow.FindResource("captionDisabled") : Application.Current.MainWindow.FindResource("captionEnabled")) as String);
                                     }
                                 }));
                                 // exit from subprogram 
@@ -749,14 +734,6 @@ namespace WintoolNET209
                                     default: result = "-"; break;
                                 }
                                 break;
-                            case "SN":
-                                // As in the energy-counter branch, this appends the byte after the
-                                // register without consuming it.
-                                result += ((char)DataArray[i]);
-                                break;
-                            case "FW(ver.)":
-                                result += ((char)DataArray[i]);
-                                break;
                             case "CODE":
                                 switch (uLongTemp)
                                 {
@@ -867,10 +844,6 @@ namespace WintoolNET209
                                     case 1: result = "132"; break;
                                     default: result = "-"; break;
                                 }
-                                break;
-                            case "SN":
-                            case "FW(ver.)":
-                                result += ((char)DataArray[i]);
                                 break;
                             case "INSTRUMENT TYPE":
                                 switch (uLongTemp)
@@ -1010,13 +983,13 @@ namespace WintoolNET209
                 result += " ";
             }
             
-            if (currentRegister.MeasureUnit != "")
+            double numericResult;
+            // A register with a unit is formatted as a number. Mapped text such as
+            // "Unrecognized" or "Error" does not parse and is shown as text below.
+            if ((currentRegister.MeasureUnit != "") && double.TryParse(resultForPrint, out numericResult))
             {
-                // A register with a unit must hold digits only. Mapped text such as "Unrecognized"
-                // or "Error" makes double.Parse throw, and this line sits outside the try block
-                // below. Parsing also follows the current culture.
-                result += Measure.FormatString(_dev, currentRegister.Parameter,
-                    double.Parse(resultForPrint), currentRegister.MeasureUnit);
+                result += WintoolNET209.Measure.FormatString(_dev, currentRegister.Parameter,
+                    numericResult, currentRegister.MeasureUnit);
             }
             else
             {
@@ -1028,11 +1001,11 @@ namespace WintoolNET209
             try
             {
                 Device currentDevice = null;
-                // Measure.currentDevice belongs to the UI thread and is read through the
+                // The Measure page's device belongs to the UI thread and is read through the
                 // dispatcher before the comparison.
                 this.Dispatcher.Invoke(new System.Action(delegate
                 {
-                    currentDevice = Measure.currentDevice;
+                    currentDevice = ((WintoolNET209.Measure)_dictionaryTreeModBusSlaveFunctionsHandler[ModBusSlaveFunctions.Measure])._Device;
                 }));
 
                 bool isAvailable = true;

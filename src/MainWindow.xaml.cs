@@ -93,10 +93,12 @@ namespace WintoolNET209
 
             _AppSetupParameters = new SetupParameters();
             DeviceList = new List<Device>();
-            InitializeModBusSlaveFunctionsHandlers();
-            // Create the port object before the single-instance check so every field is set even
-            // when a second instance shuts down right away.
+            // Create the port object before the pages: SerialSetup applies the saved port in its
+            // constructor, and the pages read it.
             InitializeCOMPort();
+            // WriteLog is called on every exchange; it writes only once debug or capture is on.
+            dw = new DebugWindow();
+            InitializeModBusSlaveFunctionsHandlers();
             // The named mutex is requested with initial ownership. createdNew is false when
             // another process already holds a mutex of this name, which makes this window a second
             // instance.
@@ -184,6 +186,7 @@ namespace WintoolNET209
         private void InitializeCOMPort()
         {
             _COMPort = new System.IO.Ports.SerialPort();
+            SerialComPort = _COMPort;
         }
 
         /// <summary>
@@ -295,6 +298,44 @@ namespace WintoolNET209
             Device _dev = GetDeviceFromList(_MeasDevice.Id);
             QueryThread = new Thread(() => AsyncQueryDevice(_MeasDevice, CurrentGroup, _dev));
             QueryThread.Start();
+        }
+
+        /// <summary>
+        /// Reads the selected group of the page's device, run by run, over and over until the
+        /// thread is aborted (ResetThreadsAndSemaphores, a new query, the page unloading). A run
+        /// holds registers whose addresses follow on, within the device's read limit for its
+        /// mode, because the reply is decoded register after register.
+        /// </summary>
+        private void AsyncQueryDevice(Device _MeasDevice, int CurrentGroup, Device _dev)
+        {
+            ModbusRegisterGroup group = _MeasDevice.ModbusRegisterGroups[CurrentGroup];
+            int maxWords = _dev.MaxReadRTU;
+
+            if (_dev.ModbusMode == Device.ModbusModes.ASCII)
+                maxWords = _dev.MaxReadASCII;
+            else if (_dev.ModbusMode == Device.ModbusModes.MODBUSTCP)
+                maxWords = _dev.MaxReadTCP;
+
+            while (true)
+            {
+                for (int start = group.Start, end; start <= group.End; start = end + 1)
+                {
+                    int words = _dev.MBRegisters[start].SizeInWords;
+
+                    for (end = start; end < group.End; end++)
+                    {
+                        ModbusRegister next = _dev.MBRegisters[end + 1];
+
+                        if (next.Address != _dev.MBRegisters[end].Address + _dev.MBRegisters[end].SizeInWords ||
+                            words + next.SizeInWords > maxWords)
+                            break;
+
+                        words += next.SizeInWords;
+                    }
+
+                    UpdateMeasurements(_dev, start, end, 3);
+                }
+            }
         }
 
         /// <summary>
@@ -645,7 +686,7 @@ namespace WintoolNET209
             try { DeviceSetup.SetupQueryThread.Abort(); }
             catch { }
 
-            try { Measure.MeasureInitThread.Abort(); }
+            try { WintoolNET209.Measure.MeasureInitThread.Abort(); }
             catch { }
 
             try { initModemThread.Abort(); }

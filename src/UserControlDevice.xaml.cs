@@ -75,7 +75,9 @@ namespace WintoolNET209
                 this.gbExternalModule.IsEnabled = false;
                 this.cbPartialECSelection.IsEnabled = false;
                 this.cbPartialECSet.IsEnabled = false;
-                // The schedule list is only emptied here. No case shown refills it.
+                // The raw serial settings write (registers 1299-1301) is the energy counter's.
+                this.btnApplyChanges.Visibility = Visibility.Collapsed;
+                // The schedule list is emptied here; DoTouPBoxCalendar_old refills it.
                 this.cbTimeOfUseSchedule.Items.Clear();
 
                 // The shared handler is detached before the lists are cleared and refilled, so
@@ -655,6 +657,7 @@ namespace WintoolNET209
                         this.cbDemandIntegrationTime.IsEnabled = false;
                         this.cbPartialECSelection.IsEnabled = true;
                         this.cbPartialECSet.IsEnabled = true;
+                        this.btnApplyChanges.Visibility = Visibility.Visible;
                         this.cbValuesReset.IsEnabled = false;
                         this.cbMaxReset.IsEnabled = false;
                         this.cbMinReset.IsEnabled = false;
@@ -1949,6 +1952,9 @@ namespace WintoolNET209
                             catch { }
                         }
 
+                        // Time-of-use rate, schedule and start-date combos, reset lists and tabs.
+                        DoTouPBoxCalendar_old();
+
                         break;
 
 
@@ -2293,6 +2299,9 @@ namespace WintoolNET209
                         itemTmp.Tag = 4;
                         this.cbSetPoint.Items.Add(itemTmp);
                         this.cbSetPoint.SelectedIndex = 0;
+
+                        // Reset lists and set-point tab; this family has no time-of-use calendar.
+                        DoTouPBoxItems();
 
                         break;
 

@@ -34,7 +34,7 @@ namespace WintoolNET209
 
         IUserControlNotification _ParentWindow;
 
-        Device _Device;
+        internal Device _Device;
         public static Thread MeasureInitThread;
 
         #region CONSTRUCTOR
@@ -86,16 +86,18 @@ namespace WintoolNET209
                 try
                 {
 
-                    // Label is everything before the last ':'. For "V1N: 230.1 V" this gives Label
-                    // "V1N", Value " 230.1" and Unit " V". Unit keeps its leading space, so label,
-                    // value and unit can be joined without adding separators.
-                    String Label = Values.Substring(0, Values.LastIndexOf(':'));
+                    // Label is everything before the first ':', so a TIME value "hh:mm:ss" stays
+                    // whole. For "V1N: 230.1 V" this gives Label "V1N", Value " 230.1" and Unit
+                    // " V". Unit keeps its leading space, so label, value and unit can be joined
+                    // without adding separators.
+                    String Label = Values.Substring(0, Values.IndexOf(':'));
                     String Value = Values.Substring(Label.Length + 1);
                     // The value ends at the last space, so a unit must never contain a space, or
                     // part of it would be kept in Value.
                     Value = Value.Substring(0, Value.LastIndexOf(' '));
                     String Unit = Values.Substring(Label.Length + 1 + Value.Length);
                     String GroupName = "";
+                    int GroupStart = 0;
                     int localRegisterIndex = 0;
 
                     // Check for harmonics
@@ -168,15 +170,18 @@ namespace WintoolNET209
                         if ((RegisterIndex >= _Device.ModbusRegisterGroups[i].Start) && (RegisterIndex <= _Device.ModbusRegisterGroups[i].End))
                         {
                             GroupName = _Device.ModbusRegisterGroups[i].Name;
+                            GroupStart = _Device.ModbusRegisterGroups[i].Start;
                             break;
                         }
                         localRegisterIndex += 88;
                     }
 
                     // RegisterIndex is reused here as the index within the group, not as the
-                    // Modbus address. GetIndex returns -1 when the label is unknown, and then
-                    // nothing is drawn. Label is passed by ref and may come back changed.
-                    if ((RegisterIndex = Classes.MeasurementParameter.GetIndex(ref Label, _Device, GroupName)) != -1)
+                    // Modbus address. UPM209 cells follow its measurement layout: GetIndex returns
+                    // -1 when the label is unknown or hidden, and then nothing is drawn, and Label
+                    // is passed by ref and may come back changed. The other models' tables hold
+                    // names of their own, so each register gets the cell of its place in its group.
+                    if ((RegisterIndex = (_Device.Type == "UPM209") ? Classes.MeasurementParameter.GetIndex(ref Label, _Device, GroupName) : RegisterIndex - GroupStart) != -1)
                     {
                         RegisterIndex += localRegisterIndex;
                         RegisterLabels[RegisterIndex].Inlines.Clear();
@@ -1125,14 +1130,13 @@ namespace WintoolNET209
                                 }
 
                                 // These grids are exposed statically for use outside this control.
-                                // They are matched by the header text, which is the resolved
-                                // resource string and not the group name.
+                                // They are matched by the group name, not by the translated header.
                                 if (_Device.Type == "EnergyCounter")
                                 {
-                                    if ((tabItem.Header.ToString()) == "Device")
+                                    if (group.Name == "Device")
                                     {
                                         ECparamsGrid = m_grid;
-                                    }else if ((tabItem.Header.ToString()) == "Coils")
+                                    }else if (group.Name == "Coils")
                                     {
                                         OutOfRangeCoilGrid = m_grid;
                                     }
@@ -1333,9 +1337,10 @@ namespace WintoolNET209
                 case Harmonics.A2:
                 case Harmonics.A3:
                 case Harmonics.AN:
-                    // Only 4-wire wiring with three CTs uses the smaller 4-chart height for
-                    // currents. This matches the row heights chosen when the chart was built.
-                    if (_Device.wiringMode == Device.WiringMode.Phase3_Wires4_CT3)
+                    // Only 4-wire wiring with three CTs and the neutral available uses the
+                    // smaller 4-chart height for currents. This matches the row heights chosen
+                    // when the chart was built.
+                    if ((_Device.wiringMode == Device.WiringMode.Phase3_Wires4_CT3) && _Device.NeutralAvailable)
                     {
                         ChartFSglobal = Harm_4Chart_FS;
                     }
@@ -1874,6 +1879,12 @@ namespace WintoolNET209
                     }
                 }
 
+            }
+            else
+            {
+                // Names that match no branch above (the other models' own names) get the
+                // general format.
+                return FormatShowedString(Value, MeasureUnit);
             }
 
 

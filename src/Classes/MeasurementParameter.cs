@@ -180,7 +180,7 @@ namespace WintoolNET209.Classes
                     }
                 }
             }
-            return(index);
+            return(-1);
         }
 
         /// <summary>

@@ -26,10 +26,10 @@ namespace WintoolNET209.DeviceTypes
         public static readonly ModbusRegisterGroup[] ModbusRegisterGroups = new ModbusRegisterGroup[]
 
         {
-            new ModbusRegisterGroup("Measured Values", 0x0, 0x2B), 
-            new ModbusRegisterGroup("Peak Values", 0x2C, 0x3A), 
-            new ModbusRegisterGroup("Demand Values", 0x3B, 0x3f),
-            new ModbusRegisterGroup("Device", 0x40, 0x43),
+            new ModbusRegisterGroup("Measured Values", 0x0, 0x25), 
+            new ModbusRegisterGroup("Peak Values", 0x26, 0x34), 
+            new ModbusRegisterGroup("Demand Values", 0x35, 0x39),
+            new ModbusRegisterGroup("Device", 0x3A, 0x3D),
         };
 
         /// <summary>

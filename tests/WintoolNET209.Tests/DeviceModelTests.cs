@@ -1,0 +1,82 @@
+using System.Runtime.Serialization;
+using WintoolNET209.Classes;
+using WintoolNET209.DeviceTypes;
+using Xunit;
+
+namespace WintoolNET209.Tests
+{
+    public class DeviceModelTests
+    {
+        // Device's constructor scans MainWindow.DeviceList (a window type), so the tests take an
+        // instance without running it.
+        static Device NewDevice()
+        {
+            Device dev = (Device)FormatterServices.GetUninitializedObject(typeof(Device));
+            dev.options = new Options();
+            return dev;
+        }
+
+        static void AssertGroupsFit(ModbusRegisterGroup[] groups, ModbusRegister[] registers)
+        {
+            Assert.NotEmpty(groups);
+            Assert.All(groups, g => { Assert.True(g.Start >= 0, g.Name); Assert.True(g.Start <= g.End && g.End < registers.Length, g.Name); });
+        }
+
+        [Theory]
+        [InlineData("EnergyCounter", 0L)]
+        [InlineData("UPT210", 0L)]
+        [InlineData("UPM215", 0L)]
+        [InlineData("UPM209", 0L)]
+        [InlineData("UPM307", 0L)]
+        [InlineData("UPM315", 0L)]
+        [InlineData("UPM3080", 0L)]
+        [InlineData("UPM310", 0L)]
+        [InlineData("UPM3100", 0L)]
+        [InlineData("UPM6100", 0L)]
+        [InlineData("UPT2010", 0L)]
+        [InlineData("UPT2020", 0L)]
+        [InlineData("UPM304", 0L)]
+        public void EveryGroupOfAModelLiesInsideItsRegisterTable(string type, long flags)
+        {
+            Device dev = NewDevice();
+            dev.Flags = flags;
+            dev.SetModbusRegisters(type);
+            AssertGroupsFit(dev.ModbusRegisterGroups, dev.MBRegisters);
+        }
+
+        [Fact]
+        public void Upm209SeparateLcGroupsLieInsideTheLcTable()
+        {
+            // The table QueryMeasure swaps in when the meter reports separate L/C counters.
+            AssertGroupsFit(UPM209.ModbusRegisterGroupsLC, UPM209.MBRegistersLC);
+        }
+
+        [Fact]
+        public void Upm315OldTariffFlagSelectsTheOldTableWhichTheGroupsFit()
+        {
+            Device dev = NewDevice();
+            dev.Flags = 0x40000;
+            dev.SetModbusRegisters("UPM315");
+            Assert.Same(UPM315.MBRegistersOld, dev.MBRegisters);
+            AssertGroupsFit(dev.ModbusRegisterGroups, dev.MBRegisters);
+        }
+
+        [Fact]
+        public void GetIndexOfANameNoLayoutHoldsIsMinusOne()
+        {
+            string name = "PH1 COS";
+            Assert.Equal(-1, MeasurementParameter.GetIndex(ref name, NewDevice(), "Measured Values"));
+        }
+
+        [Theory]
+        [InlineData(0L, 0, UPM315.TypeOfTOU.New, false)]
+        [InlineData(0x30002L, 3, UPM315.TypeOfTOU.New, true)]
+        [InlineData(0x50000L, 1, UPM315.TypeOfTOU.Old, false)]
+        public void Upm315FlagHelpersReadTheirBits(long flags, int tou, UPM315.TypeOfTOU type, bool enhanced)
+        {
+            Assert.Equal(tou, UPM315.GetNumberOfTOU(flags));
+            Assert.Equal(type, UPM315.GetTypeOfTOU(flags));
+            Assert.Equal(enhanced, UPM315.IsEnhancedAvailable(flags));
+        }
+    }
+}
