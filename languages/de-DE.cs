@@ -102,14 +102,13 @@ namespace WintoolNET209.LanguageDictionaries
             Add("treeViewItemSetup", "Einstellungen serielle Schnittstelle");
             Add("Balance", "Bilanz");
             Add("COM Module", "COM-Modul");
-            // "Device" and "Coils" stay as written: the measure page finds the EnergyCounter grids by this header text.
-            Add("Coils", "Coils");
+            Add("Coils", "Spulen");
             Add("Consumption (15min)", "Verbrauch (15min)");
             Add("Demand", "Bedarf");
             Add("Demand Max", "Bedarf max");
             Add("Demand Values", "Bedarfswerte");
             Add("Demand and max. values", "Bedarfs- und Maximalwerte");
-            Add("Device", "Device");
+            Add("Device", "Gerät");
             Add("Device Info", "Geräteinfo");
             Add("Energy Counters", "Energiezähler");
             Add("Harm A", "Harmonische A");

@@ -102,7 +102,6 @@ namespace WintoolNET209.LanguageDictionaries
             Add("treeViewItemSetup", "Serial port setup");
             Add("Balance", "Balance");
             Add("COM Module", "COM module");
-            // "Device" and "Coils" stay as written: the measure page finds the EnergyCounter grids by this header text.
             Add("Coils", "Coils");
             Add("Consumption (15min)", "Consumption (15min)");
             Add("Demand", "Demand");

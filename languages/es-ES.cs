@@ -102,14 +102,13 @@ namespace WintoolNET209.LanguageDictionaries
             Add("treeViewItemSetup", "Configuración del puerto serie");
             Add("Balance", "Balance");
             Add("COM Module", "Módulo COM");
-            // "Device" and "Coils" stay as written: the measure page finds the EnergyCounter grids by this header text.
-            Add("Coils", "Coils");
+            Add("Coils", "Bobinas");
             Add("Consumption (15min)", "Consumo (15min)");
             Add("Demand", "Demanda");
             Add("Demand Max", "Demanda máx");
             Add("Demand Values", "Valores de demanda");
             Add("Demand and max. values", "Valores de demanda y máx.");
-            Add("Device", "Device");
+            Add("Device", "Dispositivo");
             Add("Device Info", "Info dispositivo");
             Add("Energy Counters", "Contadores de energía");
             Add("Harm A", "Armónicos A");

@@ -102,14 +102,13 @@ namespace WintoolNET209.LanguageDictionaries
             Add("treeViewItemSetup", "Configuration du port série");
             Add("Balance", "Bilan");
             Add("COM Module", "Module COM");
-            // "Device" and "Coils" stay as written: the measure page finds the EnergyCounter grids by this header text.
-            Add("Coils", "Coils");
+            Add("Coils", "Bobines");
             Add("Consumption (15min)", "Consommation (15min)");
             Add("Demand", "Demande");
             Add("Demand Max", "Demande max");
             Add("Demand Values", "Valeurs de demande");
             Add("Demand and max. values", "Valeurs de demande et max.");
-            Add("Device", "Device");
+            Add("Device", "Appareil");
             Add("Device Info", "Infos appareil");
             Add("Energy Counters", "Compteurs d'énergie");
             Add("Harm A", "Harmoniques A");

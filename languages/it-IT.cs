@@ -102,14 +102,13 @@ namespace WintoolNET209.LanguageDictionaries
             Add("treeViewItemSetup", "Impostazioni porta seriale");
             Add("Balance", "Bilancio");
             Add("COM Module", "Modulo COM");
-            // "Device" and "Coils" stay as written: the measure page finds the EnergyCounter grids by this header text.
-            Add("Coils", "Coils");
+            Add("Coils", "Bobine");
             Add("Consumption (15min)", "Consumo (15min)");
             Add("Demand", "Demand");
             Add("Demand Max", "Demand max");
             Add("Demand Values", "Valori demand");
             Add("Demand and max. values", "Valori demand e max.");
-            Add("Device", "Device");
+            Add("Device", "Dispositivo");
             Add("Device Info", "Info dispositivo");
             Add("Energy Counters", "Contatori di energia");
             Add("Harm A", "Armoniche A");

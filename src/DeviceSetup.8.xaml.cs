@@ -648,7 +648,7 @@ namespace WintoolNET209
 			this.btnReset.IsEnabled = true;
 			this.btnInputUpdate.IsEnabled = this.btnSetPointUpdateAll.IsEnabled = this.btnTimeOfUseUpdate.IsEnabled =
 				this.btnTimeOfUseHolidaysUpdate.IsEnabled = this.btnRecProgrammingUpdate.IsEnabled = this.btnRecordingReset.IsEnabled =
-				this.btnWaveformCaptureRecordingUpdateAll.IsEnabled = true;
+				this.btnWaveformCaptureRecordingUpdateAll.IsEnabled = this.btnApplyChanges.IsEnabled = true;
 			try
 			{
 				if (Int32.Parse(this.txtBoxSetupRecordingsNumberOfRecords.Text) > 0)
@@ -676,7 +676,7 @@ namespace WintoolNET209
 			this.btnReset.IsEnabled = false;
 			this.btnInputUpdate.IsEnabled = this.btnSetPointUpdateAll.IsEnabled = this.btnTimeOfUseUpdate.IsEnabled =
 				this.btnTimeOfUseHolidaysUpdate.IsEnabled = this.btnRecProgrammingUpdate.IsEnabled = this.btnRecordingReset.IsEnabled =
-				this.btnWaveformCaptureRecordingUpdateAll.IsEnabled = false;
+				this.btnWaveformCaptureRecordingUpdateAll.IsEnabled = this.btnApplyChanges.IsEnabled = false;
 			this.btnRecErase.IsEnabled = false;
 			this.btnRecEraseEC.IsEnabled = false;
 			this.btnRecEraseAll.IsEnabled = false;

@@ -731,11 +731,20 @@ namespace WintoolNET209
             // chbTimeOfUseFebTue. i = 83 gives row 6, column 11, which is chbTimeOfUseDecSun. An
             // index of 84 or more would get a row past the last definition, and WPF would clamp it
             // into the Sunday row.
+            // The same order fills the day schedule arrays that the tariff writer sends, one
+            // month per word.
+            CheckBox[][] schedules =
+            {
+                CheckBoxMondayScheduleArray, CheckBoxTuesdayScheduleArray, CheckBoxWednesdayScheduleArray,
+                CheckBoxThursdayScheduleArray, CheckBoxFridayScheduleArray, CheckBoxSaturdayScheduleArray,
+                CheckBoxSundayScheduleArray
+            };
             for (int i = 0; i < calendar.Length; i++)
             {
                 Grid.SetRow(calendar[i], i / 12);
                 Grid.SetColumn(calendar[i], i % 12);
                 gridCalendar.Children.Add(calendar[i]);
+                schedules[i / 12][i % 12] = calendar[i];
             }
 
             // gridCalendar is placed here as one element and takes a single row of the outer grid.
