@@ -99,6 +99,8 @@ namespace WintoolNET209
             // WriteLog is called on every exchange; it writes only once debug or capture is on.
             dw = new DebugWindow();
             InitializeModBusSlaveFunctionsHandlers();
+            // Nobody is administrator at start, so the setup page starts locked as the lock button shows.
+            deviceSetupWindow.LockSetup();
             // The named mutex is requested with initial ownership. createdNew is false when
             // another process already holds a mutex of this name, which makes this window a second
             // instance.
