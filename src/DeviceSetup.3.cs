@@ -514,10 +514,12 @@ namespace WintoolNET209
                                 this.LoadingControl.Visibility = Visibility.Visible;
                                 this.stackPanelControls.IsEnabled = false;
                                 this.ParentMainWindow.mainStackPanel.IsEnabled = false;
+                                Data[1] = (byte)(int)((ComboBoxItem)this.cbTimeOfUseSchedule.SelectedItem).Tag;
                             }));
-                            // A SCHEDULE register is handed to UpdateModbusRegister with the
-                            // shared buffer instead of being read here, and the loading overlay is
-                            // shown again while that runs.
+                            // A SCHEDULE register is not read: the schedule chosen in
+                            // cbTimeOfUseSchedule is written to it, so that the time-of-use
+                            // registers after it are read for that schedule. The loading overlay
+                            // is shown again while that runs.
                             UpdateModbusRegister(cr, Data);
                         }
                         else
@@ -530,11 +532,18 @@ namespace WintoolNET209
                                 ParentMainWindow.ReadRegisters(CurrentDevice, cr.Address, cr.SizeInWords, ref ParentMainWindow.ReceivedData, ref ParentMainWindow.ReceivedBytes, 3);
 
                                 DeviceSetup.InvokeControlMutex.WaitOne();
-
-                                InterpretAnswer(ParentMainWindow.ReceivedData, cr, RegisterIndex);
-
-                                DeviceSetup.InvokeControlMutex.WaitOne();
-                                DeviceSetup.InvokeControlMutex.Release();
+                                // A register whose controls this form does not hold leaves the
+                                // form as it was; the read goes on and ends as usual below, and
+                                // the mutex is free again for the next register.
+                                try
+                                {
+                                    InterpretAnswer(ParentMainWindow.ReceivedData, cr, RegisterIndex);
+                                }
+                                catch { }
+                                finally
+                                {
+                                    DeviceSetup.InvokeControlMutex.Release();
+                                }
                             }
                             RegisterIndex++;
                         }

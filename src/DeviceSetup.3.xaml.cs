@@ -194,12 +194,11 @@ namespace WintoolNET209
                     case ModbusModes.ASCII:
                         Thread.Sleep(3000);
                         // After a 3-second delay, a read of 2 registers at 8230 acts as the
-                        // connection probe. The semaphore is released only in serial modes, so in
-                        // TCP modes it stays held.
+                        // connection probe in serial modes.
                         ParentMainWindow.ReadRegisters(CurrentDevice, 8230, 2, ref ParentMainWindow.ReceivedData, ref ParentMainWindow.ReceivedBytes, 2);
-                        DeviceConnectedSemaphore.Release();
                         break;
                 }                
+                DeviceConnectedSemaphore.Release();
             });
             checkConnectionThread.Start();            
         }

@@ -508,8 +508,8 @@ namespace WintoolNET209
 
         /// <summary>
         /// Decodes one Modbus reply into the form. Bit 7 of the function-code byte marks an
-        /// exception reply; such replies skip decoding. Either way InvokeControlMutex is released
-        /// at the end, after the dispatcher work of a normal reply.
+        /// exception reply; such replies skip decoding. The caller (run) holds InvokeControlMutex
+        /// around this call and releases it.
         /// </summary>
         private void InterpretAnswer(byte[] DataArray, ModbusRegister QueryModbusRegister, int RegisterIndex)
         {
@@ -787,10 +787,9 @@ namespace WintoolNET209
                         case "DIGITAL OUTPUT4":
                         case "DIGITAL OUTPUT5":
                         case "DIGITAL OUTPUT6":
-                            // Every output register is decoded, but only the one chosen in
-                            // cbDigitalOutputNumber reaches the form. Example: with "3" selected,
-                            // only DIGITAL OUTPUT3 is shown.
-                            if (QueryModbusRegister.Parameter == "DIGITAL OUTPUT" + ((ComboBox)(from ctrl in TreeHelper.FindChildren<ComboBox>(this) where ((ComboBox)ctrl).Name == "cbDigitalOutputNumber" select ctrl).ElementAt(0)).Text)
+                            // Every output register is decoded, but only the one named "DIGITAL OUTPUT"
+                            // plus the text chosen in cbDigitalOutput reaches the form.
+                            if (QueryModbusRegister.Parameter == "DIGITAL OUTPUT" + ((ComboBox)(from ctrl in TreeHelper.FindChildren<ComboBox>(this) where ((ComboBox)ctrl).Name == "cbDigitalOutput" select ctrl).ElementAt(0)).Text)
                             {
                                 ComboBoxSelectTag((from ctrl in TreeHelper.FindChildren<ComboBox>(this) where ((ComboBox)ctrl).Name == "cbDigitalOutputVariable" select ctrl).ElementAt(0), tmpArray[0]);
                                 // Word 1 below 0x8000 means signal mode, holding a 1-based signal
@@ -798,7 +797,7 @@ namespace WintoolNET209
                                 // 0x8000 is the deviation sign index.
                                 if (tmpArray[1] < 0x8000)
                                 {
-                                    ((RadioButton)(from ctrl in TreeHelper.FindChildren<RadioButton>(this) where ((RadioButton)ctrl).Name == "rbSignalProgramming" select ctrl).ElementAt(0)).IsChecked = true;
+                                    ((RadioButton)(from ctrl in TreeHelper.FindChildren<RadioButton>(this) where ((RadioButton)ctrl).Name == "rbDigitalOutputThresholdProgramming" select ctrl).ElementAt(0)).IsChecked = true;
                                     ((ComboBox)(from ctrl in TreeHelper.FindChildren<ComboBox>(this) where ((ComboBox)ctrl).Name == "cbDigitalOutputTypeSignal" select ctrl).ElementAt(0)).Visibility = Visibility.Visible;
                                     ((MaskedTextBox.Control.MaskedTextBox)(from ctrl in TreeHelper.FindChildren<MaskedTextBox.Control.MaskedTextBox>(this) where ((MaskedTextBox.Control.MaskedTextBox)ctrl).Name == "txtDigitalOutputPulseCoefficient" select ctrl).ElementAt(0)).Visibility = Visibility.Hidden;
                                     ((TextBlock)(from ctrl in TreeHelper.FindChildren<TextBlock>(this) where ((TextBlock)ctrl).Name == "blockDigitalOutputPulseCoefficient" select ctrl).ElementAt(0)).Visibility = Visibility.Hidden;
@@ -815,7 +814,7 @@ namespace WintoolNET209
                                 }
                                 else
                                 {
-                                    ((RadioButton)(from ctrl in TreeHelper.FindChildren<RadioButton>(this) where ((RadioButton)ctrl).Name == "rbPulseProgramming" select ctrl).ElementAt(0)).IsChecked = true;
+                                    ((RadioButton)(from ctrl in TreeHelper.FindChildren<RadioButton>(this) where ((RadioButton)ctrl).Name == "rbDigitalOutputPulseProgramming" select ctrl).ElementAt(0)).IsChecked = true;
                                     ((ComboBox)(from ctrl in TreeHelper.FindChildren<ComboBox>(this) where ((ComboBox)ctrl).Name == "cbDigitalOutputTypeSignal" select ctrl).ElementAt(0)).Visibility = Visibility.Visible;
                                     ((MaskedTextBox.Control.MaskedTextBox)(from ctrl in TreeHelper.FindChildren<MaskedTextBox.Control.MaskedTextBox>(this) where ((MaskedTextBox.Control.MaskedTextBox)ctrl).Name == "txtDigitalOutputPulseCoefficient" select ctrl).ElementAt(0)).Visibility = Visibility.Visible;
                                     ((TextBlock)(from ctrl in TreeHelper.FindChildren<TextBlock>(this) where ((TextBlock)ctrl).Name == "blockDigitalOutputPulseCoefficient" select ctrl).ElementAt(0)).Visibility = Visibility.Visible;
@@ -860,9 +859,9 @@ namespace WintoolNET209
                         case "ANALOG OUTPUT3":
                         case "ANALOG OUTPUT4":
                             {
-                                // Only the output chosen in cbAnalogOutputNumber is shown on the
+                                // Only the output chosen in cbAnalogOutput is shown on the
                                 // form.
-                                if (QueryModbusRegister.Parameter == "ANALOG OUTPUT" + ((ComboBox)(from ctrl in TreeHelper.FindChildren<ComboBox>(this) where ((ComboBox)ctrl).Name == "cbAnalogOutputNumber" select ctrl).ElementAt(0)).Text)
+                                if (QueryModbusRegister.Parameter == "ANALOG OUTPUT" + ((ComboBox)(from ctrl in TreeHelper.FindChildren<ComboBox>(this) where ((ComboBox)ctrl).Name == "cbAnalogOutput" select ctrl).ElementAt(0)).Text)
                                 {
                                     ComboBoxSelectTag((from ctrl in TreeHelper.FindChildren<ComboBox>(this) where ((ComboBox)ctrl).Name == "cbAnalogOutputVariable" select ctrl).ElementAt(0), tmpArray[0]);
                                     ((Slider)(from ctrl in TreeHelper.FindChildren<Slider>(this) where ((Slider)ctrl).Name == "sliderAOMinValue" select ctrl).ElementAt(0)).Value = (int)((MemberType == 0x483) ? tmpArray[1] : tmpArray[1] / 1000);
@@ -890,7 +889,7 @@ namespace WintoolNET209
                         case "SET POINT6":
                         case "SET POINT7":
                         case "SET POINT8":
-                            if (QueryModbusRegister.Parameter == "SET POINT" + ((ComboBox)(from ctrl in TreeHelper.FindChildren<ComboBox>(this) where ((ComboBox)ctrl).Name == "cbSetPointNumber" select ctrl).ElementAt(0)).Text)
+                            if (QueryModbusRegister.Parameter == "SET POINT" + ((ComboBox)(from ctrl in TreeHelper.FindChildren<ComboBox>(this) where ((ComboBox)ctrl).Name == "cbSetPoint" select ctrl).ElementAt(0)).Text)
                             {
                                 ComboBoxSelectTag((from ctrl in TreeHelper.FindChildren<ComboBox>(this) where ((ComboBox)ctrl).Name == "cbSetPointVariable" select ctrl).ElementAt(0), tmpArray[0]);
                                 if (tmpArray[1] == 0)
@@ -1071,7 +1070,6 @@ namespace WintoolNET209
                     }
                 }));
             }
-            InvokeControlMutex.Release();
             return;
         }
         #region Specific subs

@@ -577,6 +577,7 @@ namespace WintoolNET209
                         newItem.Header = FindResource("treeViewItemInstrument").ToString() + myNewInstrument.Id.ToString();
                         newItem.Selected += new RoutedEventHandler(_newItem_Selected);
                         newItem.ContextMenu = new ContextMenu();
+                        newItem.PreviewMouseLeftButtonDown += new MouseButtonEventHandler(_item_MouseLeftButtonDown);
                         MenuItem miRename = new MenuItem();
                         miRename.SetResourceReference(MenuItem.HeaderProperty, "menuItemRename");
                         miRename.Name = newItem.Name + "_Rename";

@@ -23,23 +23,22 @@ namespace WintoolNET209.Tests
         }
 
         [Theory]
-        [InlineData("EnergyCounter", 0L)]
-        [InlineData("UPT210", 0L)]
-        [InlineData("UPM215", 0L)]
-        [InlineData("UPM209", 0L)]
-        [InlineData("UPM307", 0L)]
-        [InlineData("UPM315", 0L)]
-        [InlineData("UPM3080", 0L)]
-        [InlineData("UPM310", 0L)]
-        [InlineData("UPM3100", 0L)]
-        [InlineData("UPM6100", 0L)]
-        [InlineData("UPT2010", 0L)]
-        [InlineData("UPT2020", 0L)]
-        [InlineData("UPM304", 0L)]
-        public void EveryGroupOfAModelLiesInsideItsRegisterTable(string type, long flags)
+        [InlineData("EnergyCounter")]
+        [InlineData("UPT210")]
+        [InlineData("UPM215")]
+        [InlineData("UPM209")]
+        [InlineData("UPM307")]
+        [InlineData("UPM315")]
+        [InlineData("UPM3080")]
+        [InlineData("UPM310")]
+        [InlineData("UPM3100")]
+        [InlineData("UPM6100")]
+        [InlineData("UPT2010")]
+        [InlineData("UPT2020")]
+        [InlineData("UPM304")]
+        public void EveryGroupOfAModelLiesInsideItsRegisterTable(string type)
         {
             Device dev = NewDevice();
-            dev.Flags = flags;
             dev.SetModbusRegisters(type);
             AssertGroupsFit(dev.ModbusRegisterGroups, dev.MBRegisters);
         }
