@@ -21,7 +21,7 @@ namespace WintoolNET209
         DispatcherTimer recordingsRefreshTimer = new DispatcherTimer();
 
 		/// <summary>
-		/// Set by whoever hosts this control. It is not assigned anywhere in this class.
+		/// Set by the constructor from the hosting window.
 		/// </summary>
 		MainWindow                         ParentMainWindow;
         /// <summary>
