@@ -550,17 +550,14 @@ namespace WintoolNET209
         }
 
         /// <summary>
-        /// Writes the changed General-tab settings (ParametersFC) on a worker thread, after the
-        /// setup-enable write. ParametersFC clears WriteParameters when it has finished.
+        /// Writes the changed General-tab settings (ParametersFC) on a worker thread; ParametersFC
+        /// makes the setup-enable write after the user confirms, and clears WriteParameters when
+        /// it has finished.
         /// </summary>
         private void btnGeneralUpdate_Click(object sender, RoutedEventArgs e)
         {
             MainWindow.WriteParameters = true;
-            Thread thread = new Thread(() =>
-            {
-                EnableSetupOperation();
-                ParametersFC();
-            });
+            Thread thread = new Thread(ParametersFC);
             thread.Start();
         }
 

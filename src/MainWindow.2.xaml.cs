@@ -186,12 +186,15 @@ namespace WintoolNET209
             // Example: start at 100, end at 104 with a 2-word size gives 104 - 100 + 2 = 6 words.
             // This needs the end address to be at or above the start address.
             int inputWords = dev.MBRegisters[endRegister].Address - dev.MBRegisters[startRegister].Address + dev.MBRegisters[endRegister].SizeInWords;
+            // A coil register (the energy counter's OUT OF RANGE bits) cannot be read as input
+            // registers: it is read with Read Coils, its size being the number of coils.
+            byte functionCode = (byte)(dev.MBRegisters[startRegister].functionCode == Message.FunctionCode.ReadCoil ? 0x01 : 0x04);
             switch (dev.ModbusMode)
             {
                 case Device.ModbusModes.RTU:
                 case (Device.ModbusModes.ASCII):
                     message[0] = dev.ModbusAddress;
-                    message[1] = 0x04;
+                    message[1] = functionCode;
                     message[2] = (byte)(startAddress >> 8);
                     message[3] = (byte)(startAddress);
                     message[4] = (byte)(inputWords >> 8);
@@ -204,7 +207,7 @@ namespace WintoolNET209
                     break;
                 case Device.ModbusModes.RTUOverTCP:
                     message[0] = dev.ModbusAddress;
-                    message[1] = 0x04;
+                    message[1] = functionCode;
                     message[2] = (byte)(startAddress >> 8);
                     message[3] = (byte)(startAddress);
                     message[4] = (byte)(inputWords >> 8);
@@ -222,7 +225,7 @@ namespace WintoolNET209
                     // MBAP length is again 6: unit id plus the 5-byte read PDU.
                     message[5] = 0x06;
                     message[6] = dev.ModbusAddress;
-                    message[7] = 0x04;
+                    message[7] = functionCode;
                     message[8] = (byte)(startAddress >> 8);
                     message[9] = (byte)(startAddress);
                     message[10] = (byte)(inputWords >> 8);

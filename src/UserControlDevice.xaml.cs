@@ -77,7 +77,9 @@ namespace WintoolNET209
                 this.cbPartialECSet.IsEnabled = false;
                 // The raw serial settings write (registers 1299-1301) is the energy counter's.
                 this.btnApplyChanges.Visibility = Visibility.Collapsed;
-                // The schedule list is emptied here; DoTouPBoxCalendar_old refills it.
+                // The schedule list is emptied here; DoTouPBoxCalendar_old refills it and attaches
+                // its handler again, so the handler is detached first and Clear does not fire it.
+                this.cbTimeOfUseSchedule.SelectionChanged -= cbDigitalOutput_SelectionChanged;
                 this.cbTimeOfUseSchedule.Items.Clear();
 
                 // The shared handler is detached before the lists are cleared and refilled, so

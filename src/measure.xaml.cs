@@ -1883,8 +1883,8 @@ namespace WintoolNET209
             else
             {
                 // Names that match no branch above (the other models' own names) get the
-                // general format.
-                return FormatShowedString(Value, MeasureUnit);
+                // general format, aligned as below.
+                return (Value < 0 ? "" : " ") + FormatShowedString(Value, MeasureUnit);
             }
 
 
