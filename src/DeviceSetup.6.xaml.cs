@@ -128,7 +128,7 @@ namespace WintoolNET209
                         else
                             Value = 2000 - Value;
                     }
-                    // Magnitude mode sets the sign bit here exactly as it does for the low limit.
+                    // BitSign mode sets the sign bit here exactly as it does for the low limit.
                     if (Value < 0 && CurrentDevice.options.signMode == Classes.Options.SignMode.BitSign)
                     {
                         Value = -Value;

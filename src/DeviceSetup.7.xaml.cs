@@ -516,8 +516,8 @@ namespace WintoolNET209
             if (((byte)DataArray[1] & (byte)0x80) == 0)
             {
                 ModbusRegister qmr = QueryModbusRegister;
-                // Registers of one name sit at different addresses with different scaling; the
-                // address tells them apart below.
+                // No register table gives a member type; the register's address stands in for it
+                // in the scaling choices below.
                 int MemberType = qmr.Address;
                 int[] tmpArray = new int[150];
                 int CheckBoxCounting = 0;

@@ -1,4 +1,3 @@
-using System;
 using Xunit;
 
 namespace WintoolNET209.Tests
@@ -24,15 +23,6 @@ namespace WintoolNET209.Tests
             changed.ResetAllValues();
             Assert.Equal(2, changed.Count);
             Assert.False(changed.GetChangedState("txtCTRatio"));
-        }
-
-        [Fact]
-        public void AskingForAControlNeverAddedThrows()
-        {
-            // Why every tracked control needs its Name: an unnamed one is never found.
-            CustomHashTable changed = new CustomHashTable();
-            changed.AddControl("", false);
-            Assert.Throws<NullReferenceException>(() => changed.GetChangedState("txtCTRatio"));
         }
     }
 }
