@@ -109,6 +109,8 @@ namespace WintoolNET209
 
             // Start a thread that will update the date/time box every second:
             DateTimeControlThread = new Thread(new ThreadStart(DateTimeControl));
+            // A background thread, so that it does not keep a closing process alive.
+            DateTimeControlThread.IsBackground = true;
             // This must start after InitializeComponent, because the thread reads txtGeneralDate
             // and txtGeneralTime.
             DateTimeControlThread.Start();

@@ -608,8 +608,10 @@ namespace WintoolNET209
                                             errorText = "Unknown error";
                                             break;
                                     }
-                                    // SetValues takes "Label: value unit", as InterpretAnswer builds it.
-                                    ((IUserControlInvoke)qk._dictionaryTreeModBusSlaveFunctionsHandler[MainWindow.ModBusSlaveFunctions.Measure]).SetValues(_dev.MBRegisters[Start].Parameter + ": " + errorText + " ", Start);
+                                    // SetValues takes "Label: value unit", as InterpretAnswer builds it;
+                                    // only a measurement read has a cell to show the error in.
+                                    if (MeasuredValues)
+                                        ((IUserControlInvoke)qk._dictionaryTreeModBusSlaveFunctionsHandler[MainWindow.ModBusSlaveFunctions.Measure]).SetValues(_dev.MBRegisters[Start].Parameter + ": " + errorText + " ", Start);
                                     throw new Exception();
                                 }
                                 if (MeasuredValues)
@@ -654,7 +656,8 @@ namespace WintoolNET209
                         catch (IOException)
                         {
                             // The Modbus TCP read above throws IOException when its timeout runs out.
-                            ((IUserControlInvoke)qk._dictionaryTreeModBusSlaveFunctionsHandler[MainWindow.ModBusSlaveFunctions.Measure]).SetValues(_dev.MBRegisters[Start].Parameter + ": Communication timeout ", Start);
+                            if (MeasuredValues)
+                                ((IUserControlInvoke)qk._dictionaryTreeModBusSlaveFunctionsHandler[MainWindow.ModBusSlaveFunctions.Measure]).SetValues(_dev.MBRegisters[Start].Parameter + ": Communication timeout ", Start);
                         }
                         catch (Exception)
                         {

@@ -235,7 +235,7 @@ namespace WintoolNET209 {
 						}
 					}
 				}
-				catch { MainWindow.DataCallConnectionActive = false; }
+				catch (System.Exception ex) when (!(ex is System.Threading.ThreadAbortException)) { MainWindow.DataCallConnectionActive = false; }
 				qr.Dispatcher.Invoke(new System.Action(FinishConnect), new object[0]);
 			}
 			

@@ -86,7 +86,6 @@ namespace WintoolNET209
 
             this.InitializeComponent();
             vm = new MainWindowViewModel();
-            this.DataContext = vm;
 
             System.Windows.Controls.Panel.SetZIndex(LoadingControl, 1);
             System.Windows.Controls.Panel.SetZIndex(mainStackPanel, 0);
@@ -125,6 +124,9 @@ namespace WintoolNET209
             ledTimer.Tick += new EventHandler(ledTimer_Tick);
 
             vm.SelectedLanguage = GetLanguageFromConfig();
+            // Bound only now: the language box's first selection change applies the saved language
+            // and saves the settings, which by then are all read.
+            this.DataContext = vm;
 
             // This starts last, so the consumption thread sees the view model, device list, port
             // and language already set up.
