@@ -63,7 +63,7 @@ namespace WintoolNET209.Classes
         /// Depth-first and lazy: each match is yielded before its own descendants. The source
         /// itself is never yielded, and a null source yields nothing.
         /// </summary>
-        public static IEnumerable<T> FindChildren<T>(this DependencyObject source) where T : DependencyObject
+        public static IEnumerable<T> GetChildControls<T>(DependencyObject source) where T : DependencyObject
         {
             if (source != null)
             {
@@ -77,7 +77,7 @@ namespace WintoolNET209.Classes
                     }
 
                     //recurse tree
-                    foreach (T descendant in FindChildren<T>(child))
+                    foreach (T descendant in GetChildControls<T>(child))
                     {
                         yield return descendant;
                     }
