@@ -17,12 +17,13 @@ namespace WintoolNET209.DeviceTypes
         {
         }
 
-        public static readonly int MaxReadASCII = 63;
-        public static readonly int MaxWriteASCII = 13;
-        public static readonly int MaxReadRTU = 127;
-        public static readonly int MaxWriteRTU = 29;
-        public static readonly int MaxReadTCP = 1;
-        public static readonly int MaxWriteTCP = 1;
+        // The read and write limits are the UPM310's.
+        public static readonly int MaxReadASCII = UPM310.MaxReadASCII;
+        public static readonly int MaxWriteASCII = UPM310.MaxWriteASCII;
+        public static readonly int MaxReadRTU = UPM310.MaxReadRTU;
+        public static readonly int MaxWriteRTU = UPM310.MaxWriteRTU;
+        public static readonly int MaxReadTCP = UPM310.MaxReadTCP;
+        public static readonly int MaxWriteTCP = UPM310.MaxWriteTCP;
 
         /// <summary>
         /// Inclusive start and end indexes into MBRegistersStandard.
