@@ -5,7 +5,7 @@ namespace WintoolNET209
     /// <summary>
     /// Maps a control name to a bool changed flag.
     /// </summary>
-    public class CustomHashTable : Hashtable
+    class CustomHashTable : Hashtable
     {
         public void AddControl(string Name, bool ChangedState)
         {

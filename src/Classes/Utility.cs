@@ -3,7 +3,7 @@ using System.Security.Cryptography;
 
 namespace WintoolNET209.Classes
 {
-    public class Utility
+    class Utility
     {
         public static string Hash(byte[] temp)
         {
