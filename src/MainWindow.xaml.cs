@@ -338,6 +338,11 @@ namespace WintoolNET209
                     }
 
                     UpdateMeasurements(_dev, start, end, 3);
+
+                    // A run that got no reply waits a second, so that a silent instrument does not
+                    // keep the thread spinning; the Abort that stops the polling also ends it.
+                    if (ReceivedBytes == 0)
+                        Thread.Sleep(1000);
                 }
             }
         }
