@@ -376,13 +376,14 @@ namespace WintoolNET209
                 byte[] crc = new byte[2];
                 try
                 {
-                    // The connection is kept open between calls. It is closed and rebuilt only
-                    // when the host or port differs from the last one used.
+                    // The connection is kept open between calls. It is closed and rebuilt when the
+                    // host or port differs from the last one used, or when it is not connected: a
+                    // client whose connect timed out or whose link was dropped cannot connect again.
                     if (MainWindow.tcpClient == null)
                     {
                         MainWindow.tcpClient = new TcpClient();
                     }
-                    else if (MainWindow.tcpClientServer != host || MainWindow.tcpClientPort != port)
+                    else if (MainWindow.tcpClientServer != host || MainWindow.tcpClientPort != port || !MainWindow.tcpClient.Connected)
                     {
                         try
                         {
