@@ -726,7 +726,9 @@ namespace WintoolNET209
                                 // both placed 25 px down to clear the radio buttons. Only one is
                                 // visible at a time. The grid names contain "tableGrid" or
                                 // "chartGrid", which is how rbViewSelection_Checked finds them.
-                                if (group.Name.Contains("Harm"))
+                                // Only UPM209's "Harm VLN/VLL/A" groups are built this way; other
+                                // models' harmonics groups are plain groups.
+                                if (_Device.Type == "UPM209" && group.Name.Contains("Harm"))
                                 {
                                     RadioButton tableViewRB = new RadioButton()
                                     {
