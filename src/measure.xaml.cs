@@ -27,6 +27,8 @@ namespace WintoolNET209
         private static int Harm_4Chart_FS = 0;
         private const int Harm_3Chart_FS_Standard = 125;
         private const int Harm_4Chart_FS_Standard = 85;
+        // Label cells each group gets: room for the largest group, UPM307's 90 harmonics.
+        private const int CellsPerGroup = 90;
 
         public static Grid OutOfRangeCoilGrid;
         public static Grid ECparamsGrid;
@@ -160,11 +162,11 @@ namespace WintoolNET209
 
                     }
 
-                    // Each register group owns a fixed block of 88 labels, in the same order in
-                    // which QueryMeasure created the tabs. The matching group's position times 88
-                    // is the offset of its first label. Example: a match in the third group gives
-                    // offset 176. If no group contains RegisterIndex, GroupName stays empty and
-                    // the offset grows to groups*88.
+                    // Each register group owns a fixed block of CellsPerGroup labels, in the same
+                    // order in which QueryMeasure created the tabs. The matching group's position
+                    // times CellsPerGroup is the offset of its first label. Example: a match in
+                    // the third group gives offset 180. If no group contains RegisterIndex,
+                    // GroupName stays empty and the offset grows to groups*CellsPerGroup.
                     for (int i = 0; i < _Device.ModbusRegisterGroups.Length; i++)
                     {
                         if ((RegisterIndex >= _Device.ModbusRegisterGroups[i].Start) && (RegisterIndex <= _Device.ModbusRegisterGroups[i].End))
@@ -173,7 +175,7 @@ namespace WintoolNET209
                             GroupStart = _Device.ModbusRegisterGroups[i].Start;
                             break;
                         }
-                        localRegisterIndex += 88;
+                        localRegisterIndex += CellsPerGroup;
                     }
 
                     // RegisterIndex is reused here as the index within the group, not as the
@@ -685,9 +687,10 @@ namespace WintoolNET209
                         int CTTab_Y2 = 5;
                         int HarmChart_FS = 0;
 
-                        // 88 label cells per group, packed in group order. A cell's global index
-                        // is group position * 88 + cell. SetValues relies on this layout.
-                        RegisterLabels = new TextBlock[_Device.ModbusRegisterGroups.Length * 88];
+                        // CellsPerGroup label cells per group, packed in group order. A cell's
+                        // global index is group position * CellsPerGroup + cell. SetValues relies
+                        // on this layout.
+                        RegisterLabels = new TextBlock[_Device.ModbusRegisterGroups.Length * CellsPerGroup];
 
                         // Bars are indexed by the Harmonics enum value (up to 10 phases) and by
                         // harmonic order 0 to 15.
@@ -775,7 +778,7 @@ namespace WintoolNET209
                                     m_grid.Children.Add(chartGrid);
 
 
-                                    // From here on the 88 value cells go into the table grid, not
+                                    // From here on the value cells go into the table grid, not
                                     // directly into the tab.
                                     m_grid = tableGrid;
 
@@ -1147,12 +1150,12 @@ namespace WintoolNET209
 
                                 // "Device Info" uses three columns of 275 px because its texts are
                                 // longer. Every other group uses four columns of 205 px. Both
-                                // always create exactly 88 cells so that the group offsets in
-                                // SetValues stay valid. Each cell overlaps its neighbour by 5 px
-                                // so that the borders touch.
+                                // always create exactly CellsPerGroup cells so that the group
+                                // offsets in SetValues stay valid. Each cell overlaps its
+                                // neighbour by 5 px so that the borders touch.
                                 if (group.Name == "Device Info")
                                 {
-                                    for (int i = 0; i < 88; i++)
+                                    for (int i = 0; i < CellsPerGroup; i++)
                                     {
                                         Grid tempGrid = new Grid()
                                         {
@@ -1192,7 +1195,7 @@ namespace WintoolNET209
                                 }
                                 else
                                 {
-                                    for (int i = 0; i < 88; i++)
+                                    for (int i = 0; i < CellsPerGroup; i++)
                                     {
                                         Grid tempGrid = new Grid()
                                         {
