@@ -680,8 +680,7 @@ namespace WintoolNET209
             }
               ));
 
-            // No SearchParameter call is made for the baud rate here, so Register still holds
-            // whatever the address block left in it, or its earlier value.
+            Register = SearchParameter("BAUDRATE(COM1)", CurrentDevice.MBSetupRegisters);
             Data[0] = (byte)(Value >> 8 & 0xFF);
             Data[1] = (byte)(Value & 0xFF);
 
@@ -748,6 +747,7 @@ namespace WintoolNET209
               }
             }));
             
+            Register = SearchParameter("DATA BITS(COM1)", CurrentDevice.MBSetupRegisters);
             Data[0] = (byte)(Value >> 8 & 0xFF);
             Data[1] = (byte)(Value & 0xFF);
 
@@ -1280,6 +1280,7 @@ namespace WintoolNET209
               }
                 ));
 
+              Register = SearchParameter("BAUDRATE", CurrentDevice.MBSetupRegisters);
               Data[0] = 0x00;
               Data[1] = 0x00;
               Data[2] = (byte)(Value >> 8 & 0xFF);
@@ -1320,6 +1321,7 @@ namespace WintoolNET209
               }
             }));
             
+            Register = SearchParameter("MODE", CurrentDevice.MBSetupRegisters);
             Data[0] = 0x00;
             Data[1] = 0x00;
             Data[2] = (byte)(Value >> 8 & 0xFF);
@@ -2723,6 +2725,7 @@ namespace WintoolNET209
             }
               ));
 
+            Register = SearchParameter("BAUDRATE(COM1)", CurrentDevice.MBSetupRegisters);
             Data[0] = (byte)(Value >> 8 & 0xFF);
             Data[1] = (byte)(Value & 0xFF);
 
@@ -2789,6 +2792,7 @@ namespace WintoolNET209
               }
             }));
             
+            Register = SearchParameter("DATA BITS(COM1)", CurrentDevice.MBSetupRegisters);
             Data[0] = (byte)(Value >> 8 & 0xFF);
             Data[1] = (byte)(Value & 0xFF);
 
@@ -3146,6 +3150,9 @@ namespace WintoolNET209
             #endregion
             #region Baudrate
 
+            // The UPM3100 setup table has no port registers: Register is cleared here, so the
+            // baud, parity and data-bits writes below are skipped. Only the PC-side probing runs.
+            Register = null;
             Dispatcher.Invoke(new Action(() =>
             {
             try
