@@ -194,8 +194,8 @@ namespace WintoolNET209
         }
 
         /// <summary>
-        /// This stores the settings, updates the modem status bar on the UI thread, writes them to
-        /// the config file and then refreshes the port label if the port is open.
+        /// This stores the settings, writes them to the config file and then, on the UI thread,
+        /// updates the modem status bar and refreshes the port label if the port is open.
         /// </summary>
         public void SetSerialCOMPortParameters(string PortName, int BaudRate, bool UseModem, bool GSMModem,
                                                 string PhoneNumber, string ModemInitialization)
@@ -211,9 +211,9 @@ namespace WintoolNET209
             // ConfigFile.
             SerialPort xmlSerialPort = new SerialPort(_AppSetupParameters.COMPortName, _AppSetupParameters.COMBaudRate);
 
-            // Dispatcher.Invoke lets callers on worker threads change the status-bar visibility.
-            // The port label below is set without Invoke, so the method as a whole still has to
-            // run on the UI thread.
+            ConfigFile(xmlSerialPort, null, String.Empty, false);
+
+            // Dispatcher.Invoke lets callers on worker threads change the status bar.
             this.Dispatcher.Invoke(new System.Action(() =>
             {
                 if (Modem.UseModem)
@@ -243,21 +243,19 @@ namespace WintoolNET209
                     statusBarModemStatusSyncing.Visibility = Visibility.Hidden;
                     statusBarModemSignalLevel.Visibility = Visibility.Collapsed;
                 }    
-            }));
 
-            ConfigFile(xmlSerialPort, null, String.Empty, false);
+                if (_COMPort.IsOpen)
+                {
+                    statusBarPortStatusClosed.Visibility = Visibility.Hidden;
 
-            if (_COMPort.IsOpen)
-            {
-                statusBarPortStatusClosed.Visibility = Visibility.Hidden;
-
-                // The port status text is only made visible when its parent indicator is shown, so
-                // it never appears by itself.
-                if (statusBarPort.Visibility == Visibility.Visible)
-                    statusBarPortStatus.Visibility = Visibility.Visible;
+                    // The port status text is only made visible when its parent indicator is shown,
+                    // so it never appears by itself.
+                    if (statusBarPort.Visibility == Visibility.Visible)
+                        statusBarPortStatus.Visibility = Visibility.Visible;
                 
-                statusBarPortStatus.Text = PortName + "/" + BaudRate.ToString() + "bps";
-            }
+                    statusBarPortStatus.Text = PortName + "/" + BaudRate.ToString() + "bps";
+                }
+            }));
         }
 
         /// <summary>
