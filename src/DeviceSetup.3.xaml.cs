@@ -115,6 +115,8 @@ namespace WintoolNET209
             tabControlSetup.SelectedIndex = CurrentDevice.DeviceSetupTabIndex;
             ParentMainWindow.ResetThreadsAndSemaphores();
             DrawControls();
+            // DrawControls clears and selects combos, which the change handlers count as edits.
+            ControlChangedState.ResetAllValues();
         }
 
         public void SetValues(string Values)
