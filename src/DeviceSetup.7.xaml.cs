@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
@@ -693,6 +694,7 @@ namespace WintoolNET209
                             break;
 
                         case "WSYSTYP": // Single or 3-phase
+                        case "WIRING MODE":
                             // Selecting the tag changes cbWiringMode's text. The switch below then
                             // mirrors that text into CurrentDevice.wiringMode, which must match
                             // the mapping in cbWiringMode_TextChanged.
@@ -764,9 +766,12 @@ namespace WintoolNET209
                         case "PERIOD3F LATCH":
                             break;
                         case "WDEMTIM":
+                        case "DMD INTEGRATION TIME":
                             ComboBoxSelectTag((from ctrl in GetChildControls<ComboBox>(this) where ((ComboBox)ctrl).Name == "cbDemandIntegrationTime" select ctrl).ElementAt(0), (int)Value);
                             break;
                         case "WMDICAL":
+                        case "DMD MODE":
+                        case "DMD CALCULATION MODE":
                             ComboBoxSelectTag((from ctrl in GetChildControls<ComboBox>(this) where ((ComboBox)ctrl).Name == "cbDemandCalculationMode" select ctrl).ElementAt(0), (int)Value);
                             break;
                         case "WFIRSTIDX":
@@ -779,6 +784,18 @@ namespace WintoolNET209
                             // words, in the order of cbRecordingVariable1 to cbRecordingVariable8.
                             for (int cb = 0; cb < 8; cb++)
                                 ComboBoxSelectTag((from ctrl in GetChildControls<ComboBox>(this) where ((ComboBox)ctrl).Name == "cbRecordingVariable" + (cb + 1) select ctrl).ElementAt(0), tmpArray[cb]);
+                            break;
+                        // Recordings: the record counts, and the first and last record times in
+                        // seconds from 1970-01-01, 0 standing for 2000-01-01 as in the download.
+                        case "RECORDS":
+                        case "EC RECORDS IN MEM":
+                            ((MaskedTextBox.Control.MaskedTextBox)(from ctrl in GetChildControls<MaskedTextBox.Control.MaskedTextBox>(this) where ((MaskedTextBox.Control.MaskedTextBox)ctrl).Name == ((QueryModbusRegister.Parameter == "RECORDS") ? "txtBoxSetupRecordingsNumberOfRecords" : "txtBoxSetupRecordingsNumberOfRecordsEC") select ctrl).ElementAt(0)).Text = Value.ToString();
+                            break;
+                        case "OLDEST TIMESTAMP":
+                        case "LAST TIMESTAMP":
+                        case "OLDEST EC RECORD":
+                        case "NEWEST EC RECORD":
+                            ((MaskedTextBox.Control.MaskedTextBox)(from ctrl in GetChildControls<MaskedTextBox.Control.MaskedTextBox>(this) where ((MaskedTextBox.Control.MaskedTextBox)ctrl).Name == "txtBoxSetupRecordings" + (QueryModbusRegister.Parameter.StartsWith("OLDEST") ? "OldestRecord" : "LastRecord") + (QueryModbusRegister.Parameter.Contains(" EC ") ? "EC" : "") select ctrl).ElementAt(0)).Text = new DateTime(1970, 1, 1, 0, 0, 0).AddSeconds((Value == 0) ? 946684800 : Value).ToString("dd/MM/yyyy HH:mm:ss", CultureInfo.InvariantCulture);
                             break;
                         // Digital Output
                         case "DIGITAL OUTPUT1":
