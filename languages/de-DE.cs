@@ -44,9 +44,11 @@ namespace WintoolNET209.LanguageDictionaries
             Add("captionYes", "Ja");
             Add("comboBoxItemActiveEXP", "Wirk exportiert");
             Add("comboBoxItemActiveIMP", "Wirk importiert");
+            Add("comboBoxItemActivePowers", "Wirkleistungen");
             Add("comboBoxItemAll", "Alle");
             Add("comboBoxItemApparentEXP", "Schein exportiert");
             Add("comboBoxItemApparentIMP", "Schein importiert");
+            Add("comboBoxItemApparentPowers", "Scheinleistungen");
             Add("comboBoxItemDigitalOutput1", "Digitalausgang 1");
             Add("comboBoxItemDigitalOutput2", "Digitalausgang 2");
             Add("comboBoxItemFill", "Füllen");
@@ -55,6 +57,7 @@ namespace WintoolNET209.LanguageDictionaries
             Add("comboBoxItemPulse", "Impuls");
             Add("comboBoxItemReactiveEXP", "Blind exportiert");
             Add("comboBoxItemReactiveIMP", "Blind importiert");
+            Add("comboBoxItemReactivePowers", "Blindleistungen");
             Add("comboBoxItemRing", "Ring");
             Add("comboBoxItemSlide", "Gleitend");
             Add("comboBoxItemStopped", "Angehalten");

@@ -44,9 +44,11 @@ namespace WintoolNET209.LanguageDictionaries
             Add("captionYes", "Yes");
             Add("comboBoxItemActiveEXP", "Active exported");
             Add("comboBoxItemActiveIMP", "Active imported");
+            Add("comboBoxItemActivePowers", "Active powers");
             Add("comboBoxItemAll", "All");
             Add("comboBoxItemApparentEXP", "Apparent exported");
             Add("comboBoxItemApparentIMP", "Apparent imported");
+            Add("comboBoxItemApparentPowers", "Apparent powers");
             Add("comboBoxItemDigitalOutput1", "Digital output 1");
             Add("comboBoxItemDigitalOutput2", "Digital output 2");
             Add("comboBoxItemFill", "Fill");
@@ -55,6 +57,7 @@ namespace WintoolNET209.LanguageDictionaries
             Add("comboBoxItemPulse", "Pulse");
             Add("comboBoxItemReactiveEXP", "Reactive exported");
             Add("comboBoxItemReactiveIMP", "Reactive imported");
+            Add("comboBoxItemReactivePowers", "Reactive powers");
             Add("comboBoxItemRing", "Ring");
             Add("comboBoxItemSlide", "Slide");
             Add("comboBoxItemStopped", "Stopped");

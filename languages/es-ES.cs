@@ -44,9 +44,11 @@ namespace WintoolNET209.LanguageDictionaries
             Add("captionYes", "Sí");
             Add("comboBoxItemActiveEXP", "Activa exportada");
             Add("comboBoxItemActiveIMP", "Activa importada");
+            Add("comboBoxItemActivePowers", "Potencias activas");
             Add("comboBoxItemAll", "Todos");
             Add("comboBoxItemApparentEXP", "Aparente exportada");
             Add("comboBoxItemApparentIMP", "Aparente importada");
+            Add("comboBoxItemApparentPowers", "Potencias aparentes");
             Add("comboBoxItemDigitalOutput1", "Salida digital 1");
             Add("comboBoxItemDigitalOutput2", "Salida digital 2");
             Add("comboBoxItemFill", "Llenado");
@@ -55,6 +57,7 @@ namespace WintoolNET209.LanguageDictionaries
             Add("comboBoxItemPulse", "Impulso");
             Add("comboBoxItemReactiveEXP", "Reactiva exportada");
             Add("comboBoxItemReactiveIMP", "Reactiva importada");
+            Add("comboBoxItemReactivePowers", "Potencias reactivas");
             Add("comboBoxItemRing", "Circular");
             Add("comboBoxItemSlide", "Deslizante");
             Add("comboBoxItemStopped", "Detenido");

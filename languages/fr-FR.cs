@@ -44,9 +44,11 @@ namespace WintoolNET209.LanguageDictionaries
             Add("captionYes", "Oui");
             Add("comboBoxItemActiveEXP", "Active exportée");
             Add("comboBoxItemActiveIMP", "Active importée");
+            Add("comboBoxItemActivePowers", "Puissances actives");
             Add("comboBoxItemAll", "Tous");
             Add("comboBoxItemApparentEXP", "Apparente exportée");
             Add("comboBoxItemApparentIMP", "Apparente importée");
+            Add("comboBoxItemApparentPowers", "Puissances apparentes");
             Add("comboBoxItemDigitalOutput1", "Sortie numérique 1");
             Add("comboBoxItemDigitalOutput2", "Sortie numérique 2");
             Add("comboBoxItemFill", "Remplissage");
@@ -55,6 +57,7 @@ namespace WintoolNET209.LanguageDictionaries
             Add("comboBoxItemPulse", "Impulsion");
             Add("comboBoxItemReactiveEXP", "Réactive exportée");
             Add("comboBoxItemReactiveIMP", "Réactive importée");
+            Add("comboBoxItemReactivePowers", "Puissances réactives");
             Add("comboBoxItemRing", "Circulaire");
             Add("comboBoxItemSlide", "Glissant");
             Add("comboBoxItemStopped", "Arrêté");

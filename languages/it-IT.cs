@@ -44,9 +44,11 @@ namespace WintoolNET209.LanguageDictionaries
             Add("captionYes", "Sì");
             Add("comboBoxItemActiveEXP", "Attiva esportata");
             Add("comboBoxItemActiveIMP", "Attiva importata");
+            Add("comboBoxItemActivePowers", "Potenze attive");
             Add("comboBoxItemAll", "Tutti");
             Add("comboBoxItemApparentEXP", "Apparente esportata");
             Add("comboBoxItemApparentIMP", "Apparente importata");
+            Add("comboBoxItemApparentPowers", "Potenze apparenti");
             Add("comboBoxItemDigitalOutput1", "Uscita digitale 1");
             Add("comboBoxItemDigitalOutput2", "Uscita digitale 2");
             Add("comboBoxItemFill", "Riempimento");
@@ -55,6 +57,7 @@ namespace WintoolNET209.LanguageDictionaries
             Add("comboBoxItemPulse", "Impulso");
             Add("comboBoxItemReactiveEXP", "Reattiva esportata");
             Add("comboBoxItemReactiveIMP", "Reattiva importata");
+            Add("comboBoxItemReactivePowers", "Potenze reattive");
             Add("comboBoxItemRing", "Circolare");
             Add("comboBoxItemSlide", "Scorrevole");
             Add("comboBoxItemStopped", "Fermo");

@@ -340,6 +340,13 @@ namespace WintoolNET209
                                 case 0x03: { CurrentDevice.options.recordingMemory = Classes.Options.RecordingMemory._4MB; break; }
                                 case 0x04: { CurrentDevice.options.recordingMemory = Classes.Options.RecordingMemory._8MB; break; }
                             }
+
+                            // The recording mode is known now: the recordings tab shows its panels
+                            // and recording rates.
+                            this.Dispatcher.Invoke(new Action(delegate()
+                            {
+                                _gui.RecordingModeShow();
+                            }));
                         }
 
                         ParentMainWindow.ReadRegisters(CurrentDevice, 8220, 2, ref ParentMainWindow.ReceivedData, ref ParentMainWindow.ReceivedBytes, 2);

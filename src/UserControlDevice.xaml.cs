@@ -338,6 +338,23 @@ namespace WintoolNET209
                         itemTmp.Tag = 2;
                         this.cbSetupRecordingsMode.Items.Add(itemTmp);
 
+                        // The Extended recording writes its power checkboxes to the register of the
+                        // powers chosen here.
+                        this.cbRecordingPowerSelect.Items.Clear();
+                        itemTmp = new ComboBoxItem();
+                        itemTmp.SetResourceReference(ComboBoxItem.ContentProperty, "comboBoxItemActivePowers");
+                        itemTmp.Tag = 0;
+                        this.cbRecordingPowerSelect.Items.Add(itemTmp);
+                        itemTmp = new ComboBoxItem();
+                        itemTmp.SetResourceReference(ComboBoxItem.ContentProperty, "comboBoxItemApparentPowers");
+                        itemTmp.Tag = 1;
+                        this.cbRecordingPowerSelect.Items.Add(itemTmp);
+                        itemTmp = new ComboBoxItem();
+                        itemTmp.SetResourceReference(ComboBoxItem.ContentProperty, "comboBoxItemReactivePowers");
+                        itemTmp.Tag = 2;
+                        this.cbRecordingPowerSelect.Items.Add(itemTmp);
+                        this.cbRecordingPowerSelect.SelectedIndex = 0;
+
                         this.cbSetupRecordingsRateEC.Items.Clear();
                         itemTmp = new ComboBoxItem();
                         itemTmp.SetResourceReference(ComboBoxItem.ContentProperty, "comboBoxItemStopped");
