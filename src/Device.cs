@@ -401,12 +401,14 @@ namespace WintoolNET209
             bool PTisFixed = false; // If it's a 1p device it's true
             double PT_Prim_backup = 0; // Backuo of PT original value
             double CT_Backup = 0;
+            double PT_Direct_Backup = 0;
 
             // since UPM3100 and UPM6100 integrated a FSA, CT must be set as CT_CT_Value / FSA
             // also, has a voltage input selection (direct voltage input instead of PT)
             if ((this.Type == "UPM3100") || (this.Type == "UPM6100"))
             {
                 CT_Backup = CT_Value;
+                PT_Direct_Backup = this.PT_Prim;
                 // Currents are computed as CT_Value * FSA * Percent, so dividing here returns the
                 // set CT at full scale. CT 500 with FSA 5 gives 100, and 100 * 5 * 1.0 = 500 A. An
                 // FSA of 0 gives Infinity (NaN for CT 0) instead of an exception.
@@ -466,7 +468,7 @@ namespace WintoolNET209
                         PT_Prim = PT_Prim_backup;
 
                     if ((this.Type == "UPM3100") || (this.Type == "UPM6100"))
-                        CT_Value = CT_Backup;
+                    { CT_Value = CT_Backup; PT_Prim = PT_Direct_Backup; }
 
                     return "N/A";
             }
@@ -539,8 +541,8 @@ namespace WintoolNET209
                 case "A1T":
                 case "A2T":
                 case "A3T":
-                    // FSA 5 and CT 1 at 100% give 25 / 45, about 0.5556 A.
-                    fnew = (FSA * CT_Value * FSA * CT_Value * Percent / 45);
+                    // FSA 5 and CT 1 at 100% give 5 / sqrt(2), about 3.5355 A.
+                    fnew = (FSA * CT_Value * Percent / Math.Sqrt(2));
                     ret = FormatShowedString(fnew, "A");
                     break;
                 // Power k = 2  PT = 1 (or k = 1, PT = 2), FSA = 2mA, CT = 2500/5 or 200/5 => 150
@@ -604,17 +606,16 @@ namespace WintoolNET209
                     fnew = CT_Value * FSA * Percent;
                     ret = FormatShowedString(fnew, "A");
                     break;
-                // Unknown names restore CT_Value and return "N/A". PT_Prim was already restored
-                // above.
+                // Unknown names restore CT_Value and PT_Prim and return "N/A".
                 default:
                     if ((this.Type == "UPM3100") || (this.Type == "UPM6100"))
-                        CT_Value = CT_Backup;
+                    { CT_Value = CT_Backup; PT_Prim = PT_Direct_Backup; }
 
                     return "N/A";
             }
             // The normal exit restores the CT that was divided above.
             if ((this.Type == "UPM3100") || (this.Type == "UPM6100"))
-                CT_Value = CT_Backup;
+            { CT_Value = CT_Backup; PT_Prim = PT_Direct_Backup; }
 
             return ret;
         }
