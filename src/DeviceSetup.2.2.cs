@@ -25,17 +25,20 @@ namespace WintoolNET209
             {
                 if (sendQuery)
                 {
-                    // The first call sends a null Data array with Value 0, before the tab check.
-                    _ModbusThreadService.SetResetSetup(register, Data, Value);
-
             _GUIInvoke(() =>
             {
-                // When the Reset tab is selected, the second tab-based send is skipped.
+                // When the Reset tab is selected, the tab-based send is skipped.
                 if (tabControlSetup.SelectedItem as TabItem == tabReset)
                 {
                     sendQuery = false;
                 }
             });
+
+                    // On the Reset tab, a null Data array with Value 0 is sent instead.
+                    if (!sendQuery)
+                    {
+                        _ModbusThreadService.SetResetSetup(register, Data, Value);
+                    }
                 }//if sendQuery
 
                 if (sendQuery)
