@@ -92,7 +92,7 @@ namespace WintoolNET209
                                         // left by the number of fraction digits. For example,
                                         // "12.5" gives a=12 and b=5, so the result is 12*10+5 =
                                         // 125.
-                                        Value = (int)(a * Math.Pow(10, b.ToString().Length) + b);
+                                        Value = (int)(a * Math.Pow(10, s.Substring(s.IndexOf('.') + 1).TrimEnd('\0').Length) + b);
                                     }
                                     else
                                     {
@@ -184,7 +184,7 @@ namespace WintoolNET209
                                         {
                                             int a = int.Parse(s.Substring(0, s.IndexOf('.')));
                                             int b = int.Parse(s.Substring(s.IndexOf('.') + 1));
-                                            Value = (int)(a * Math.Pow(10, b.ToString().Length) + b);
+                                            Value = (int)(a * Math.Pow(10, s.Substring(s.IndexOf('.') + 1).TrimEnd('\0').Length) + b);
                                         }
                                         else
                                         {
@@ -214,7 +214,7 @@ namespace WintoolNET209
                                         // from the raw Text, which lines up because the
                                         // replacements keep the length. A text without '.' fails
                                         // and is sent as 0.
-                                        Value = (int.Parse(txtDigitalOutputPulseCoefficient.Text.Replace('_', '\0').Substring(0, txtDigitalOutputPulseCoefficient.Text.IndexOf('.'))) * 100) + int.Parse(txtDigitalOutputPulseCoefficient.Text.Replace('_', '\0').Replace('%', '\0').Substring(txtDigitalOutputPulseCoefficient.Text.IndexOf('.') + 1));
+                                        Value = (int.Parse(txtDigitalOutputPulseCoefficient.Text.Replace('_', '\0').Substring(0, txtDigitalOutputPulseCoefficient.Text.IndexOf('.'))) * 100) + int.Parse(txtDigitalOutputPulseCoefficient.Text.Replace('_', '0').Replace('%', '\0').Substring(txtDigitalOutputPulseCoefficient.Text.IndexOf('.') + 1).PadRight(2, '0'));
                                     }
                                 }
                                 catch { Value = 0; }
@@ -331,7 +331,7 @@ namespace WintoolNET209
                                         {
                                             int a = int.Parse(s.Substring(0, s.IndexOf('.')));
                                             int b = int.Parse(s.Substring(s.IndexOf('.') + 1));
-                                            Value = (int)(a * Math.Pow(10, b.ToString().Length) + b);
+                                            Value = (int)(a * Math.Pow(10, s.Substring(s.IndexOf('.') + 1).TrimEnd('\0').Length) + b);
                                         }
                                         else
                                         {
@@ -353,7 +353,7 @@ namespace WintoolNET209
                                     // the value is forced to 0 just below.
                                     if (rbDigitalOutputThresholdProgramming.IsChecked == true)
                                     {
-                                        Value = (int.Parse(txtDigitalOutputPulseCoefficient.Text.Replace('_', '\0').Substring(0, txtDigitalOutputPulseCoefficient.Text.IndexOf('.'))) * 100) + int.Parse(txtDigitalOutputPulseCoefficient.Text.Replace('_', '\0').Replace('%', '\0').Substring(txtDigitalOutputPulseCoefficient.Text.IndexOf('.') + 1));
+                                        Value = (int.Parse(txtDigitalOutputPulseCoefficient.Text.Replace('_', '\0').Substring(0, txtDigitalOutputPulseCoefficient.Text.IndexOf('.'))) * 100) + int.Parse(txtDigitalOutputPulseCoefficient.Text.Replace('_', '0').Replace('%', '\0').Substring(txtDigitalOutputPulseCoefficient.Text.IndexOf('.') + 1).PadRight(2, '0'));
                                     }
                                 }
                                 catch { Value = 0; }
@@ -442,7 +442,7 @@ namespace WintoolNET209
                                         {
                                             int a = int.Parse(s.Substring(0, s.IndexOf('.')));
                                             int b = int.Parse(s.Substring(s.IndexOf('.') + 1));
-                                            Value = (int)(a * Math.Pow(10, b.ToString().Length) + b);
+                                            Value = (int)(a * Math.Pow(10, s.Substring(s.IndexOf('.') + 1).TrimEnd('\0').Length) + b);
                                         }
                                         else
                                         {
@@ -466,7 +466,7 @@ namespace WintoolNET209
                                     }
                                     else
                                     {
-                                        Value = (int.Parse(txtDigitalOutputPulseCoefficient.Text.Replace('_', '\0').Substring(0, txtDigitalOutputPulseCoefficient.Text.IndexOf('.'))) * 100) + int.Parse(txtDigitalOutputPulseCoefficient.Text.Replace('_', '\0').Replace('%', '\0').Substring(txtDigitalOutputPulseCoefficient.Text.IndexOf('.') + 1));
+                                        Value = (int.Parse(txtDigitalOutputPulseCoefficient.Text.Replace('_', '\0').Substring(0, txtDigitalOutputPulseCoefficient.Text.IndexOf('.'))) * 100) + int.Parse(txtDigitalOutputPulseCoefficient.Text.Replace('_', '0').Replace('%', '\0').Substring(txtDigitalOutputPulseCoefficient.Text.IndexOf('.') + 1).PadRight(2, '0'));
                                     }
                                 }
                                 catch { Value = 0; }
@@ -574,7 +574,7 @@ namespace WintoolNET209
                                         {
                                             int a = int.Parse(s.Substring(0, s.IndexOf('.')));
                                             int b = int.Parse(s.Substring(s.IndexOf('.') + 1));
-                                            Value = (int)(a * Math.Pow(10, b.ToString().Length) + b);
+                                            Value = (int)(a * Math.Pow(10, s.Substring(s.IndexOf('.') + 1).TrimEnd('\0').Length) + b);
                                         }
                                         else
                                         {
@@ -598,7 +598,7 @@ namespace WintoolNET209
                                     }
                                     else
                                     {
-                                        Value = (int.Parse(txtDigitalOutputPulseCoefficient.Text.Replace('_', '\0').Substring(0, txtDigitalOutputPulseCoefficient.Text.IndexOf('.'))) * 100) + int.Parse(txtDigitalOutputPulseCoefficient.Text.Replace('_', '\0').Replace('%', '\0').Substring(txtDigitalOutputPulseCoefficient.Text.IndexOf('.') + 1));
+                                        Value = (int.Parse(txtDigitalOutputPulseCoefficient.Text.Replace('_', '\0').Substring(0, txtDigitalOutputPulseCoefficient.Text.IndexOf('.'))) * 100) + int.Parse(txtDigitalOutputPulseCoefficient.Text.Replace('_', '0').Replace('%', '\0').Substring(txtDigitalOutputPulseCoefficient.Text.IndexOf('.') + 1).PadRight(2, '0'));
                                     }
                                 }
                                 catch { Value = 0; }
@@ -704,7 +704,7 @@ namespace WintoolNET209
                                     // The minimum threshold is read as hundredths, for example
                                     // "25.50" gives 2550. A value outside 0..15000, or text
                                     // without '.', is sent as 0.
-                                    Value = (int.Parse(s.Substring(0, s.IndexOf('.'))) * 100) + int.Parse(s.Substring(s.IndexOf('.') + 1));
+                                    Value = (int.Parse(s.Substring(0, s.IndexOf('.'))) * 100) + int.Parse(s.Substring(s.IndexOf('.') + 1).TrimEnd('\0').PadRight(2, '0'));
                                 }
                                 catch { Value = 0; }
                                 if (Value < 0 || Value > 15000)
@@ -720,7 +720,7 @@ namespace WintoolNET209
                                     s = s.Replace('_', '\0').Replace('%', '\0');
                                     // The maximum threshold is parsed the same way as the minimum,
                                     // in hundredths and limited to 0..15000.
-                                    Value = (int.Parse(s.Substring(0, s.IndexOf('.'))) * 100) + int.Parse(s.Substring(s.IndexOf('.') + 1));
+                                    Value = (int.Parse(s.Substring(0, s.IndexOf('.'))) * 100) + int.Parse(s.Substring(s.IndexOf('.') + 1).TrimEnd('\0').PadRight(2, '0'));
                                 }
                                 catch { Value = 0; }
                                 if (Value < 0 || Value > 15000)
