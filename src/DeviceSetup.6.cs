@@ -587,15 +587,14 @@ namespace WintoolNET209
                         bitmask = 0x0F;
                         try
                         {
-                            // Four bits are used here; 0x0F selects index 22, the "All" entry in
-                            // the Enhanced layout.
+                            // Four bits are used here; 0x0F selects the "All" entry (Tag 22).
                             if ((Data[4] & bitmask) == 0x0F)
                             {
-                                cbMaxReset.SelectedIndex = 22;
+                                cbMaxReset.SelectedIndex = IndexForTag(cbMaxReset, 22);
                             }
                             else
                             {
-                                cbMaxReset.SelectedIndex = Data[4] & bitmask;
+                                cbMaxReset.SelectedIndex = IndexForTag(cbMaxReset, Data[4] & bitmask);
                             }
                         }
                         catch
@@ -650,9 +649,9 @@ namespace WintoolNET209
                         bitmask = 15;
                         try
                         {
-                            // There is no "All" check here; the masked value is used as an index
-                            // directly and an out-of-range value falls into the catch.
-                            cbDMDReset.SelectedIndex = Data[6] & bitmask;
+                            // There is no "All" check here; the masked value is matched against
+                            // the item Tags, and a value with no matching Tag selects "None".
+                            cbDMDReset.SelectedIndex = IndexForTag(cbDMDReset, Data[6] & bitmask);
                         }
                         catch
                         {
@@ -661,6 +660,19 @@ namespace WintoolNET209
                     }//_GUIInvoke;
                 );
             }//lock
+        }
+
+        private static int IndexForTag(ComboBox comboBox, int tag)
+        {
+            for (int i = 0; i < comboBox.Items.Count; i++)
+            {
+                ComboBoxItem item = comboBox.Items[i] as ComboBoxItem;
+                if (item != null && object.Equals(item.Tag, tag))
+                {
+                    return i;
+                }
+            }
+            return 0;
         }
     }
 }
