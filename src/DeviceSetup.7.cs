@@ -14,8 +14,8 @@ namespace WintoolNET209
         /// <summary>
         /// Writes the time-of-use tariff to the meter on a worker task. The UI is locked first and
         /// unlocked last, and every control read is marshalled to the UI thread through
-        /// Dispatcher.Invoke. If an exception escapes before the final unlock, the screen stays
-        /// locked.
+        /// Dispatcher.Invoke. An exception during the writes is reported, and the screen is still
+        /// unlocked.
         /// </summary>
         private void btnTimeOfUseApply_Click(object sender, RoutedEventArgs e)
         {
@@ -34,6 +34,8 @@ namespace WintoolNET209
                     stackPanelControls.IsEnabled = false;
                     ParentMainWindow.mainStackPanel.IsEnabled = false;
                 }));
+                try
+                {
                 // An unmatched device type skips both branches and goes straight to unlocking the
                 // screen.
                 switch (CurrentDevice.Type)
@@ -347,15 +349,23 @@ namespace WintoolNET209
                         }
                         break;
                 }
-                Dispatcher.Invoke(new Action(() =>
+                }
+                catch (Exception ex)
                 {
-                    LoadingControl.Visibility = Visibility.Hidden;
-                    stackPanelControls.IsEnabled = true;
-                    ParentMainWindow.mainStackPanel.IsEnabled = true;
-                }));
-                // Cleared only after the screen is unlocked. Other code may use this flag to tell
-                // that a write is in progress.
-                MainWindow.WriteParameters = false;
+                    Dispatcher.Invoke(new Action(() => MessageBox.Show(ex.Message)));
+                }
+                finally
+                {
+                    Dispatcher.Invoke(new Action(() =>
+                    {
+                        LoadingControl.Visibility = Visibility.Hidden;
+                        stackPanelControls.IsEnabled = true;
+                        ParentMainWindow.mainStackPanel.IsEnabled = true;
+                    }));
+                    // Cleared only after the screen is unlocked. Other code may use this flag to tell
+                    // that a write is in progress.
+                    MainWindow.WriteParameters = false;
+                }
             });
         }
     }
