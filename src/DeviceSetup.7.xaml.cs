@@ -445,10 +445,8 @@ namespace WintoolNET209
                     {
                         sliderAOMinValue.Minimum = WintoolNET209.Measure.GetLowLimit(CurrentDevice, ((ComboBoxItem)cbAnalogOutputVariable.SelectedItem).Content.ToString(), FullScaleValue) * 1000;
                         sliderAOMinValue.Maximum = FullScaleValue * 1000;
-                        // Slider values are in thousandths. Value is set to Minimum*1000, which
-                        // lands outside the range unless Minimum is 0, and the slider then clamps
-                        // it.
-                        sliderAOMinValue.Value = sliderAOMinValue.Minimum * 1000;
+                        // Slider values are in thousandths. Value starts at Minimum.
+                        sliderAOMinValue.Value = sliderAOMinValue.Minimum;
                         string s = "";
                         // The step is the format's last decimal place, set to 1. Example: "0.00 V"
                         // gives 0.01, and then 10 in thousandths.
@@ -643,7 +641,7 @@ namespace WintoolNET209
                                 // In Device 10ms
                                 // In Software 1s
                                 Value /= 100;
-                                ((MaskedTextBox.Control.MaskedTextBox)( from ctrl in GetChildControls<MaskedTextBox.Control.MaskedTextBox>(this) where ((MaskedTextBox.Control.MaskedTextBox)ctrl).Text == "SI_ON_TIME" select ctrl).ElementAt(0)).Text = Value.ToString();
+                                ((MaskedTextBox.Control.MaskedTextBox)( from ctrl in GetChildControls<MaskedTextBox.Control.MaskedTextBox>(this) where ((MaskedTextBox.Control.MaskedTextBox)ctrl).Name == "SI_ON_TIME" select ctrl).ElementAt(0)).Text = Value.ToString();
                                 break;
                             }
                         case "SI_OFF_TIME":
@@ -651,7 +649,7 @@ namespace WintoolNET209
                                 // In Device 10ms
                                 // In Software 1s
                                 Value /= 100;
-                                ((MaskedTextBox.Control.MaskedTextBox)( from ctrl in GetChildControls<MaskedTextBox.Control.MaskedTextBox>(this) where ((MaskedTextBox.Control.MaskedTextBox)ctrl).Text == "SI_OFF_TIME" select ctrl).ElementAt(0)).Text = Value.ToString();
+                                ((MaskedTextBox.Control.MaskedTextBox)( from ctrl in GetChildControls<MaskedTextBox.Control.MaskedTextBox>(this) where ((MaskedTextBox.Control.MaskedTextBox)ctrl).Name == "SI_OFF_TIME" select ctrl).ElementAt(0)).Text = Value.ToString();
                                 break;
                             }
                         case "SN":
@@ -663,16 +661,16 @@ namespace WintoolNET209
                             {
                                 // Setup controls are found by a LINQ search over the visual tree,
                                 // and ElementAt(0) throws if no match exists. Here the match is
-                                // made on the box's current Text, not its Name.
-                                MaskedTextBox.Control.MaskedTextBox txt = (from ctrl in GetChildControls<MaskedTextBox.Control.MaskedTextBox>(this) where ((MaskedTextBox.Control.MaskedTextBox)ctrl).Text == "RS485_ID" select ctrl).ElementAt(0);
+                                // made on the box's Name.
+                                MaskedTextBox.Control.MaskedTextBox txt = (from ctrl in GetChildControls<MaskedTextBox.Control.MaskedTextBox>(this) where ((MaskedTextBox.Control.MaskedTextBox)ctrl).Name == "RS485_ID" select ctrl).ElementAt(0);
                                 txt.Text = Value.ToString();
                                 break;
                             }
                         case "RS485_BPS":
-                            ComboBoxSelectTag((from ctrl in GetChildControls<ComboBox>(this) where ((ComboBox)ctrl).Text == "RS485_BPS" select ctrl).ElementAt(0), (int)Value);
+                            ComboBoxSelectTag((from ctrl in GetChildControls<ComboBox>(this) where ((ComboBox)ctrl).Name == "RS485_BPS" select ctrl).ElementAt(0), (int)Value);
                             break;
                         case "RS485_PARITY":
-                            ComboBoxSelectTag((from ctrl in GetChildControls<ComboBox>(this) where ((ComboBox)ctrl).Text == "RS485_PARITY" select ctrl).ElementAt(0), (int)Value);
+                            ComboBoxSelectTag((from ctrl in GetChildControls<ComboBox>(this) where ((ComboBox)ctrl).Name == "RS485_PARITY" select ctrl).ElementAt(0), (int)Value);
                             break;
                         // TCP_EN returns before any update. The TCP cases after it leave the form
                         // unchanged.
@@ -853,9 +851,9 @@ namespace WintoolNET209
                                     ((CheckBox)(from ctrl in GetChildControls<CheckBox>(this) where ((CheckBox)ctrl).Name == "cbDigitalOutputDisableHighLimitAlarm" select ctrl).ElementAt(0)).IsChecked = (tmpArray[3] & 0x1) != 0;
                                     ((CheckBox)(from ctrl in GetChildControls<CheckBox>(this) where ((CheckBox)ctrl).Name == "cbDigitalOutputDisableLowLimitAlarm" select ctrl).ElementAt(0)).IsChecked = (tmpArray[3] & 0x2) != 0;
                                     ((MaskedTextBox.Control.MaskedTextBox)(from ctrl in GetChildControls<MaskedTextBox.Control.MaskedTextBox>(this) where ((MaskedTextBox.Control.MaskedTextBox)ctrl).Name == "txtDigitalOutputPulseCoefficient" select ctrl).ElementAt(0)).IsEnabled = false;
-                                    // Bit 0x10 was already applied to SelectedIndex above, so this
-                                    // adds a second offset of 10.
-                                    if ((tmpArray[3] & 0x10) != 0)
+                                    // In signal mode bit 0x10 was already applied to SelectedIndex
+                                    // above, so only pulse mode adds the offset of 10 here.
+                                    if ((tmpArray[3] & 0x10) != 0 && tmpArray[1] >= 0x8000)
                                     {
                                         ((ComboBox)(from ctrl in GetChildControls<ComboBox>(this) where ((ComboBox)ctrl).Name == "cbDigitalOutputTypeSignal" select ctrl).ElementAt(0)).SelectedIndex += 10;
                                     }
