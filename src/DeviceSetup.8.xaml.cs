@@ -311,7 +311,7 @@ namespace WintoolNET209
 							{
 								// The complete file is produced by copying the incomplete one and
 								// then deleting it.
-								File.Copy(saveFileDialog.FileName.Insert(saveFileDialog.FileName.LastIndexOf('.'), "_" + FindResource("captionIncomplete")), saveFileDialog.FileName);
+								File.Copy(saveFileDialog.FileName.Insert(saveFileDialog.FileName.LastIndexOf('.'), "_" + FindResource("captionIncomplete")), saveFileDialog.FileName, true);
 								File.Delete(saveFileDialog.FileName.Insert(saveFileDialog.FileName.LastIndexOf('.'), "_" + FindResource("captionIncomplete")));
 							}
 
