@@ -465,6 +465,7 @@ namespace WintoolNET209
 		
 		private void FillDigitalInputsCombobox()
 		{
+			cbDigitalInput.ItemsSource = null;
 			cbDigitalInput.Items.Clear();
 						
 			if(controlsInfo.SelectedDevice == DeviceType.P3x41)
@@ -539,10 +540,10 @@ namespace WintoolNET209
 		}
 
         private void cbExternalModule_SelectionChanged(object sender, SelectionChangedEventArgs e) {
-			// The SelectedIndex is cast directly to the enum even though the list starts at the
-			// second enum value. The result is one value lower than the item shown, which is what
-			// the Analog checks below compare against.
-			ExternalModuleAssignment externalModule = (ExternalModuleAssignment) cbExternalModule.SelectedIndex;
+			// The list starts at the second enum value, so the SelectedIndex is shifted by one
+			// before the cast. The result matches the item shown, which is what the Analog checks
+			// below compare against.
+			ExternalModuleAssignment externalModule = (ExternalModuleAssignment) (cbExternalModule.SelectedIndex + 1);
 			bool analogMode = (externalModule == ExternalModuleAssignment.Analog0To10V) ||
 				(externalModule == ExternalModuleAssignment.Analog0To20mA);
 			
