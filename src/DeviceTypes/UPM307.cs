@@ -37,9 +37,10 @@ namespace WintoolNET209.DeviceTypes
         /// </summary>
         public static readonly int MaxWriteRTU = 29; // Org value is 124 but in DPM , it set to 29
         /// <summary>
-        /// At 256 registers, one TCP read can cover about 64 of the 4-register measured values.
+        /// At 124 registers, one TCP read stays under the Modbus limit of 125 registers per read
+        /// request and covers 31 of the 4-register measured values.
         /// </summary>
-        public static readonly int MaxReadTCP = 256;
+        public static readonly int MaxReadTCP = 124;
         /// <summary>
         /// A limit of 1 means each TCP write carries a single register. A 5-register setup value
         /// therefore needs 5 separate messages.
