@@ -403,7 +403,7 @@ namespace WintoolNET209.DeviceTypes
             new ModbusRegister("varSYS(DMD)"   , true, 4,1384 , Message.FunctionCode.ReadHoldingRegister, true, "var", UPM315.RegisterAvailability.All),
             new ModbusRegister("DATE"   , false, 3,1388 , Message.FunctionCode.ReadHoldingRegister, true, "", UPM315.RegisterAvailability.All),
             new ModbusRegister("TIME"   , false, 3,1391 , Message.FunctionCode.ReadHoldingRegister, true, "", UPM315.RegisterAvailability.All),
-            new ModbusRegister("varSYS(DMD)(MAX)"   , false, 4,1394 , Message.FunctionCode.ReadHoldingRegister, true, "var", UPM315.RegisterAvailability.All),
+            new ModbusRegister("varSYS(DMD)(MAX)"   , true, 4,1394 , Message.FunctionCode.ReadHoldingRegister, true, "var", UPM315.RegisterAvailability.All),
             new ModbusRegister("DI1 Count"   , false, 4,1740 , Message.FunctionCode.ReadHoldingRegister, true, "", UPM315.RegisterAvailability.All),
             new ModbusRegister("DI2 Count"   , false, 4,1744 , Message.FunctionCode.ReadHoldingRegister, true, "", UPM315.RegisterAvailability.All),
             new ModbusRegister("DI3 Count"   , false, 4,1748 , Message.FunctionCode.ReadHoldingRegister, true, "", UPM315.RegisterAvailability.All),
