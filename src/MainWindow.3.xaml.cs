@@ -87,6 +87,8 @@ namespace WintoolNET209
                             if (DateTime.Now.Second == 0)
                             {
                                 FirmwareUpgradeMutex.WaitOne();
+                                try
+                                {
                                 foreach (Device item in DeviceList)
                                 {
                                     long counter = 0;
@@ -177,7 +179,11 @@ namespace WintoolNET209
                                             }
                                         }
                                 }
-                                FirmwareUpgradeMutex.ReleaseMutex();
+                                }
+                                finally
+                                {
+                                    FirmwareUpgradeMutex.ReleaseMutex();
+                                }
                                 Thread.Sleep(600000);
                             }
                         Thread.Sleep(100);
