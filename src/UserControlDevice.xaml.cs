@@ -56,6 +56,18 @@ namespace WintoolNET209
                 this.tabSetPoint.IsEnabled = false;
                 this.tabWaveformCaptureRecording.IsEnabled = false;
 
+                this.tabSetupInput.Visibility = System.Windows.Visibility.Visible;
+                this.tabSetupMinAvgMaxRecording.Visibility = System.Windows.Visibility.Visible;
+                this.tabWaveformCaptureRecording.Visibility = System.Windows.Visibility.Visible;
+                this.tabSetPoint.Visibility = System.Windows.Visibility.Visible;
+                this.tabTimeOfUse.Visibility = System.Windows.Visibility.Visible;
+                this.tabTimeOfUseHolidays.Visibility = System.Windows.Visibility.Visible;
+
+                this.tabSetupOutput.IsEnabled = true;
+                this.txtCTRatio.IsEnabled = true;
+                this.cbWiringMode.IsEnabled = true;
+                this.cbDemandIntegrationTime.IsEnabled = true;
+
                 // The PT ratio field starts enabled with no mask. Each model case sets its own
                 // mask, and UPM3100/UPM6100 disable the field again.
                 this.txtPTRatio.IsEnabled = true;
