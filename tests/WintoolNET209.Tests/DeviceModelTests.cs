@@ -1,3 +1,4 @@
+using System;
 using System.Runtime.Serialization;
 using WintoolNET209.Classes;
 using WintoolNET209.DeviceTypes;
@@ -39,6 +40,8 @@ namespace WintoolNET209.Tests
             Device dev = NewDevice();
             dev.SetModbusRegisters(type);
             AssertGroupsFit(dev.ModbusRegisterGroups, dev.MBRegisters);
+            // Modbus reads at most 125 registers a request, on TCP as on RTU.
+            Assert.InRange(dev.MaxReadTCP, 1, 125);
         }
 
         [Fact]
@@ -56,6 +59,22 @@ namespace WintoolNET209.Tests
             dev.SetModbusRegisters("UPM315");
             Assert.Same(UPM315.MBRegistersOld, dev.MBRegisters);
             AssertGroupsFit(dev.ModbusRegisterGroups, dev.MBRegisters);
+        }
+
+        [Fact]
+        public void SignalValueOfADirectInputUpm3100ScalesHarmonicCurrentByCtAndKeepsItsPtAndCt()
+        {
+            Device dev = NewDevice();
+            dev.Type = "UPM3100";
+            dev.VoltageInput = "direct";
+            dev.PT_Prim = 100;
+            dev.CT_Value = 500;
+            dev.FSA = 5;
+            dev.wiringMode = Device.WiringMode.Phase3_Wires4_CT3;
+
+            Assert.Equal((500 / Math.Sqrt(2)).ToString("000.00") + "A", dev.GetSignalValue("A1T", 100));
+            Assert.Equal(100, dev.PT_Prim);
+            Assert.Equal(500, dev.CT_Value);
         }
 
         [Fact]
