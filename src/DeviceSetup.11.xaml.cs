@@ -1254,7 +1254,7 @@ namespace WintoolNET209
                   // After the address register is written, the cached address is updated. Later
                   // requests in this run, and the connection settings, then target the new address.
                   CurrentDevice.ModbusAddress = (Byte)Value;
-                  Dispatcher.Invoke(new Action(new o { ex = this }.ApplyModbusAddress4));
+                  Dispatcher.Invoke(new Action(new SetupSteps { page = this }.ApplyModbusAddress4));
                 }
               }
             }
@@ -1336,7 +1336,7 @@ namespace WintoolNET209
             // mode chosen on this page.
             if (CurrentDevice.ModbusMode == Device.ModbusModes.ASCII || CurrentDevice.ModbusMode == 0)
             {
-              Dispatcher.Invoke(new Action(new o { ex = this }.ApplyModbusMode4));
+              Dispatcher.Invoke(new Action(new SetupSteps { page = this }.ApplyModbusMode4));
             }
 
             #endregion

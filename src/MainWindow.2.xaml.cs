@@ -253,8 +253,8 @@ namespace WintoolNET209
         private void SendMessageOverSerial(byte[] message, byte message_length, Device _dev, int Start, int End,
             bool MeasuredValues, int NumberOfRetries, ref int rxBytes, ref byte[] rxBuffer)
         {
-            // The exchange itself (framing, retries, reply check and decoding) is az.qj.
-            az exchange = new az();
+            // The exchange itself (framing, retries, reply check and decoding) is SerialExchange.Run.
+            SerialExchange exchange = new SerialExchange();
 
             // Is the serial port opened?
             if (!_COMPort.IsOpen)
@@ -276,7 +276,7 @@ namespace WintoolNET209
             Array.Copy(message, exchange.OriginalMessageArray, message_length);
             exchange.OriginalMessageLength = message_length;
             exchange.message = message;
-            exchange.qi = this;
+            exchange.owner = this;
             exchange._dev = _dev;
             exchange.Start = Start;
             exchange.End = End;
@@ -286,7 +286,7 @@ namespace WintoolNET209
             // The exchange runs on its own thread and takes generalMutex once for the whole
             // request. The caller joins it, so this method still blocks until the reply or the
             // last timeout.
-            SerialPortWriteThread = new Thread(exchange.qj);
+            SerialPortWriteThread = new Thread(exchange.Run);
             try
             {
                 // The thread number only makes each thread name unique for debugging.
@@ -475,10 +475,10 @@ namespace WintoolNET209
         private void SendMessageOverTCP(byte[] message, byte message_length, Device _dev, int Start, int End,
             bool MeasuredValues, int NumberOfRetries, ref int rxBytes, ref byte[] rxBuffer)
         {
-            // The exchange itself (connection, framing, retries, reply check and decoding) is ba.ql.
-            ba exchange = new ba();
+            // The exchange itself (connection, framing, retries, reply check and decoding) is TcpExchange.Run.
+            TcpExchange exchange = new TcpExchange();
             exchange.rxData = new byte[512 + 8]; // Added 8 bytes just in case MODBUS RTU over TCP
-            exchange.qk = this;
+            exchange.owner = this;
             exchange.message = message;
             exchange.message_length = message_length;
             exchange._dev = _dev;
@@ -488,7 +488,7 @@ namespace WintoolNET209
             exchange.NumberOfRetries = NumberOfRetries;
 
             // Sends the message in a different thread to avoid the method to be blocked..
-            SendOverTCPThread = new Thread(exchange.ql);
+            SendOverTCPThread = new Thread(exchange.Run);
             try
             {
                 // Start up the thread.
@@ -498,7 +498,7 @@ namespace WintoolNET209
                 SendOverTCPThread.Join();
 
                 rxBytes = exchange._rxBytes;
-                // ql leaves the reply, without the Modbus TCP header, in the shared ReceivedData.
+                // Run leaves the reply, without the Modbus TCP header, in the shared ReceivedData.
                 Array.Copy(ReceivedData, rxBuffer, exchange._rxBytes);
             }
             catch (ThreadStartException)
@@ -583,11 +583,11 @@ namespace WintoolNET209
                     // Close the comm port.
                     closeModemThread = new Thread(() =>
                     {
-                        // Waits up to 1 s for a running exchange to give the port back. bb.qs
+                        // Waits up to 1 s for a running exchange to give the port back. ModemLink.HangUp
                         // then releases the mutex (also one left held by the aborted write
                         // thread), hangs up a data call and closes the port.
                         generalMutex.WaitOne(1000);
-                        new bb { qr = this }.qs();
+                        new ModemLink { owner = this }.HangUp();
                     });
 
                     closeModemThread.Start();
@@ -651,14 +651,14 @@ namespace WintoolNET209
                         buttonRemoveDevice.IsEnabled = false;
                         initModemThread = new Thread(() =>
                         {
-                            // The dial-up (bb.qt) runs on this thread, so the window keeps
+                            // The dial-up (ModemLink.Dial) runs on this thread, so the window keeps
                             // responding. Each modem command takes generalMutex itself, so it is
-                            // only waited for here, up to 5 s, not held. qt shows each modem state
+                            // only waited for here, up to 5 s, not held. Dial shows each modem state
                             // and ends in FinishConnect, which restores the controls.
                             if (generalMutex.WaitOne(5000))
                             {
                                 generalMutex.Release();
-                                new bb { qr = this }.qt();
+                                new ModemLink { owner = this }.Dial();
                             }
                             else
                             {
@@ -928,13 +928,13 @@ namespace WintoolNET209
                     closeModemThread = new Thread(() =>
                     {
                         // This thread is not a background thread, so the process stays alive until
-                        // bc.rc has hung up, closed the port and exited.
-                        new bc { rb = this }.rc();
+                        // ModemShutdown.HangUpAndExit has hung up, closed the port and exited.
+                        new ModemShutdown { owner = this }.HangUpAndExit();
                     
                     });
                     closeModemThread.IsBackground = false;
                     closeModemThread.Start();
-                    // The window stays open while rc hangs up, since rc shows progress on it and
+                    // The window stays open while HangUpAndExit hangs up, since HangUpAndExit shows progress on it and
                     // ends the process through its dispatcher.
                     e.Cancel = true;
 

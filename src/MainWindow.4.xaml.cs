@@ -25,9 +25,9 @@ namespace WintoolNET209
     /// </summary>
     public partial class MainWindow : Window, IUserControlNotification
     {
-        private sealed partial class az
+        private sealed partial class SerialExchange
         {
-            public MainWindow qi;
+            public MainWindow owner;
             public Device _dev;
             public byte[] message;
             public byte message_length;
@@ -52,12 +52,12 @@ namespace WintoolNET209
             public int _rxBytes;
             public byte[] _rxBuffer = new byte[512 + 8];
 
-            public void qj()
+            public void Run()
             {
-                qi.generalMutex.WaitOne();
-                qi.ReceivedBytes = 0;
+                owner.generalMutex.WaitOne();
+                owner.ReceivedBytes = 0;
                 int attempt = 0;
-                while (qi.ReceivedBytes == 0 && attempt < NumberOfRetries)
+                while (owner.ReceivedBytes == 0 && attempt < NumberOfRetries)
                 {
                     attempt++;
                     // Each attempt starts again from the untouched request. RTU appends a CRC
@@ -71,9 +71,9 @@ namespace WintoolNET209
                         switch (_dev.ModbusMode)
                         {
                             case Device.ModbusModes.RTU:
-                                qi._COMPort.DataBits = 8;
-                                qi._COMPort.Parity = Parity.None;
-                                qi._COMPort.StopBits = StopBits.One;
+                                owner._COMPort.DataBits = 8;
+                                owner._COMPort.Parity = Parity.None;
+                                owner._COMPort.StopBits = StopBits.One;
                                 MainWindow.GetCRC(message, message_length, ref CRC);
                                 message[message_length] = CRC[0];
                                 message[message_length + 1] = CRC[1];
@@ -81,7 +81,7 @@ namespace WintoolNET209
                                 // character times. With about 10 bits per character, that is 35000
                                 // / baud milliseconds, rounded up. For example, 9600 baud gives
                                 // 3.65, so the wait is 4 ms.
-                                Thread.Sleep((int)Math.Ceiling(35000d / qi._COMPort.BaudRate));
+                                Thread.Sleep((int)Math.Ceiling(35000d / owner._COMPort.BaudRate));
                                 DebugString = "";
                                 for (i = 0; i < message_length + 2; i++)
                                 {
@@ -95,14 +95,14 @@ namespace WintoolNET209
                                 {
                                 }
                                 Console.WriteLine("[Write Serial]: " + DebugString);
-                                qi.SerialPortWriteRead(message, 0, message_length + 2, timeout, ref qi.ReceivedData, ref qi.ReceivedBytes);
+                                owner.SerialPortWriteRead(message, 0, message_length + 2, timeout, ref owner.ReceivedData, ref owner.ReceivedBytes);
                                 break;
 
                             case Device.ModbusModes.ASCII:
                                 {
-                                    qi._COMPort.DataBits = 7;
-                                    qi._COMPort.Parity = Parity.Even;
-                                    qi._COMPort.StopBits = StopBits.Two;
+                                    owner._COMPort.DataBits = 7;
+                                    owner._COMPort.Parity = Parity.Even;
+                                    owner._COMPort.StopBits = StopBits.Two;
                                     // The LRC is computed on the binary bytes before hex encoding
                                     // and is sent as one more binary byte, so it is encoded
                                     // together with the payload.
@@ -142,7 +142,7 @@ namespace WintoolNET209
                                     // The log shows only the hex text, without the leading ':' or
                                     // the trailing CR LF.
                                     MainWindow.dw.WriteLog("[Write Serial]: " + Encoding.ASCII.GetString(message, 1, message_length - 3));
-                                    qi.SerialPortWriteRead(message, 0, message_length, timeout, ref qi.ReceivedData, ref qi.ReceivedBytes);
+                                    owner.SerialPortWriteRead(message, 0, message_length, timeout, ref owner.ReceivedData, ref owner.ReceivedBytes);
                                     break;
                                 }
                         }
@@ -153,7 +153,7 @@ namespace WintoolNET209
 
                     try
                     {
-                        if (qi.ReceivedBytes > 0)
+                        if (owner.ReceivedBytes > 0)
                         {
                             try
                             {
@@ -161,14 +161,14 @@ namespace WintoolNET209
                                 {
                                     case Device.ModbusModes.RTU:
                                         DebugString = "";
-                                        MainWindow.GetCRC(qi.ReceivedData, qi.ReceivedBytes - 2, ref CRC);
-                                        for (int j = 0; j < qi.ReceivedBytes; j++)
+                                        MainWindow.GetCRC(owner.ReceivedData, owner.ReceivedBytes - 2, ref CRC);
+                                        for (int j = 0; j < owner.ReceivedBytes; j++)
                                         {
-                                            DebugString += string.Format("{0:X2}", qi.ReceivedData[j]);
+                                            DebugString += string.Format("{0:X2}", owner.ReceivedData[j]);
                                         }
                                         MainWindow.dw.WriteLog("[Read Serial]: " + DebugString);
                                         Console.WriteLine("[Read Serial]: " + DebugString);
-                                        if (qi.ReceivedData[qi.ReceivedBytes - 2] == CRC[0] && qi.ReceivedData[qi.ReceivedBytes - 1] == CRC[1])
+                                        if (owner.ReceivedData[owner.ReceivedBytes - 2] == CRC[0] && owner.ReceivedData[owner.ReceivedBytes - 1] == CRC[1])
                                         {
                                             // Register data begins at index 3, after the address,
                                             // function code and byte count.
@@ -215,7 +215,7 @@ namespace WintoolNET209
                                                 // Start.
                                                 for (k = Start; k <= End; k++)
                                                 {
-                                                    qi.InterpretAnswer(qi.ReceivedData, ref i, k, _dev, MaxParamLength);
+                                                    owner.InterpretAnswer(owner.ReceivedData, ref i, k, _dev, MaxParamLength);
                                                 }
                                             }
                                         }
@@ -224,7 +224,7 @@ namespace WintoolNET209
                                             // Setting the count to zero on a CRC mismatch makes
                                             // the outer loop treat the reply as missing and send
                                             // the request again, as long as retries remain.
-                                            qi.ReceivedBytes = 0;
+                                            owner.ReceivedBytes = 0;
                                         }
                                         break;
 
@@ -233,15 +233,15 @@ namespace WintoolNET209
                                         // the trailing CR LF. Each pair of hex characters becomes
                                         // one binary byte at (i - 1) / 2.
                                         i = 1;
-                                        while (i < qi.ReceivedBytes - 2)
+                                        while (i < owner.ReceivedBytes - 2)
                                         {
-                                            byte digit = qi.ReceivedData[i];
+                                            byte digit = owner.ReceivedData[i];
                                             // Digits below 58 are '0' to '9' and are reduced by
                                             // 48. Anything else is taken as an uppercase 'A' to
                                             // 'F' and reduced by 55.
                                             ProcessedMessageArray[(i - 1) / 2] = (byte)((digit < 58 ? digit - 48 : digit - 55) << 4);
                                             i++;
-                                            digit = qi.ReceivedData[i];
+                                            digit = owner.ReceivedData[i];
                                             ProcessedMessageArray[(i - 1) / 2] |= (byte)(digit < 58 ? digit - 48 : digit - 55);
                                             i++;
                                         }
@@ -250,21 +250,21 @@ namespace WintoolNET209
                                         // of data bytes, and the received LRC sits right after
                                         // them. For example, 17 received characters give (17 - 5)
                                         // / 2 = 6 data bytes, with the LRC at index 6.
-                                        qi.ReceivedBytes = (qi.ReceivedBytes - 5) / 2;
-                                        MainWindow.GetLRC(ProcessedMessageArray, qi.ReceivedBytes, ref LRC);
+                                        owner.ReceivedBytes = (owner.ReceivedBytes - 5) / 2;
+                                        MainWindow.GetLRC(ProcessedMessageArray, owner.ReceivedBytes, ref LRC);
                                         DebugString = "";
-                                        for (int j = 0; j < qi.ReceivedBytes + 1; j++)
+                                        for (int j = 0; j < owner.ReceivedBytes + 1; j++)
                                         {
                                             DebugString += string.Format("{0:X2}", ProcessedMessageArray[j]);
                                         }
                                         MainWindow.dw.WriteLog("[Read Serial]: " + DebugString);
-                                        if (LRC == ProcessedMessageArray[qi.ReceivedBytes])
+                                        if (LRC == ProcessedMessageArray[owner.ReceivedBytes])
                                         {
                                             i = 3;
                                             // After this point the decoded binary frame replaces
                                             // the raw text as the received data, so later readers
                                             // see the same layout as in RTU mode.
-                                            qi.ReceivedData = ProcessedMessageArray;
+                                            owner.ReceivedData = ProcessedMessageArray;
                                             if (MeasuredValues)
                                             {
                                                 MaxParamLength = 0;
@@ -295,7 +295,7 @@ namespace WintoolNET209
                                                 }
                                                 for (k = Start; k <= End; k++)
                                                 {
-                                                    qi.InterpretAnswer(ProcessedMessageArray, ref i, k, _dev, MaxParamLength);
+                                                    owner.InterpretAnswer(ProcessedMessageArray, ref i, k, _dev, MaxParamLength);
                                                 }
                                             }
                                         }
@@ -303,7 +303,7 @@ namespace WintoolNET209
                                         {
                                             // An LRC mismatch is treated as no reply, so another
                                             // attempt follows if retries remain.
-                                            qi.ReceivedBytes = 0;
+                                            owner.ReceivedBytes = 0;
                                         }
                                         break;
                                 }
@@ -325,13 +325,13 @@ namespace WintoolNET209
                 }
                 // The result is copied out before the mutex is released, because another exchange
                 // may overwrite the shared receive buffer once it is free.
-                _rxBytes = qi.ReceivedBytes;
-                qi.ReceivedData.CopyTo(_rxBuffer, 0);
-                qi.generalMutex.Release();
+                _rxBytes = owner.ReceivedBytes;
+                owner.ReceivedData.CopyTo(_rxBuffer, 0);
+                owner.generalMutex.Release();
             }
         }
 
-        private sealed class ba
+        private sealed class TcpExchange
         {
             public byte[] rxData;
             public int i;
@@ -340,7 +340,7 @@ namespace WintoolNET209
             public int k;
             public int _rxBytes;
             public bool SignedParamsInGroup;
-            public MainWindow qk;
+            public MainWindow owner;
             public byte[] message;
             public byte message_length;
             public Device _dev;
@@ -349,7 +349,7 @@ namespace WintoolNET209
             public bool MeasuredValues;
             public int NumberOfRetries;
 
-            public void ql()
+            public void Run()
             {
                 // RTU over TCP uses the device's configured port. Plain Modbus TCP always uses
                 // 502, the standard Modbus TCP port.
@@ -413,7 +413,7 @@ namespace WintoolNET209
                         bool connected = connectResult.AsyncWaitHandle.WaitOne(TimeSpan.FromSeconds(2d));
                         if (!connected)
                         {
-                            qk.Dispatcher.Invoke(new Action(() => qk.statusBarTxStatus.Fill = Brushes.Gray));
+                            owner.Dispatcher.Invoke(new Action(() => owner.statusBarTxStatus.Fill = Brushes.Gray));
                             MainWindow.dw.WriteLog("[Modbus TCP]: Failed to connect to " + host);
                             throw new Exception();
                         }
@@ -434,7 +434,7 @@ namespace WintoolNET209
                     {
                         try
                         {
-                            qk.Dispatcher.Invoke(new Action(() => qk.statusBarTxStatus.Fill = Brushes.Red));
+                            owner.Dispatcher.Invoke(new Action(() => owner.statusBarTxStatus.Fill = Brushes.Red));
                             exceptionResponse = false;
                             string debugString = "";
                             if (_dev.ModbusMode == Device.ModbusModes.RTUOverTCP)
@@ -459,7 +459,7 @@ namespace WintoolNET209
                                 }
                             }
                             MainWindow.dw.WriteLog("[Write TCP]: " + debugString);
-                            qk.Dispatcher.Invoke(new Action(() => qk.statusBarTxStatus.Fill = Brushes.Gray));
+                            owner.Dispatcher.Invoke(new Action(() => owner.statusBarTxStatus.Fill = Brushes.Gray));
                             bytesRead = 0;
                             switch (_dev.ModbusMode)
                             {
@@ -519,10 +519,10 @@ namespace WintoolNET209
                             }
                             try
                             {
-                                qk.Dispatcher.Invoke(new Action(() => qk.statusBarRxStatus.Fill = Brushes.Red));
+                                owner.Dispatcher.Invoke(new Action(() => owner.statusBarRxStatus.Fill = Brushes.Red));
                                 // This makes the receive indicator flash briefly in red.
                                 Thread.Sleep(10);
-                                qk.Dispatcher.Invoke(new Action(() => qk.statusBarRxStatus.Fill = Brushes.Gray));
+                                owner.Dispatcher.Invoke(new Action(() => owner.statusBarRxStatus.Fill = Brushes.Gray));
                                 switch (_dev.ModbusMode)
                                 {
                                     case Device.ModbusModes.MODBUSTCP:
@@ -537,8 +537,8 @@ namespace WintoolNET209
                                         // Dropping the 6-byte header leaves the unit id at index
                                         // 0, the function code at 1 and the byte count at 2, the
                                         // same layout as an RTU reply, so decoding starts at 3.
-                                        qk.ReceivedBytes = bytesRead - 6;
-                                        Array.Copy(rxData, 6, qk.ReceivedData, 0, qk.ReceivedBytes);
+                                        owner.ReceivedBytes = bytesRead - 6;
+                                        Array.Copy(rxData, 6, owner.ReceivedData, 0, owner.ReceivedBytes);
                                         // A function code that differs from the request marks an
                                         // exception reply. Its exception code is at rxData[8].
                                         if (rxData[7] != message[7])
@@ -547,17 +547,17 @@ namespace WintoolNET209
                                             exceptionIndex = 8;
                                         }
                                         i = 3;
-                                        _rxBytes = qk.ReceivedBytes;
+                                        _rxBytes = owner.ReceivedBytes;
                                         break;
 
                                     case Device.ModbusModes.RTUOverTCP:
-                                        qk.ReceivedBytes = bytesRead;
-                                        Array.Copy(rxData, 0, qk.ReceivedData, 0, qk.ReceivedBytes);
-                                        MainWindow.GetCRC(qk.ReceivedData, qk.ReceivedBytes - 2, ref crc);
-                                        if (qk.ReceivedData[qk.ReceivedBytes - 2] == crc[0] && qk.ReceivedData[qk.ReceivedBytes - 1] == crc[1])
+                                        owner.ReceivedBytes = bytesRead;
+                                        Array.Copy(rxData, 0, owner.ReceivedData, 0, owner.ReceivedBytes);
+                                        MainWindow.GetCRC(owner.ReceivedData, owner.ReceivedBytes - 2, ref crc);
+                                        if (owner.ReceivedData[owner.ReceivedBytes - 2] == crc[0] && owner.ReceivedData[owner.ReceivedBytes - 1] == crc[1])
                                         {
                                             i = 3;
-                                            _rxBytes = qk.ReceivedBytes;
+                                            _rxBytes = owner.ReceivedBytes;
                                         }
                                         else
                                         {
@@ -568,7 +568,7 @@ namespace WintoolNET209
                                         }
                                         // A set high bit in the function code marks an exception
                                         // reply. Its exception code follows it, before the CRC.
-                                        if ((qk.ReceivedData[1] & 128) != 0)
+                                        if ((owner.ReceivedData[1] & 128) != 0)
                                         {
                                             exceptionIndex = 2;
                                             exceptionResponse = true;
@@ -612,7 +612,7 @@ namespace WintoolNET209
                                     // SetValues takes "Label: value unit", as InterpretAnswer builds it;
                                     // only a measurement read has a cell to show the error in.
                                     if (MeasuredValues)
-                                        ((IUserControlInvoke)qk._dictionaryTreeModBusSlaveFunctionsHandler[MainWindow.ModBusSlaveFunctions.Measure]).SetValues(_dev.MBRegisters[Start].Parameter + ": " + errorText + " ", Start);
+                                        ((IUserControlInvoke)owner._dictionaryTreeModBusSlaveFunctionsHandler[MainWindow.ModBusSlaveFunctions.Measure]).SetValues(_dev.MBRegisters[Start].Parameter + ": " + errorText + " ", Start);
                                     throw new Exception();
                                 }
                                 if (MeasuredValues)
@@ -645,7 +645,7 @@ namespace WintoolNET209
                                     }
                                     for (k = Start; k <= End; k++)
                                     {
-                                        qk.InterpretAnswer(qk.ReceivedData, ref i, k, _dev, MaxParamLength);
+                                        owner.InterpretAnswer(owner.ReceivedData, ref i, k, _dev, MaxParamLength);
                                     }
                                 }
                             }
@@ -658,7 +658,7 @@ namespace WintoolNET209
                         {
                             // The Modbus TCP read above throws IOException when its timeout runs out.
                             if (MeasuredValues)
-                                ((IUserControlInvoke)qk._dictionaryTreeModBusSlaveFunctionsHandler[MainWindow.ModBusSlaveFunctions.Measure]).SetValues(_dev.MBRegisters[Start].Parameter + ": Communication timeout ", Start);
+                                ((IUserControlInvoke)owner._dictionaryTreeModBusSlaveFunctionsHandler[MainWindow.ModBusSlaveFunctions.Measure]).SetValues(_dev.MBRegisters[Start].Parameter + ": Communication timeout ", Start);
                         }
                         catch (Exception)
                         {
@@ -677,22 +677,22 @@ namespace WintoolNET209
             }
         }
 
-        private sealed partial class bb
+        private sealed partial class ModemLink
         {
             public int cmdRetry;
-            public MainWindow qr;
+            public MainWindow owner;
 
             /// <summary>
-            /// Hangs up an active modem data call with the "+++" escape and ATH, then runs qv on
+            /// Hangs up an active modem data call with the "+++" escape and ATH, then runs ClosePort on
             /// the UI thread.
             /// </summary>
-            public void qs()
+            public void HangUp()
             {
                 try
                 {
                     // The mutex is released in case a serial exchange still holds it. When it is
                     // not held, the SemaphoreFullException is ignored.
-                    qr.generalMutex.Release();
+                    owner.generalMutex.Release();
                 }
                 catch (SemaphoreFullException)
                 {
@@ -706,18 +706,18 @@ namespace WintoolNET209
                         string command = "";
                         int step = 0;
                         cmdRetry = 0;
-                        qr.Dispatcher.Invoke(new Action(() =>
+                        owner.Dispatcher.Invoke(new Action(() =>
                         {
-                            qr.LoadingControl.Visibility = Visibility.Visible;
-                            qr.gridMain.IsEnabled = false;
-                            qr.statusBarModemStatusClosed.Visibility = Visibility.Collapsed;
-                            qr.statusBarModemStatusClosing.Visibility = Visibility.Visible;
-                            qr.statusBarModemStatusConnected.Visibility = Visibility.Collapsed;
-                            qr.statusBarModemStatusConnecting.Visibility = Visibility.Collapsed;
-                            qr.statusBarModemStatusDialing.Visibility = Visibility.Collapsed;
-                            qr.statusBarModemDialNumber.Visibility = Visibility.Collapsed;
-                            qr.statusBarModemStatusSyncing.Visibility = Visibility.Collapsed;
-                            qr.statusBarModemSignalLevel.Text = "";
+                            owner.LoadingControl.Visibility = Visibility.Visible;
+                            owner.gridMain.IsEnabled = false;
+                            owner.statusBarModemStatusClosed.Visibility = Visibility.Collapsed;
+                            owner.statusBarModemStatusClosing.Visibility = Visibility.Visible;
+                            owner.statusBarModemStatusConnected.Visibility = Visibility.Collapsed;
+                            owner.statusBarModemStatusConnecting.Visibility = Visibility.Collapsed;
+                            owner.statusBarModemStatusDialing.Visibility = Visibility.Collapsed;
+                            owner.statusBarModemDialNumber.Visibility = Visibility.Collapsed;
+                            owner.statusBarModemStatusSyncing.Visibility = Visibility.Collapsed;
+                            owner.statusBarModemSignalLevel.Text = "";
                         }));
                         // The escape sequence is recognised only after a quiet guard time, so the
                         // line is left idle for 3 s before "+++".
@@ -729,7 +729,7 @@ namespace WintoolNET209
                                 case 0:
                                     cmdRetry++;
                                     command = "+++";
-                                    qr.SerialPortWriteReadSafe(Encoding.ASCII.GetBytes(command), 0, command.Length, 30000, ref response, ref responseLength);
+                                    owner.SerialPortWriteReadSafe(Encoding.ASCII.GetBytes(command), 0, command.Length, 30000, ref response, ref responseLength);
                                     // "NO CARRIER" also counts as success, since it means the call
                                     // has already ended. After 5 failed tries the code moves on to
                                     // ATH anyway.
@@ -752,7 +752,7 @@ namespace WintoolNET209
                                 case 1:
                                     cmdRetry++;
                                     command = "ATH\r\n";
-                                    qr.SerialPortWriteReadSafe(Encoding.ASCII.GetBytes(command), 0, command.Length, 30000, ref response, ref responseLength);
+                                    owner.SerialPortWriteReadSafe(Encoding.ASCII.GetBytes(command), 0, command.Length, 30000, ref response, ref responseLength);
                                     // The call is marked as closed only when ATH returns OK. After
                                     // 2 tries the sequence ends, and the flag stays set if no OK
                                     // was received.
@@ -769,7 +769,7 @@ namespace WintoolNET209
                             }
                         }
                     }
-                    qr.Dispatcher.Invoke(new Action(qv));
+                    owner.Dispatcher.Invoke(new Action(ClosePort));
                 }
                 catch
                 {

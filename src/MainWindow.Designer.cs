@@ -16,8 +16,8 @@ namespace WintoolNET209 {
 	
 	public partial class MainWindow : Window, IUserControlNotification, 
 		System.Windows.Markup.IComponentConnector {
-		private sealed partial class bb {
-			public void qt() {
+		private sealed partial class ModemLink {
+			public void Dial() {
 				byte[] buffer;
 				int bytesRead;
 				string command;
@@ -40,29 +40,29 @@ namespace WintoolNET209 {
 						switch (currentStep) {
 						case 0:
 							cmdRetry++;
-							System.Windows.Threading.Dispatcher connectingDispatcher = qr.Dispatcher;
+							System.Windows.Threading.Dispatcher connectingDispatcher = owner.Dispatcher;
 							if (showConnecting == null) {
 								showConnecting = new System.Action(() => {
-									qr.statusBarModemStatusClosed.Visibility = 
+									owner.statusBarModemStatusClosed.Visibility = 
 										System.Windows.Visibility.Collapsed;
-									qr.statusBarModemStatusClosing.Visibility = 
+									owner.statusBarModemStatusClosing.Visibility = 
 										System.Windows.Visibility.Collapsed;
-									qr.statusBarModemStatusConnected.Visibility = 
+									owner.statusBarModemStatusConnected.Visibility = 
 										System.Windows.Visibility.Collapsed;
-									qr.statusBarModemStatusConnecting.Visibility = 
+									owner.statusBarModemStatusConnecting.Visibility = 
 										System.Windows.Visibility.Visible;
-									qr.statusBarModemStatusDialing.Visibility = 
+									owner.statusBarModemStatusDialing.Visibility = 
 										System.Windows.Visibility.Collapsed;
-									qr.statusBarModemDialNumber.Visibility = 
+									owner.statusBarModemDialNumber.Visibility = 
 										System.Windows.Visibility.Collapsed;
-									qr.statusBarModemStatusSyncing.Visibility = 
+									owner.statusBarModemStatusSyncing.Visibility = 
 										System.Windows.Visibility.Collapsed;
 									return;
 								} );
 							}
 							connectingDispatcher.Invoke(showConnecting, new object[0]);
 							command = "ATE0\r\n";
-							qr.SerialPortWriteReadSafe(System.Text.Encoding.ASCII.GetBytes(command), 0, command.Length, 500, ref buffer, ref bytesRead);
+							owner.SerialPortWriteReadSafe(System.Text.Encoding.ASCII.GetBytes(command), 0, command.Length, 500, ref buffer, ref bytesRead);
 							if (bytesRead > 0 && System.Text.Encoding.ASCII.GetString(buffer, 0, bytesRead).Contains("OK")) {
 								step++;
 								cmdRetry = 0;
@@ -73,7 +73,7 @@ namespace WintoolNET209 {
 							if (WintoolNET209.Classes.Modem.Initialization != "") {
 								cmdRetry++;
 								command = WintoolNET209.Classes.Modem.Initialization + "\r\n";
-								qr.SerialPortWriteReadSafe(System.Text.Encoding.ASCII.GetBytes(command), 0, command.Length, 2000, ref buffer, ref bytesRead);
+								owner.SerialPortWriteReadSafe(System.Text.Encoding.ASCII.GetBytes(command), 0, command.Length, 2000, ref buffer, ref bytesRead);
 								if (bytesRead > 0 && System.Text.Encoding.ASCII.GetString(buffer, 0, bytesRead).Contains("OK")) {
 									if (WintoolNET209.Classes.Modem.GSMModem) { step++; cmdRetry = 0; }
 									else { step = 5; cmdRetry = 0; }
@@ -89,7 +89,7 @@ namespace WintoolNET209 {
 						case 2:
 							cmdRetry++;
 							command = "AT+CR=1\r\n";
-							qr.SerialPortWriteReadSafe(System.Text.Encoding.ASCII.GetBytes(command), 0, command.Length, 2000, ref buffer, ref bytesRead);
+							owner.SerialPortWriteReadSafe(System.Text.Encoding.ASCII.GetBytes(command), 0, command.Length, 2000, ref buffer, ref bytesRead);
 							if (bytesRead > 0) {
 								if (System.Text.Encoding.ASCII.GetString(buffer, 0, bytesRead).Contains("OK")) { step++; cmdRetry = 0; }
 								else { System.Threading.Thread.Sleep(1000); }
@@ -99,7 +99,7 @@ namespace WintoolNET209 {
 						case 3:
 							cmdRetry++;
 							command = "AT+CREG?\r\n";
-							qr.SerialPortWriteReadSafe(System.Text.Encoding.ASCII.GetBytes(command), 0, command.Length, 2000, ref buffer, ref bytesRead);
+							owner.SerialPortWriteReadSafe(System.Text.Encoding.ASCII.GetBytes(command), 0, command.Length, 2000, ref buffer, ref bytesRead);
 							if (bytesRead > 0) {
 								if (System.Text.Encoding.ASCII.GetString(buffer, 0, bytesRead).Contains("0,1") || System.Text.Encoding.ASCII.GetString(buffer, 0, bytesRead).Contains("0,5")) {
 									step++;
@@ -114,7 +114,7 @@ namespace WintoolNET209 {
 						case 4:
 							cmdRetry++;
 							command = "AT+CSQ\r\n";
-							qr.SerialPortWriteReadSafe(System.Text.Encoding.ASCII.GetBytes(command), 0, command.Length, 2000, ref buffer, ref bytesRead);
+							owner.SerialPortWriteReadSafe(System.Text.Encoding.ASCII.GetBytes(command), 0, command.Length, 2000, ref buffer, ref bytesRead);
 							if (bytesRead > 0) {
 								if (System.Text.Encoding.ASCII.GetString(buffer, 0, bytesRead).Contains("CSQ")) {
 									response = System.Text.Encoding.ASCII.GetString(buffer, 0, bytesRead);
@@ -132,65 +132,65 @@ namespace WintoolNET209 {
 							cmdRetry++;
 							command = "ATD " + WintoolNET209.Classes.Modem.PhoneNumber + "\r\n";
 							MainWindow.DataCallConnectionActive = true;
-							System.Windows.Threading.Dispatcher dialingDispatcher = qr.Dispatcher;
+							System.Windows.Threading.Dispatcher dialingDispatcher = owner.Dispatcher;
 							if (showDialing == null) {
 								showDialing = new System.Action(() => {
-									qr.statusBarModemDialNumber.Text = WintoolNET209.Classes.Modem.
+									owner.statusBarModemDialNumber.Text = WintoolNET209.Classes.Modem.
 										PhoneNumber;
-									qr.statusBarModemStatusClosed.Visibility = 
+									owner.statusBarModemStatusClosed.Visibility = 
 										System.Windows.Visibility.Collapsed;
-									qr.statusBarModemStatusClosing.Visibility = 
+									owner.statusBarModemStatusClosing.Visibility = 
 										System.Windows.Visibility.Collapsed;
-									qr.statusBarModemStatusConnected.Visibility = 
+									owner.statusBarModemStatusConnected.Visibility = 
 										System.Windows.Visibility.Collapsed;
-									qr.statusBarModemStatusConnecting.Visibility = 
+									owner.statusBarModemStatusConnecting.Visibility = 
 										System.Windows.Visibility.Collapsed;
-									qr.statusBarModemStatusDialing.Visibility = 
+									owner.statusBarModemStatusDialing.Visibility = 
 										System.Windows.Visibility.Visible;
-									qr.statusBarModemDialNumber.Visibility = 
+									owner.statusBarModemDialNumber.Visibility = 
 										System.Windows.Visibility.Visible;
-									qr.statusBarModemStatusSyncing.Visibility = 
+									owner.statusBarModemStatusSyncing.Visibility = 
 										System.Windows.Visibility.Collapsed;
 									return;
 								} );
 							}
 							dialingDispatcher.Invoke(showDialing, new object[0]);
 							MainWindow.dw.WriteLog("[Write Serial]: " + command);
-							qr.SerialPortWrite(System.Text.Encoding.ASCII.GetBytes(command), 0, command.Length);
+							owner.SerialPortWrite(System.Text.Encoding.ASCII.GetBytes(command), 0, command.Length);
 							while (true) {
-								qr.SerialPortRead(60000, ref buffer, ref bytesRead);
+								owner.SerialPortRead(60000, ref buffer, ref bytesRead);
 								if (bytesRead <= 0) {
 									break;
 								}
 								MainWindow.dw.WriteLog("[Read Serial]: " + System.Text.Encoding.ASCII.GetString(buffer, 0, bytesRead));
 								if (System.Text.Encoding.ASCII.GetString(buffer, 0, bytesRead).Contains("CONNECT")) {
 									step++;
-									System.Windows.Threading.Dispatcher connectedDispatcher = qr.Dispatcher;
+									System.Windows.Threading.Dispatcher connectedDispatcher = owner.Dispatcher;
 									if (showConnected == null) {
 										showConnected = new System.Action(() => {
-											qr.statusBarModemStatusClosed
+											owner.statusBarModemStatusClosed
 												.Visibility = System
 												.Windows.Visibility.Collapsed;
-											qr.statusBarModemStatusClosing
+											owner.statusBarModemStatusClosing
 												.Visibility = System
 												.Windows.Visibility.Collapsed;
-											qr.statusBarModemStatusConnected
+											owner.statusBarModemStatusConnected
 												.Visibility = System
 												.Windows.Visibility.Visible;
-											qr.statusBarModemStatusConnecting
+											owner.statusBarModemStatusConnecting
 												.Visibility = System
 												.Windows.Visibility.Collapsed;
-											qr.statusBarModemStatusDialing
+											owner.statusBarModemStatusDialing
 												.Visibility = System
 												.Windows.Visibility.Collapsed;
-											qr.statusBarModemDialNumber
+											owner.statusBarModemDialNumber
 												.Visibility = System
 												.Windows.Visibility.Collapsed;
-											qr.statusBarModemStatusSyncing
+											owner.statusBarModemStatusSyncing
 												.Visibility = System
 												.Windows.Visibility.Collapsed;
 											if (MainWindow.GSMSignalStrength != "")
-												qr.statusBarModemSignalLevel
+												owner.statusBarModemSignalLevel
 													.Text = MainWindow.GSMSignalStrength;
 											return;
 										} );
@@ -202,23 +202,23 @@ namespace WintoolNET209 {
 									System.Threading.Thread.Sleep(1000);
 									break;
 								}
-								System.Windows.Threading.Dispatcher syncingDispatcher = qr.Dispatcher;
+								System.Windows.Threading.Dispatcher syncingDispatcher = owner.Dispatcher;
 								if (showSyncing == null) {
 									showSyncing = new System.Action(
 										() => {
-											qr.statusBarModemStatusClosed.Visibility = 
+											owner.statusBarModemStatusClosed.Visibility = 
 												System.Windows.Visibility.Collapsed;
-											qr.statusBarModemStatusClosing.Visibility = 
+											owner.statusBarModemStatusClosing.Visibility = 
 												System.Windows.Visibility.Collapsed;
-											qr.statusBarModemStatusConnected.Visibility = 
+											owner.statusBarModemStatusConnected.Visibility = 
 												System.Windows.Visibility.Collapsed;
-											qr.statusBarModemStatusConnecting.Visibility = 
+											owner.statusBarModemStatusConnecting.Visibility = 
 												System.Windows.Visibility.Collapsed;
-											qr.statusBarModemStatusDialing.Visibility = 
+											owner.statusBarModemStatusDialing.Visibility = 
 												System.Windows.Visibility.Collapsed;
-											qr.statusBarModemDialNumber.Visibility = 
+											owner.statusBarModemDialNumber.Visibility = 
 												System.Windows.Visibility.Collapsed;
-											qr.statusBarModemStatusSyncing.Visibility = 
+											owner.statusBarModemStatusSyncing.Visibility = 
 												System.Windows.Visibility.Visible;
 											return;
 										}
@@ -236,74 +236,74 @@ namespace WintoolNET209 {
 					}
 				}
 				catch (System.Exception ex) when (!(ex is System.Threading.ThreadAbortException)) { MainWindow.DataCallConnectionActive = false; }
-				qr.Dispatcher.Invoke(new System.Action(FinishConnect), new object[0]);
+				owner.Dispatcher.Invoke(new System.Action(FinishConnect), new object[0]);
 			}
 			
-			private void qu() {
-				qr.LoadingControl.Visibility = System.Windows.Visibility.Visible;
-				qr.gridMain.IsEnabled = false;
-				qr.statusBarModemStatusClosed.Visibility = 
+			private void ShowClosing() {
+				owner.LoadingControl.Visibility = System.Windows.Visibility.Visible;
+				owner.gridMain.IsEnabled = false;
+				owner.statusBarModemStatusClosed.Visibility = 
 					System.Windows.Visibility.Collapsed;
-				qr.statusBarModemStatusClosing.Visibility = 
+				owner.statusBarModemStatusClosing.Visibility = 
 					System.Windows.Visibility.Visible;
-				qr.statusBarModemStatusConnected.Visibility = 
+				owner.statusBarModemStatusConnected.Visibility = 
 					System.Windows.Visibility.Collapsed;
-				qr.statusBarModemStatusConnecting.Visibility = 
+				owner.statusBarModemStatusConnecting.Visibility = 
 					System.Windows.Visibility.Collapsed;
-				qr.statusBarModemStatusDialing.Visibility = 
+				owner.statusBarModemStatusDialing.Visibility = 
 					System.Windows.Visibility.Collapsed;
-				qr.statusBarModemDialNumber.Visibility = 
+				owner.statusBarModemDialNumber.Visibility = 
 					System.Windows.Visibility.Collapsed;
-				qr.statusBarModemStatusSyncing.Visibility = 
+				owner.statusBarModemStatusSyncing.Visibility = 
 					System.Windows.Visibility.Collapsed;
-				qr.statusBarModemSignalLevel.Text = "";
+				owner.statusBarModemSignalLevel.Text = "";
 			}
 			
-			private void qv() {
-				qr._COMPort.Close();
-				if (qr.statusBarPort.Visibility == System.Windows.Visibility.Visible)
-					qr.statusBarPortStatusClosed.Visibility = 
+			private void ClosePort() {
+				owner._COMPort.Close();
+				if (owner.statusBarPort.Visibility == System.Windows.Visibility.Visible)
+					owner.statusBarPortStatusClosed.Visibility = 
 						System.Windows.Visibility.Visible;
-				qr.statusBarPortStatus.Visibility = System.Windows.Visibility.Collapsed;
+				owner.statusBarPortStatus.Visibility = System.Windows.Visibility.Collapsed;
 				if (WintoolNET209.Classes.Modem.UseModem) {
-					qr.statusBarModemStatusClosed.Visibility = 
+					owner.statusBarModemStatusClosed.Visibility = 
 						System.Windows.Visibility.Visible;
-					qr.statusBarModemStatusClosing.Visibility = 
+					owner.statusBarModemStatusClosing.Visibility = 
 						System.Windows.Visibility.Collapsed;
-					qr.statusBarModemStatusConnected.Visibility = 
+					owner.statusBarModemStatusConnected.Visibility = 
 						System.Windows.Visibility.Collapsed;
-					qr.statusBarModemStatusConnecting.Visibility = 
+					owner.statusBarModemStatusConnecting.Visibility = 
 						System.Windows.Visibility.Collapsed;
-					qr.statusBarModemStatusDialing.Visibility = 
+					owner.statusBarModemStatusDialing.Visibility = 
 						System.Windows.Visibility.Collapsed;
-					qr.statusBarModemDialNumber.Visibility = 
+					owner.statusBarModemDialNumber.Visibility = 
 						System.Windows.Visibility.Collapsed;
-					qr.statusBarModemStatusSyncing.Visibility = 
+					owner.statusBarModemStatusSyncing.Visibility = 
 						System.Windows.Visibility.Collapsed;
-					qr.statusBarModemSignalLevel.Text = "";
+					owner.statusBarModemSignalLevel.Text = "";
 				}
-				qr.statusBarTxStatus.Fill = System.Windows.Media.
+				owner.statusBarTxStatus.Fill = System.Windows.Media.
 					Brushes.Gray;
-				qr.statusBarRxStatus.Fill = System.Windows.Media.
+				owner.statusBarRxStatus.Fill = System.Windows.Media.
 					Brushes.Gray;
-				qr.Cursor = System.Windows.Input.Cursors.Arrow;
-				qr.LoadingControl.Visibility = System.Windows.Visibility.Hidden;
-				qr.gridMain.IsEnabled = true;
-				qr.buttonAddDevice.IsEnabled = true;
+				owner.Cursor = System.Windows.Input.Cursors.Arrow;
+				owner.LoadingControl.Visibility = System.Windows.Visibility.Hidden;
+				owner.gridMain.IsEnabled = true;
+				owner.buttonAddDevice.IsEnabled = true;
 				if (MainWindow.isAdministrator)
-					qr.buttonRemoveDevice.IsEnabled = true;
+					owner.buttonRemoveDevice.IsEnabled = true;
 			}
 			
 			private void FinishConnect() {
-				qr.LoadingControl.Visibility = System.Windows.Visibility.Hidden;
-				qr.gridMain.IsEnabled = true;
-				qr.buttonAddDevice.IsEnabled = true;
+				owner.LoadingControl.Visibility = System.Windows.Visibility.Hidden;
+				owner.gridMain.IsEnabled = true;
+				owner.buttonAddDevice.IsEnabled = true;
 				if (MainWindow.isAdministrator)
-					qr.buttonRemoveDevice.IsEnabled = true;
+					owner.buttonRemoveDevice.IsEnabled = true;
 				if (MainWindow.DataCallConnectionActive) {
-					if (qr.tabControlMain.SelectedItem is System.Windows.Controls.TabItem) {
+					if (owner.tabControlMain.SelectedItem is System.Windows.Controls.TabItem) {
 					string tabName;
-						if ((tabName = ((System.Windows.Controls.TabItem)qr.tabControlMain.
+						if ((tabName = ((System.Windows.Controls.TabItem)owner.tabControlMain.
 							SelectedItem).Name.ToString()) != null) {
 							if (!(tabName == "tabItemMeasure")) {
 								if (!(tabName == "tabItemGen")) { return; }
@@ -318,30 +318,30 @@ namespace WintoolNET209 {
 					}
 				}
 				else {
-					qr._COMPort.Close();
-					if (qr.statusBarPort.Visibility == System.Windows.Visibility.Visible)
-						qr.statusBarPortStatusClosed.Visibility = 
+					owner._COMPort.Close();
+					if (owner.statusBarPort.Visibility == System.Windows.Visibility.Visible)
+						owner.statusBarPortStatusClosed.Visibility = 
 							System.Windows.Visibility.Visible;
-					qr.statusBarPortStatus.Visibility = System.Windows.Visibility.Collapsed;
-					qr.statusBarModemStatusClosed.Visibility = 
+					owner.statusBarPortStatus.Visibility = System.Windows.Visibility.Collapsed;
+					owner.statusBarModemStatusClosed.Visibility = 
 						System.Windows.Visibility.Visible;
-					qr.statusBarModemStatusClosing.Visibility = 
+					owner.statusBarModemStatusClosing.Visibility = 
 						System.Windows.Visibility.Collapsed;
-					qr.statusBarModemStatusConnected.Visibility = 
+					owner.statusBarModemStatusConnected.Visibility = 
 						System.Windows.Visibility.Collapsed;
-					qr.statusBarModemStatusConnecting.Visibility = 
+					owner.statusBarModemStatusConnecting.Visibility = 
 						System.Windows.Visibility.Collapsed;
-					qr.statusBarModemStatusDialing.Visibility = 
+					owner.statusBarModemStatusDialing.Visibility = 
 						System.Windows.Visibility.Collapsed;
-					qr.statusBarModemDialNumber.Visibility = 
+					owner.statusBarModemDialNumber.Visibility = 
 						System.Windows.Visibility.Collapsed;
-					qr.statusBarModemStatusSyncing.Visibility = 
+					owner.statusBarModemStatusSyncing.Visibility = 
 						System.Windows.Visibility.Collapsed;
-					qr.statusBarModemSignalLevel.Text = "";
-					qr.Cursor = System.Windows.Input.Cursors.Arrow;
-					qr.buttonConnect.SetResourceReference(System.Windows.
+					owner.statusBarModemSignalLevel.Text = "";
+					owner.Cursor = System.Windows.Input.Cursors.Arrow;
+					owner.buttonConnect.SetResourceReference(System.Windows.
 						FrameworkElement.ToolTipProperty, "buttonConnectToolTip");
-					qr.buttonConnectImage.Source = new System
+					owner.buttonConnectImage.Source = new System
 						.Windows.Media.Imaging.BitmapImage(new System.Uri(
 						"pack://application:,,,/WintoolNET209;component/Images/232_Connect.png"
 						));
@@ -349,18 +349,18 @@ namespace WintoolNET209 {
 			}
 		}
 		
-		private sealed class bc {
+		private sealed class ModemShutdown {
 			public int cmdRetry;
-			public MainWindow rb;
+			public MainWindow owner;
 			
-			public void rc() {
+			public void HangUpAndExit() {
 				byte[] buffer;
 				int bytesRead;
 				string command;
 				int step;
 				System.Action showLoading = null;
 				System.Action closeAndExit = null;
-				try { rb.generalMutex.Release(); }
+				try { owner.generalMutex.Release(); }
 				catch (System.Threading.SemaphoreFullException) { }
 				try {
 					if (MainWindow.DataCallConnectionActive) {
@@ -369,11 +369,11 @@ namespace WintoolNET209 {
 						command = "";
 						step = 0;
 						cmdRetry = 0;
-						System.Windows.Threading.Dispatcher loadingDispatcher = rb.Dispatcher;
+						System.Windows.Threading.Dispatcher loadingDispatcher = owner.Dispatcher;
 						if (showLoading == null) {
 							showLoading = new System.Action(
 								() => {
-									rb.LoadingControl.Visibility = 
+									owner.LoadingControl.Visibility = 
 										System.Windows.Visibility.Visible;
 									return;
 								}
@@ -390,7 +390,7 @@ namespace WintoolNET209 {
 							case 0:
 								cmdRetry++;
 								command = "+++";
-								rb.SerialPortWriteReadSafe(System.Text.Encoding.ASCII.GetBytes(command), 0, command.Length, 30000, ref buffer, ref bytesRead);
+								owner.SerialPortWriteReadSafe(System.Text.Encoding.ASCII.GetBytes(command), 0, command.Length, 30000, ref buffer, ref bytesRead);
 								if (System.Text.Encoding.ASCII.GetString(buffer, 0, bytesRead).Contains("OK")) {
 									step++;
 									cmdRetry = 0;
@@ -403,7 +403,7 @@ namespace WintoolNET209 {
 							case 1:
 								cmdRetry++;
 								command = "ATH\r\n";
-								rb.SerialPortWriteReadSafe(System.Text.Encoding.ASCII.GetBytes(command), 0, command.Length, 30000, ref buffer, ref bytesRead);
+								owner.SerialPortWriteReadSafe(System.Text.Encoding.ASCII.GetBytes(command), 0, command.Length, 30000, ref buffer, ref bytesRead);
 								if (System.Text.Encoding.ASCII.GetString(buffer, 0, bytesRead).Contains("OK")) {
 									step++;
 									MainWindow.DataCallConnectionActive = false;
@@ -413,11 +413,11 @@ namespace WintoolNET209 {
 							}
 						}
 					}
-					System.Windows.Threading.Dispatcher exitDispatcher = rb.Dispatcher;
+					System.Windows.Threading.Dispatcher exitDispatcher = owner.Dispatcher;
 					if (closeAndExit == null) {
 						closeAndExit = new System.Action(
 							() => {
-								rb._COMPort.Close();
+								owner._COMPort.Close();
 								System.Environment.Exit(0);
 								return;
 							}
