@@ -9,7 +9,7 @@ using System.Windows.Media;
 namespace WintoolNET209
 {
     /// <summary>
-    /// Interaction logic for UserControlDevice.xaml
+    /// Interaction logic for DeviceSetup: DrawControls
     /// </summary>
     public partial class DeviceSetup : UserControl, IUserControlInvoke
     {
