@@ -641,7 +641,7 @@ namespace WintoolNET209
                                 // In Device 10ms
                                 // In Software 1s
                                 Value /= 100;
-                                ((MaskedTextBox.Control.MaskedTextBox)( from ctrl in GetChildControls<MaskedTextBox.Control.MaskedTextBox>(this) where ((MaskedTextBox.Control.MaskedTextBox)ctrl).Name == "SI_ON_TIME" select ctrl).ElementAt(0)).Text = Value.ToString();
+                                ( from ctrl in GetChildControls<MaskedTextBox.Control.MaskedTextBox>(this) where ctrl.Name == "SI_ON_TIME" select ctrl).ElementAt(0).Text = Value.ToString();
                                 break;
                             }
                         case "SI_OFF_TIME":
@@ -649,7 +649,7 @@ namespace WintoolNET209
                                 // In Device 10ms
                                 // In Software 1s
                                 Value /= 100;
-                                ((MaskedTextBox.Control.MaskedTextBox)( from ctrl in GetChildControls<MaskedTextBox.Control.MaskedTextBox>(this) where ((MaskedTextBox.Control.MaskedTextBox)ctrl).Name == "SI_OFF_TIME" select ctrl).ElementAt(0)).Text = Value.ToString();
+                                ( from ctrl in GetChildControls<MaskedTextBox.Control.MaskedTextBox>(this) where ctrl.Name == "SI_OFF_TIME" select ctrl).ElementAt(0).Text = Value.ToString();
                                 break;
                             }
                         case "SN":
@@ -662,15 +662,15 @@ namespace WintoolNET209
                                 // Setup controls are found by a LINQ search over the visual tree,
                                 // and ElementAt(0) throws if no match exists. Here the match is
                                 // made on the box's Name.
-                                MaskedTextBox.Control.MaskedTextBox txt = (from ctrl in GetChildControls<MaskedTextBox.Control.MaskedTextBox>(this) where ((MaskedTextBox.Control.MaskedTextBox)ctrl).Name == "RS485_ID" select ctrl).ElementAt(0);
+                                MaskedTextBox.Control.MaskedTextBox txt = (from ctrl in GetChildControls<MaskedTextBox.Control.MaskedTextBox>(this) where ctrl.Name == "RS485_ID" select ctrl).ElementAt(0);
                                 txt.Text = Value.ToString();
                                 break;
                             }
                         case "RS485_BPS":
-                            ComboBoxSelectTag((from ctrl in GetChildControls<ComboBox>(this) where ((ComboBox)ctrl).Name == "RS485_BPS" select ctrl).ElementAt(0), (int)Value);
+                            ComboBoxSelectTag((from ctrl in GetChildControls<ComboBox>(this) where ctrl.Name == "RS485_BPS" select ctrl).ElementAt(0), (int)Value);
                             break;
                         case "RS485_PARITY":
-                            ComboBoxSelectTag((from ctrl in GetChildControls<ComboBox>(this) where ((ComboBox)ctrl).Name == "RS485_PARITY" select ctrl).ElementAt(0), (int)Value);
+                            ComboBoxSelectTag((from ctrl in GetChildControls<ComboBox>(this) where ctrl.Name == "RS485_PARITY" select ctrl).ElementAt(0), (int)Value);
                             break;
                         // TCP_EN returns before any update. The TCP cases after it leave the form
                         // unchanged.
@@ -696,8 +696,8 @@ namespace WintoolNET209
                             // Selecting the tag changes cbWiringMode's text. The switch below then
                             // mirrors that text into CurrentDevice.wiringMode, which must match
                             // the mapping in cbWiringMode_TextChanged.
-                            ComboBoxSelectTag((from ctrl in GetChildControls<ComboBox>(this) where ((ComboBox)ctrl).Name == "cbWiringMode" select ctrl).ElementAt(0), (int)Value);
-                            switch (((ComboBox)(from ctrl in GetChildControls<ComboBox>(this) where ((ComboBox)ctrl).Name == "cbWiringMode" select ctrl).ElementAt(0)).Text)
+                            ComboBoxSelectTag((from ctrl in GetChildControls<ComboBox>(this) where ctrl.Name == "cbWiringMode" select ctrl).ElementAt(0), (int)Value);
+                            switch ((from ctrl in GetChildControls<ComboBox>(this) where ctrl.Name == "cbWiringMode" select ctrl).ElementAt(0).Text)
                             {
                                 case "1-phase":
                                     CurrentDevice.wiringMode = Device.WiringMode.Phase1;
@@ -765,15 +765,15 @@ namespace WintoolNET209
                             break;
                         case "WDEMTIM":
                         case "DMD INTEGRATION TIME":
-                            ComboBoxSelectTag((from ctrl in GetChildControls<ComboBox>(this) where ((ComboBox)ctrl).Name == "cbDemandIntegrationTime" select ctrl).ElementAt(0), (int)Value);
+                            ComboBoxSelectTag((from ctrl in GetChildControls<ComboBox>(this) where ctrl.Name == "cbDemandIntegrationTime" select ctrl).ElementAt(0), (int)Value);
                             break;
                         case "WMDICAL":
                         case "DMD MODE":
                         case "DMD CALCULATION MODE":
-                            ComboBoxSelectTag((from ctrl in GetChildControls<ComboBox>(this) where ((ComboBox)ctrl).Name == "cbDemandCalculationMode" select ctrl).ElementAt(0), (int)Value);
+                            ComboBoxSelectTag((from ctrl in GetChildControls<ComboBox>(this) where ctrl.Name == "cbDemandCalculationMode" select ctrl).ElementAt(0), (int)Value);
                             break;
                         case "WFIRSTIDX":
-                            ComboBoxSelectTag((from ctrl in GetChildControls<ComboBox>(this) where ((ComboBox)ctrl).Name == "cbFSAIndex" select ctrl).ElementAt(0), (int)Value);
+                            ComboBoxSelectTag((from ctrl in GetChildControls<ComboBox>(this) where ctrl.Name == "cbFSAIndex" select ctrl).ElementAt(0), (int)Value);
                             break;
 
                         // Recording variables
@@ -781,19 +781,19 @@ namespace WintoolNET209
                             // The eight recording variable codes arrive as eight consecutive
                             // words, in the order of cbRecordingVariable1 to cbRecordingVariable8.
                             for (int cb = 0; cb < 8; cb++)
-                                ComboBoxSelectTag((from ctrl in GetChildControls<ComboBox>(this) where ((ComboBox)ctrl).Name == "cbRecordingVariable" + (cb + 1) select ctrl).ElementAt(0), tmpArray[cb]);
+                                ComboBoxSelectTag((from ctrl in GetChildControls<ComboBox>(this) where ctrl.Name == "cbRecordingVariable" + (cb + 1) select ctrl).ElementAt(0), tmpArray[cb]);
                             break;
                         // Recordings: the record counts, and the first and last record times in
                         // seconds from 1970-01-01, 0 standing for 2000-01-01 as in the download.
                         case "RECORDS":
                         case "EC RECORDS IN MEM":
-                            ((MaskedTextBox.Control.MaskedTextBox)(from ctrl in GetChildControls<MaskedTextBox.Control.MaskedTextBox>(this) where ((MaskedTextBox.Control.MaskedTextBox)ctrl).Name == ((QueryModbusRegister.Parameter == "RECORDS") ? "txtBoxSetupRecordingsNumberOfRecords" : "txtBoxSetupRecordingsNumberOfRecordsEC") select ctrl).ElementAt(0)).Text = Value.ToString();
+                            (from ctrl in GetChildControls<MaskedTextBox.Control.MaskedTextBox>(this) where ctrl.Name == ((QueryModbusRegister.Parameter == "RECORDS") ? "txtBoxSetupRecordingsNumberOfRecords" : "txtBoxSetupRecordingsNumberOfRecordsEC") select ctrl).ElementAt(0).Text = Value.ToString();
                             break;
                         case "OLDEST TIMESTAMP":
                         case "LAST TIMESTAMP":
                         case "OLDEST EC RECORD":
                         case "NEWEST EC RECORD":
-                            ((MaskedTextBox.Control.MaskedTextBox)(from ctrl in GetChildControls<MaskedTextBox.Control.MaskedTextBox>(this) where ((MaskedTextBox.Control.MaskedTextBox)ctrl).Name == "txtBoxSetupRecordings" + (QueryModbusRegister.Parameter.StartsWith("OLDEST") ? "OldestRecord" : "LastRecord") + (QueryModbusRegister.Parameter.Contains(" EC ") ? "EC" : "") select ctrl).ElementAt(0)).Text = new DateTime(1970, 1, 1, 0, 0, 0).AddSeconds((Value == 0) ? 946684800 : Value).ToString("dd/MM/yyyy HH:mm:ss", CultureInfo.InvariantCulture);
+                            (from ctrl in GetChildControls<MaskedTextBox.Control.MaskedTextBox>(this) where ctrl.Name == "txtBoxSetupRecordings" + (QueryModbusRegister.Parameter.StartsWith("OLDEST") ? "OldestRecord" : "LastRecord") + (QueryModbusRegister.Parameter.Contains(" EC ") ? "EC" : "") select ctrl).ElementAt(0).Text = new DateTime(1970, 1, 1, 0, 0, 0).AddSeconds((Value == 0) ? 946684800 : Value).ToString("dd/MM/yyyy HH:mm:ss", CultureInfo.InvariantCulture);
                             break;
                         // Digital Output
                         case "DIGITAL OUTPUT1":
@@ -804,67 +804,67 @@ namespace WintoolNET209
                         case "DIGITAL OUTPUT6":
                             // Every output register is decoded, but only the one named "DIGITAL OUTPUT"
                             // plus the text chosen in cbDigitalOutput reaches the form.
-                            if (QueryModbusRegister.Parameter == "DIGITAL OUTPUT" + ((ComboBox)(from ctrl in GetChildControls<ComboBox>(this) where ((ComboBox)ctrl).Name == "cbDigitalOutput" select ctrl).ElementAt(0)).Text)
+                            if (QueryModbusRegister.Parameter == "DIGITAL OUTPUT" + (from ctrl in GetChildControls<ComboBox>(this) where ctrl.Name == "cbDigitalOutput" select ctrl).ElementAt(0).Text)
                             {
-                                ComboBoxSelectTag((from ctrl in GetChildControls<ComboBox>(this) where ((ComboBox)ctrl).Name == "cbDigitalOutputVariable" select ctrl).ElementAt(0), tmpArray[0]);
+                                ComboBoxSelectTag((from ctrl in GetChildControls<ComboBox>(this) where ctrl.Name == "cbDigitalOutputVariable" select ctrl).ElementAt(0), tmpArray[0]);
                                 // Word 1 below 0x8000 means signal mode, holding a 1-based signal
                                 // type. Values from 0x8000 up mean pulse mode, and the offset from
                                 // 0x8000 is the deviation sign index.
                                 if (tmpArray[1] < 0x8000)
                                 {
-                                    ((RadioButton)(from ctrl in GetChildControls<RadioButton>(this) where ((RadioButton)ctrl).Name == "rbDigitalOutputThresholdProgramming" select ctrl).ElementAt(0)).IsChecked = true;
-                                    ((ComboBox)(from ctrl in GetChildControls<ComboBox>(this) where ((ComboBox)ctrl).Name == "cbDigitalOutputTypeSignal" select ctrl).ElementAt(0)).Visibility = Visibility.Visible;
-                                    ((MaskedTextBox.Control.MaskedTextBox)(from ctrl in GetChildControls<MaskedTextBox.Control.MaskedTextBox>(this) where ((MaskedTextBox.Control.MaskedTextBox)ctrl).Name == "txtDigitalOutputPulseCoefficient" select ctrl).ElementAt(0)).Visibility = Visibility.Hidden;
-                                    ((TextBlock)(from ctrl in GetChildControls<TextBlock>(this) where ((TextBlock)ctrl).Name == "blockDigitalOutputPulseCoefficient" select ctrl).ElementAt(0)).Visibility = Visibility.Hidden;
-                                    ((Label)(from ctrl in GetChildControls<Label>(this) where ((Label)ctrl).Name == "lblDigitalOutputSignalValue" select ctrl).ElementAt(0)).Visibility = Visibility.Visible;
-                                    ((ComboBox)(from ctrl in GetChildControls<ComboBox>(this) where ((ComboBox)ctrl).Name == "cbDigitalOutputDeviationSign" select ctrl).ElementAt(0)).Visibility = Visibility.Hidden;
-                                    ((ComboBox)(from ctrl in GetChildControls<ComboBox>(this) where ((ComboBox)ctrl).Name == "cbDigitalOutputTypeSignal" select ctrl).ElementAt(0)).SelectedIndex = tmpArray[1] - 1;
+                                    (from ctrl in GetChildControls<RadioButton>(this) where ctrl.Name == "rbDigitalOutputThresholdProgramming" select ctrl).ElementAt(0).IsChecked = true;
+                                    (from ctrl in GetChildControls<ComboBox>(this) where ctrl.Name == "cbDigitalOutputTypeSignal" select ctrl).ElementAt(0).Visibility = Visibility.Visible;
+                                    (from ctrl in GetChildControls<MaskedTextBox.Control.MaskedTextBox>(this) where ctrl.Name == "txtDigitalOutputPulseCoefficient" select ctrl).ElementAt(0).Visibility = Visibility.Hidden;
+                                    (from ctrl in GetChildControls<TextBlock>(this) where ctrl.Name == "blockDigitalOutputPulseCoefficient" select ctrl).ElementAt(0).Visibility = Visibility.Hidden;
+                                    (from ctrl in GetChildControls<Label>(this) where ctrl.Name == "lblDigitalOutputSignalValue" select ctrl).ElementAt(0).Visibility = Visibility.Visible;
+                                    (from ctrl in GetChildControls<ComboBox>(this) where ctrl.Name == "cbDigitalOutputDeviationSign" select ctrl).ElementAt(0).Visibility = Visibility.Hidden;
+                                    (from ctrl in GetChildControls<ComboBox>(this) where ctrl.Name == "cbDigitalOutputTypeSignal" select ctrl).ElementAt(0).SelectedIndex = tmpArray[1] - 1;
                                     // The assignment inside the if both sets the polarity checkbox
                                     // from bit 0x10 of word 3 and tests it. When the box is
                                     // inverted, the list entry 10 places further down is chosen.
-                                    if ((((CheckBox)(from ctrl in GetChildControls<CheckBox>(this) where ((CheckBox)ctrl).Name == "cbDigitalOutputInvertOutputPolarity" select ctrl).ElementAt(0)).IsChecked = (tmpArray[3] & 0x10) != 0) == true)
+                                    if (((from ctrl in GetChildControls<CheckBox>(this) where ctrl.Name == "cbDigitalOutputInvertOutputPolarity" select ctrl).ElementAt(0).IsChecked = (tmpArray[3] & 0x10) != 0) == true)
                                     {
-                                        ((ComboBox)(from ctrl in GetChildControls<ComboBox>(this) where ((ComboBox)ctrl).Name == "cbDigitalOutputTypeSignal" select ctrl).ElementAt(0)).SelectedIndex += 10;
+                                        (from ctrl in GetChildControls<ComboBox>(this) where ctrl.Name == "cbDigitalOutputTypeSignal" select ctrl).ElementAt(0).SelectedIndex += 10;
                                     }
                                 }
                                 else
                                 {
-                                    ((RadioButton)(from ctrl in GetChildControls<RadioButton>(this) where ((RadioButton)ctrl).Name == "rbDigitalOutputPulseProgramming" select ctrl).ElementAt(0)).IsChecked = true;
-                                    ((ComboBox)(from ctrl in GetChildControls<ComboBox>(this) where ((ComboBox)ctrl).Name == "cbDigitalOutputTypeSignal" select ctrl).ElementAt(0)).Visibility = Visibility.Visible;
-                                    ((MaskedTextBox.Control.MaskedTextBox)(from ctrl in GetChildControls<MaskedTextBox.Control.MaskedTextBox>(this) where ((MaskedTextBox.Control.MaskedTextBox)ctrl).Name == "txtDigitalOutputPulseCoefficient" select ctrl).ElementAt(0)).Visibility = Visibility.Visible;
-                                    ((TextBlock)(from ctrl in GetChildControls<TextBlock>(this) where ((TextBlock)ctrl).Name == "blockDigitalOutputPulseCoefficient" select ctrl).ElementAt(0)).Visibility = Visibility.Visible;
-                                    ((Label)(from ctrl in GetChildControls<Label>(this) where ((Label)ctrl).Name == "lblDigitalOutputSignalValue" select ctrl).ElementAt(0)).Visibility = Visibility.Hidden;
-                                    ((ComboBox)(from ctrl in GetChildControls<ComboBox>(this) where ((ComboBox)ctrl).Name == "cbDigitalOutputDeviationSign" select ctrl).ElementAt(0)).Visibility = Visibility.Visible;
-                                    ((ComboBox)(from ctrl in GetChildControls<ComboBox>(this) where ((ComboBox)ctrl).Name == "cbDigitalOutputDeviationSign" select ctrl).ElementAt(0)).SelectedIndex = tmpArray[1] - 0x8000;
-                                    ((MaskedTextBox.Control.MaskedTextBox)(from ctrl in GetChildControls<MaskedTextBox.Control.MaskedTextBox>(this) where ((MaskedTextBox.Control.MaskedTextBox)ctrl).Name == "txtDigitalOutputPulseCoefficient" select ctrl).ElementAt(0)).Text = ((QueryModbusRegister.Parameter != "DIGITAL OUTPUT6") ? tmpArray[2] : (int)(tmpArray[2] * 0.1)).ToString();
-                                    if ((((CheckBox)(from ctrl in GetChildControls<CheckBox>(this) where ((CheckBox)ctrl).Name == "cbDigitalOutputInvertOutputPolarity" select ctrl).ElementAt(0)).IsChecked = (tmpArray[3] & 0x10) != 0) == true)
+                                    (from ctrl in GetChildControls<RadioButton>(this) where ctrl.Name == "rbDigitalOutputPulseProgramming" select ctrl).ElementAt(0).IsChecked = true;
+                                    (from ctrl in GetChildControls<ComboBox>(this) where ctrl.Name == "cbDigitalOutputTypeSignal" select ctrl).ElementAt(0).Visibility = Visibility.Visible;
+                                    (from ctrl in GetChildControls<MaskedTextBox.Control.MaskedTextBox>(this) where ctrl.Name == "txtDigitalOutputPulseCoefficient" select ctrl).ElementAt(0).Visibility = Visibility.Visible;
+                                    (from ctrl in GetChildControls<TextBlock>(this) where ctrl.Name == "blockDigitalOutputPulseCoefficient" select ctrl).ElementAt(0).Visibility = Visibility.Visible;
+                                    (from ctrl in GetChildControls<Label>(this) where ctrl.Name == "lblDigitalOutputSignalValue" select ctrl).ElementAt(0).Visibility = Visibility.Hidden;
+                                    (from ctrl in GetChildControls<ComboBox>(this) where ctrl.Name == "cbDigitalOutputDeviationSign" select ctrl).ElementAt(0).Visibility = Visibility.Visible;
+                                    (from ctrl in GetChildControls<ComboBox>(this) where ctrl.Name == "cbDigitalOutputDeviationSign" select ctrl).ElementAt(0).SelectedIndex = tmpArray[1] - 0x8000;
+                                    (from ctrl in GetChildControls<MaskedTextBox.Control.MaskedTextBox>(this) where ctrl.Name == "txtDigitalOutputPulseCoefficient" select ctrl).ElementAt(0).Text = ((QueryModbusRegister.Parameter != "DIGITAL OUTPUT6") ? tmpArray[2] : (int)(tmpArray[2] * 0.1)).ToString();
+                                    if (((from ctrl in GetChildControls<CheckBox>(this) where ctrl.Name == "cbDigitalOutputInvertOutputPolarity" select ctrl).ElementAt(0).IsChecked = (tmpArray[3] & 0x10) != 0) == true)
                                     {
-                                        ((ComboBox)(from ctrl in GetChildControls<ComboBox>(this) where ((ComboBox)ctrl).Name == "cbDigitalOutputDeviationSign" select ctrl).ElementAt(0)).SelectedIndex += 10;
+                                        (from ctrl in GetChildControls<ComboBox>(this) where ctrl.Name == "cbDigitalOutputDeviationSign" select ctrl).ElementAt(0).SelectedIndex += 10;
                                     }
                                 }
                                 // Bits 0x10 or 0x20 of word 3 enable inactive-state reporting. Bit
                                 // 0x20 is inverted output, 0x1 disables the high alarm and 0x2
                                 // disables the low alarm.
-                                if ((((CheckBox)(from ctrl in GetChildControls<CheckBox>(this) where ((CheckBox)ctrl).Name == "cbDigitalOutputReportInactiveState" select ctrl).ElementAt(0)).IsChecked = (tmpArray[3] & 0x30) != 0) == true)
+                                if (((from ctrl in GetChildControls<CheckBox>(this) where ctrl.Name == "cbDigitalOutputReportInactiveState" select ctrl).ElementAt(0).IsChecked = (tmpArray[3] & 0x30) != 0) == true)
                                 {
-                                    ((CheckBox)(from ctrl in GetChildControls<CheckBox>(this) where ((CheckBox)ctrl).Name == "cbDigitalOutputInvertedOutput" select ctrl).ElementAt(0)).IsChecked = (tmpArray[3] & 0x20) != 0;
-                                    ((CheckBox)(from ctrl in GetChildControls<CheckBox>(this) where ((CheckBox)ctrl).Name == "cbDigitalOutputDisableHighLimitAlarm" select ctrl).ElementAt(0)).IsChecked = (tmpArray[3] & 0x1) != 0;
-                                    ((CheckBox)(from ctrl in GetChildControls<CheckBox>(this) where ((CheckBox)ctrl).Name == "cbDigitalOutputDisableLowLimitAlarm" select ctrl).ElementAt(0)).IsChecked = (tmpArray[3] & 0x2) != 0;
-                                    ((MaskedTextBox.Control.MaskedTextBox)(from ctrl in GetChildControls<MaskedTextBox.Control.MaskedTextBox>(this) where ((MaskedTextBox.Control.MaskedTextBox)ctrl).Name == "txtDigitalOutputPulseCoefficient" select ctrl).ElementAt(0)).IsEnabled = false;
+                                    (from ctrl in GetChildControls<CheckBox>(this) where ctrl.Name == "cbDigitalOutputInvertedOutput" select ctrl).ElementAt(0).IsChecked = (tmpArray[3] & 0x20) != 0;
+                                    (from ctrl in GetChildControls<CheckBox>(this) where ctrl.Name == "cbDigitalOutputDisableHighLimitAlarm" select ctrl).ElementAt(0).IsChecked = (tmpArray[3] & 0x1) != 0;
+                                    (from ctrl in GetChildControls<CheckBox>(this) where ctrl.Name == "cbDigitalOutputDisableLowLimitAlarm" select ctrl).ElementAt(0).IsChecked = (tmpArray[3] & 0x2) != 0;
+                                    (from ctrl in GetChildControls<MaskedTextBox.Control.MaskedTextBox>(this) where ctrl.Name == "txtDigitalOutputPulseCoefficient" select ctrl).ElementAt(0).IsEnabled = false;
                                     // In signal mode bit 0x10 was already applied to SelectedIndex
                                     // above, so only pulse mode adds the offset of 10 here.
                                     if ((tmpArray[3] & 0x10) != 0 && tmpArray[1] >= 0x8000)
                                     {
-                                        ((ComboBox)(from ctrl in GetChildControls<ComboBox>(this) where ((ComboBox)ctrl).Name == "cbDigitalOutputTypeSignal" select ctrl).ElementAt(0)).SelectedIndex += 10;
+                                        (from ctrl in GetChildControls<ComboBox>(this) where ctrl.Name == "cbDigitalOutputTypeSignal" select ctrl).ElementAt(0).SelectedIndex += 10;
                                     }
-                                    ((ComboBox)(from ctrl in GetChildControls<ComboBox>(this) where ((ComboBox)ctrl).Name == "cbDigitalOutputDeviationSign" select ctrl).ElementAt(0)).SelectedIndex = 0;
+                                    (from ctrl in GetChildControls<ComboBox>(this) where ctrl.Name == "cbDigitalOutputDeviationSign" select ctrl).ElementAt(0).SelectedIndex = 0;
                                 }
                                 else
                                 {
-                                    ((CheckBox)(from ctrl in GetChildControls<CheckBox>(this) where ((CheckBox)ctrl).Name == "cbDigitalOutputInvertedOutput" select ctrl).ElementAt(0)).IsChecked = false;
-                                    ((CheckBox)(from ctrl in GetChildControls<CheckBox>(this) where ((CheckBox)ctrl).Name == "cbDigitalOutputDisableHighLimitAlarm" select ctrl).ElementAt(0)).IsChecked = false;
-                                    ((CheckBox)(from ctrl in GetChildControls<CheckBox>(this) where ((CheckBox)ctrl).Name == "cbDigitalOutputDisableLowLimitAlarm" select ctrl).ElementAt(0)).IsChecked = false;
-                                    ((MaskedTextBox.Control.MaskedTextBox)(from ctrl in GetChildControls<MaskedTextBox.Control.MaskedTextBox>(this) where ((MaskedTextBox.Control.MaskedTextBox)ctrl).Name == "txtDigitalOutputPulseCoefficient" select ctrl).ElementAt(0)).IsEnabled = true;
+                                    (from ctrl in GetChildControls<CheckBox>(this) where ctrl.Name == "cbDigitalOutputInvertedOutput" select ctrl).ElementAt(0).IsChecked = false;
+                                    (from ctrl in GetChildControls<CheckBox>(this) where ctrl.Name == "cbDigitalOutputDisableHighLimitAlarm" select ctrl).ElementAt(0).IsChecked = false;
+                                    (from ctrl in GetChildControls<CheckBox>(this) where ctrl.Name == "cbDigitalOutputDisableLowLimitAlarm" select ctrl).ElementAt(0).IsChecked = false;
+                                    (from ctrl in GetChildControls<MaskedTextBox.Control.MaskedTextBox>(this) where ctrl.Name == "txtDigitalOutputPulseCoefficient" select ctrl).ElementAt(0).IsEnabled = true;
                                 }
                             }
                             break;
@@ -876,13 +876,13 @@ namespace WintoolNET209
                             {
                                 // Only the output chosen in cbAnalogOutput is shown on the
                                 // form.
-                                if (QueryModbusRegister.Parameter == "ANALOG OUTPUT" + ((ComboBox)(from ctrl in GetChildControls<ComboBox>(this) where ((ComboBox)ctrl).Name == "cbAnalogOutput" select ctrl).ElementAt(0)).Text)
+                                if (QueryModbusRegister.Parameter == "ANALOG OUTPUT" + (from ctrl in GetChildControls<ComboBox>(this) where ctrl.Name == "cbAnalogOutput" select ctrl).ElementAt(0).Text)
                                 {
-                                    ComboBoxSelectTag((from ctrl in GetChildControls<ComboBox>(this) where ((ComboBox)ctrl).Name == "cbAnalogOutputVariable" select ctrl).ElementAt(0), tmpArray[0]);
-                                    ((Slider)(from ctrl in GetChildControls<Slider>(this) where ((Slider)ctrl).Name == "sliderAOMinValue" select ctrl).ElementAt(0)).Value = (int)((MemberType == 0x483) ? tmpArray[1] : tmpArray[1] / 1000);
-                                    ((Slider)(from ctrl in GetChildControls<Slider>(this) where ((Slider)ctrl).Name == "sliderAOMaxValue" select ctrl).ElementAt(0)).Value = (int)((MemberType == 0x483) ? tmpArray[2] : tmpArray[2] / 1000);
-                                    ((ComboBox)(from ctrl in GetChildControls<ComboBox>(this) where ((ComboBox)ctrl).Name == "cbAnalogOutputPulseInterval" select ctrl).ElementAt(0)).SelectedIndex = 0;
-                                    ((ComboBox)(from ctrl in GetChildControls<ComboBox>(this) where ((ComboBox)ctrl).Name == "cbAnalogOutputThresholdType" select ctrl).ElementAt(0)).SelectedIndex = (tmpArray[3] >> 14) & 0x3;
+                                    ComboBoxSelectTag((from ctrl in GetChildControls<ComboBox>(this) where ctrl.Name == "cbAnalogOutputVariable" select ctrl).ElementAt(0), tmpArray[0]);
+                                    (from ctrl in GetChildControls<Slider>(this) where ctrl.Name == "sliderAOMinValue" select ctrl).ElementAt(0).Value = (int)((MemberType == 0x483) ? tmpArray[1] : tmpArray[1] / 1000);
+                                    (from ctrl in GetChildControls<Slider>(this) where ctrl.Name == "sliderAOMaxValue" select ctrl).ElementAt(0).Value = (int)((MemberType == 0x483) ? tmpArray[2] : tmpArray[2] / 1000);
+                                    (from ctrl in GetChildControls<ComboBox>(this) where ctrl.Name == "cbAnalogOutputPulseInterval" select ctrl).ElementAt(0).SelectedIndex = 0;
+                                    (from ctrl in GetChildControls<ComboBox>(this) where ctrl.Name == "cbAnalogOutputThresholdType" select ctrl).ElementAt(0).SelectedIndex = (tmpArray[3] >> 14) & 0x3;
                                 }
                                 break;
                             }
@@ -892,8 +892,8 @@ namespace WintoolNET209
                                 // by 10 and then capped at the divisor used below, which is 10000
                                 // for output "1" and 10 otherwise; a raw 0 stays 0. Any other
                                 // member uses the raw value.
-                                int modbusValue = ((MemberType == 0x5C9) ? (int)Value : (int)((MemberType == 0x5C8) ? (((Value * 10) > ((((ComboBox)(from ctrl in GetChildControls<ComboBox>(this) where ((ComboBox)ctrl).Name == "cbAnalogOutputNumber" select ctrl).ElementAt(0)).Text == "1") ? 10000 : 10)) ? ((Value == 0) ? 0 : (((ComboBox)(from ctrl in GetChildControls<ComboBox>(this) where ((ComboBox)ctrl).Name == "cbAnalogOutputNumber" select ctrl).ElementAt(0)).Text == "1") ? 10000 : 10) : (Value * 10)) : Value));
-                                ((ComboBox)(from ctrl in GetChildControls<ComboBox>(this) where ((ComboBox)ctrl).Name == "cbPulseWidth" select ctrl).ElementAt(0)).Text = ((modbusValue / ((float)((((ComboBox)(from ctrl in GetChildControls<ComboBox>(this) where ((ComboBox)ctrl).Name == "cbAnalogOutputNumber" select ctrl).ElementAt(0)).Text == "1") ? 10000f : 10f)))).ToString();
+                                int modbusValue = ((MemberType == 0x5C9) ? (int)Value : (int)((MemberType == 0x5C8) ? (((Value * 10) > (((from ctrl in GetChildControls<ComboBox>(this) where ctrl.Name == "cbAnalogOutputNumber" select ctrl).ElementAt(0).Text == "1") ? 10000 : 10)) ? ((Value == 0) ? 0 : ((from ctrl in GetChildControls<ComboBox>(this) where ctrl.Name == "cbAnalogOutputNumber" select ctrl).ElementAt(0).Text == "1") ? 10000 : 10) : (Value * 10)) : Value));
+                                (from ctrl in GetChildControls<ComboBox>(this) where ctrl.Name == "cbPulseWidth" select ctrl).ElementAt(0).Text = ((modbusValue / ((float)(((from ctrl in GetChildControls<ComboBox>(this) where ctrl.Name == "cbAnalogOutputNumber" select ctrl).ElementAt(0).Text == "1") ? 10000f : 10f)))).ToString();
                                 break;
                             }
                         case "SET POINT1":
@@ -904,67 +904,67 @@ namespace WintoolNET209
                         case "SET POINT6":
                         case "SET POINT7":
                         case "SET POINT8":
-                            if (QueryModbusRegister.Parameter == "SET POINT" + ((ComboBox)(from ctrl in GetChildControls<ComboBox>(this) where ((ComboBox)ctrl).Name == "cbSetPoint" select ctrl).ElementAt(0)).Text)
+                            if (QueryModbusRegister.Parameter == "SET POINT" + (from ctrl in GetChildControls<ComboBox>(this) where ctrl.Name == "cbSetPoint" select ctrl).ElementAt(0).Text)
                             {
-                                ComboBoxSelectTag((from ctrl in GetChildControls<ComboBox>(this) where ((ComboBox)ctrl).Name == "cbSetPointVariable" select ctrl).ElementAt(0), tmpArray[0]);
+                                ComboBoxSelectTag((from ctrl in GetChildControls<ComboBox>(this) where ctrl.Name == "cbSetPointVariable" select ctrl).ElementAt(0), tmpArray[0]);
                                 if (tmpArray[1] == 0)
                                 {
-                                    ((RadioButton)(from ctrl in GetChildControls<RadioButton>(this) where ((RadioButton)ctrl).Name == "rbOutputMode" select ctrl).ElementAt(0)).IsChecked = true;
-                                    ((RadioButton)(from ctrl in GetChildControls<RadioButton>(this) where ((RadioButton)ctrl).Name == "rbInputMode" select ctrl).ElementAt(0)).IsChecked = false;
-                                    ((ComboBox)(from ctrl in GetChildControls<ComboBox>(this) where ((ComboBox)ctrl).Name == "cbInputModeActionType" select ctrl).ElementAt(0)).IsEnabled = false;
-                                    ((CheckBox)(from ctrl in GetChildControls<CheckBox>(this) where ((CheckBox)ctrl).Name == "cbIgnoreAlarm" select ctrl).ElementAt(0)).IsEnabled = true;
+                                    (from ctrl in GetChildControls<RadioButton>(this) where ctrl.Name == "rbOutputMode" select ctrl).ElementAt(0).IsChecked = true;
+                                    (from ctrl in GetChildControls<RadioButton>(this) where ctrl.Name == "rbInputMode" select ctrl).ElementAt(0).IsChecked = false;
+                                    (from ctrl in GetChildControls<ComboBox>(this) where ctrl.Name == "cbInputModeActionType" select ctrl).ElementAt(0).IsEnabled = false;
+                                    (from ctrl in GetChildControls<CheckBox>(this) where ctrl.Name == "cbIgnoreAlarm" select ctrl).ElementAt(0).IsEnabled = true;
                                 }
                                 else
                                 {
-                                    ((RadioButton)(from ctrl in GetChildControls<RadioButton>(this) where ((RadioButton)ctrl).Name == "rbOutputMode" select ctrl).ElementAt(0)).IsChecked = false;
-                                    ((RadioButton)(from ctrl in GetChildControls<RadioButton>(this) where ((RadioButton)ctrl).Name == "rbInputMode" select ctrl).ElementAt(0)).IsChecked = true;
-                                    ((ComboBox)(from ctrl in GetChildControls<ComboBox>(this) where ((ComboBox)ctrl).Name == "cbInputModeActionType" select ctrl).ElementAt(0)).IsEnabled = true;
-                                    ((CheckBox)(from ctrl in GetChildControls<CheckBox>(this) where ((CheckBox)ctrl).Name == "cbIgnoreAlarm" select ctrl).ElementAt(0)).IsEnabled = false;
+                                    (from ctrl in GetChildControls<RadioButton>(this) where ctrl.Name == "rbOutputMode" select ctrl).ElementAt(0).IsChecked = false;
+                                    (from ctrl in GetChildControls<RadioButton>(this) where ctrl.Name == "rbInputMode" select ctrl).ElementAt(0).IsChecked = true;
+                                    (from ctrl in GetChildControls<ComboBox>(this) where ctrl.Name == "cbInputModeActionType" select ctrl).ElementAt(0).IsEnabled = true;
+                                    (from ctrl in GetChildControls<CheckBox>(this) where ctrl.Name == "cbIgnoreAlarm" select ctrl).ElementAt(0).IsEnabled = false;
                                 }
                                 // Flag bits 0x800 (ignore alarm) and 0x400 (inverted polarity) are
                                 // removed from word 2 before what remains is used as the
                                 // comparison mode index.
-                                if ((((CheckBox)(from ctrl in GetChildControls<CheckBox>(this) where ((CheckBox)ctrl).Name == "cbIgnoreAlarm" select ctrl).ElementAt(0)).IsChecked = ((tmpArray[2] & 0x800) != 0)) == true)
+                                if (((from ctrl in GetChildControls<CheckBox>(this) where ctrl.Name == "cbIgnoreAlarm" select ctrl).ElementAt(0).IsChecked = ((tmpArray[2] & 0x800) != 0)) == true)
                                     tmpArray[2] &= ~(int)0x800;
-                                if ((((CheckBox)(from ctrl in GetChildControls<CheckBox>(this) where ((CheckBox)ctrl).Name == "cbInvertedPolarity" select ctrl).ElementAt(0)).IsChecked = ((tmpArray[2] & 0x400) != 0)) == true)
+                                if (((from ctrl in GetChildControls<CheckBox>(this) where ctrl.Name == "cbInvertedPolarity" select ctrl).ElementAt(0).IsChecked = ((tmpArray[2] & 0x400) != 0)) == true)
                                     tmpArray[2] &= ~(int)0x400;
-                                ((ComboBox)(from ctrl in GetChildControls<ComboBox>(this) where ((ComboBox)ctrl).Name == "cbSetPointComparisonMode" select ctrl).ElementAt(0)).SelectedIndex = tmpArray[2];
+                                (from ctrl in GetChildControls<ComboBox>(this) where ctrl.Name == "cbSetPointComparisonMode" select ctrl).ElementAt(0).SelectedIndex = tmpArray[2];
                                 string thd = null;
-                                ((ComboBox)(from ctrl in GetChildControls<ComboBox>(this) where ((ComboBox)ctrl).Name == "cbInputModeActionType" select ctrl).ElementAt(0)).SelectedIndex = -1;
-                                var d = from ctrl in GetChildControls<ComboBox>(this) where ((ComboBox)ctrl).Name == "cbInputModeActionType" select ctrl;
+                                (from ctrl in GetChildControls<ComboBox>(this) where ctrl.Name == "cbInputModeActionType" select ctrl).ElementAt(0).SelectedIndex = -1;
+                                var d = from ctrl in GetChildControls<ComboBox>(this) where ctrl.Name == "cbInputModeActionType" select ctrl;
                                 foreach (var c in d.ElementAt(0).Items)
                                 {
                                     // Selects the action type whose tag equals word 1. If none
                                     // matches, the -1 set just before leaves it empty.
                                     if ((int)((ComboBoxItem)c).Tag == tmpArray[1])
-                                        ((ComboBox)(from ctrl in GetChildControls<ComboBox>(this) where ((ComboBox)ctrl).Name == "cbInputModeActionType" select ctrl).ElementAt(0)).SelectedItem = (ComboBoxItem)c;
+                                        (from ctrl in GetChildControls<ComboBox>(this) where ctrl.Name == "cbInputModeActionType" select ctrl).ElementAt(0).SelectedItem = (ComboBoxItem)c;
                                 }
                                 // The threshold is scaled by comparison mode: mode 0 is raw with a
                                 // 2-character unit suffix cut off, mode 2 is in tenths, and modes
                                 // 1 and 3 are multiplied by 1000 and cut at the first space.
-                                switch ((byte)((ComboBoxItem)((ComboBox)(from ctrl in GetChildControls<ComboBox>(this) where ((ComboBox)ctrl).Name == "cbSetPointComparisonMode" select ctrl).ElementAt(0)).SelectedItem).Tag)
+                                switch ((byte)((ComboBoxItem)(from ctrl in GetChildControls<ComboBox>(this) where ctrl.Name == "cbSetPointComparisonMode" select ctrl).ElementAt(0).SelectedItem).Tag)
                                 {
                                     case 0:
-                                        thd = CurrentDevice.GetSignalValue(((ComboBoxItem)((ComboBox)(from ctrl in GetChildControls<ComboBox>(this) where ((ComboBox)ctrl).Name == "cbSetPointVariable" select ctrl).ElementAt(0)).SelectedItem).Content.ToString(), ((double)tmpArray[3]));
-                                        ((TextBox)(from ctrl in GetChildControls<TextBox>(this) where ((TextBox)ctrl).Name == "txtSetPointThreshold" select ctrl).ElementAt(0)).Text = thd.Substring(0, thd.Length - 2);
+                                        thd = CurrentDevice.GetSignalValue(((ComboBoxItem)((ComboBox)(from ctrl in GetChildControls<ComboBox>(this) where ctrl.Name == "cbSetPointVariable" select ctrl).ElementAt(0)).SelectedItem).Content.ToString(), ((double)tmpArray[3]));
+                                        (from ctrl in GetChildControls<TextBox>(this) where ctrl.Name == "txtSetPointThreshold" select ctrl).ElementAt(0).Text = thd.Substring(0, thd.Length - 2);
                                         break;
                                     case 2:
-                                        ((TextBox)(from ctrl in GetChildControls<TextBox>(this) where ((TextBox)ctrl).Name == "txtSetPointThreshold" select ctrl).ElementAt(0)).Text = (((double)tmpArray[3]) / 10).ToString();
+                                        (from ctrl in GetChildControls<TextBox>(this) where ctrl.Name == "txtSetPointThreshold" select ctrl).ElementAt(0).Text = (((double)tmpArray[3]) / 10).ToString();
                                         break;
                                     case 1:
                                     case 3:
                                         {
-                                            thd = CurrentDevice.GetSignalValue(((ComboBoxItem)((ComboBox)(from ctrl in GetChildControls<ComboBox>(this) where ((ComboBox)ctrl).Name == "cbSetPointVariable" select ctrl).ElementAt(0)).SelectedItem).Content.ToString(), ((double)tmpArray[3]) * 1000);
+                                            thd = CurrentDevice.GetSignalValue(((ComboBoxItem)((ComboBox)(from ctrl in GetChildControls<ComboBox>(this) where ctrl.Name == "cbSetPointVariable" select ctrl).ElementAt(0)).SelectedItem).Content.ToString(), ((double)tmpArray[3]) * 1000);
                                             int j;
                                             for (j = 0; j < thd.Length && thd[j] != ' '; j++) { }
-                                            ((TextBox)(from ctrl in GetChildControls<TextBox>(this) where ((TextBox)ctrl).Name == "txtSetPointThreshold" select ctrl).ElementAt(0)).Text = thd.Substring(0, j);
+                                            (from ctrl in GetChildControls<TextBox>(this) where ctrl.Name == "txtSetPointThreshold" select ctrl).ElementAt(0).Text = thd.Substring(0, j);
                                             break;
                                         }
                                 }
-                                ((TextBox)(from ctrl in GetChildControls<TextBox>(this) where ((TextBox)ctrl).Name == "txtSetPointHysteresis" select ctrl).ElementAt(0)).Text = tmpArray[4].ToString();
-                                ((TextBox)(from ctrl in GetChildControls<TextBox>(this) where ((TextBox)ctrl).Name == "txtSetPointParasitism" select ctrl).ElementAt(0)).Text = tmpArray[5].ToString();
-                                ((ComboBox)(from ctrl in GetChildControls<ComboBox>(this) where ((ComboBox)ctrl).Name == "cbSetPointPulseInterval" select ctrl).ElementAt(0)).SelectedIndex = tmpArray[6];
-                                ((TextBox)(from ctrl in GetChildControls<TextBox>(this) where ((TextBox)ctrl).Name == "txtSetPointDelay" select ctrl).ElementAt(0)).Text = tmpArray[7].ToString();
+                                (from ctrl in GetChildControls<TextBox>(this) where ctrl.Name == "txtSetPointHysteresis" select ctrl).ElementAt(0).Text = tmpArray[4].ToString();
+                                (from ctrl in GetChildControls<TextBox>(this) where ctrl.Name == "txtSetPointParasitism" select ctrl).ElementAt(0).Text = tmpArray[5].ToString();
+                                (from ctrl in GetChildControls<ComboBox>(this) where ctrl.Name == "cbSetPointPulseInterval" select ctrl).ElementAt(0).SelectedIndex = tmpArray[6];
+                                (from ctrl in GetChildControls<TextBox>(this) where ctrl.Name == "txtSetPointDelay" select ctrl).ElementAt(0).Text = tmpArray[7].ToString();
                             }
                             break;
                         // The high byte is the interval and the low byte the repetition count.
@@ -973,27 +973,27 @@ namespace WintoolNET209
                         // 1000, and a repetition of 100 or more.
                         case "SET POINT":
                             {
-                                ((TextBox)(from ctrl in GetChildControls<TextBox>(this) where ((TextBox)ctrl).Name == "txtSetPointID" select ctrl).ElementAt(0)).Text = (Value >> 8) * ((Value & 0xff) + 1) + " - " + ((Value >> 8) * (Value & 0xff) + (Value >> 8));
+                                (from ctrl in GetChildControls<TextBox>(this) where ctrl.Name == "txtSetPointID" select ctrl).ElementAt(0).Text = (Value >> 8) * ((Value & 0xff) + 1) + " - " + ((Value >> 8) * (Value & 0xff) + (Value >> 8));
                                 if (((Value >> 8) * (Value & 0xff) + (Value >> 8)) > 50)
-                                    ((TextBox)(from ctrl in GetChildControls<TextBox>(this) where ((TextBox)ctrl).Name == "txtSetPointID" select ctrl).ElementAt(0)).Foreground = new SolidColorBrush(Colors.Red);
+                                    (from ctrl in GetChildControls<TextBox>(this) where ctrl.Name == "txtSetPointID" select ctrl).ElementAt(0).Foreground = new SolidColorBrush(Colors.Red);
                                 else
-                                    ((TextBox)(from ctrl in GetChildControls<TextBox>(this) where ((TextBox)ctrl).Name == "txtSetPointID" select ctrl).ElementAt(0)).Foreground = new SolidColorBrush(Colors.DarkBlue);
+                                    (from ctrl in GetChildControls<TextBox>(this) where ctrl.Name == "txtSetPointID" select ctrl).ElementAt(0).Foreground = new SolidColorBrush(Colors.DarkBlue);
                                 if (Value >> 8 > 1000)
-                                    ((TextBox)(from ctrl in GetChildControls<TextBox>(this) where ((TextBox)ctrl).Name == "txtSetPointInterval" select ctrl).ElementAt(0)).Foreground = new SolidColorBrush(Colors.Red);
+                                    (from ctrl in GetChildControls<TextBox>(this) where ctrl.Name == "txtSetPointInterval" select ctrl).ElementAt(0).Foreground = new SolidColorBrush(Colors.Red);
                                 else
-                                    ((TextBox)(from ctrl in GetChildControls<TextBox>(this) where ((TextBox)ctrl).Name == "txtSetPointInterval" select ctrl).ElementAt(0)).Foreground = new SolidColorBrush(Colors.DarkBlue);
+                                    (from ctrl in GetChildControls<TextBox>(this) where ctrl.Name == "txtSetPointInterval" select ctrl).ElementAt(0).Foreground = new SolidColorBrush(Colors.DarkBlue);
                                 if ((Value & 0xff) >= 100)
-                                    (from ctrl in GetChildControls<TextBox>(this) where ((TextBox)ctrl).Name == "txtSetPointRepetition" select ctrl).ElementAt(0).Foreground = new SolidColorBrush(Colors.Red);
+                                    (from ctrl in GetChildControls<TextBox>(this) where ctrl.Name == "txtSetPointRepetition" select ctrl).ElementAt(0).Foreground = new SolidColorBrush(Colors.Red);
                                 else
-                                    (from ctrl in GetChildControls<TextBox>(this) where ((TextBox)ctrl).Name == "txtSetPointRepetition" select ctrl).ElementAt(0).Foreground = new SolidColorBrush(Colors.DarkBlue);
+                                    (from ctrl in GetChildControls<TextBox>(this) where ctrl.Name == "txtSetPointRepetition" select ctrl).ElementAt(0).Foreground = new SolidColorBrush(Colors.DarkBlue);
                                 break;
                             }
                         case "SET POINT SOURCE":
-                            ComboBoxSelectTag((from ctrl in GetChildControls<ComboBox>(this) where ((ComboBox)ctrl).Name == "cbAnalogOutputSetPointID" select ctrl).ElementAt(0), (int)Value);
+                            ComboBoxSelectTag((from ctrl in GetChildControls<ComboBox>(this) where ctrl.Name == "cbAnalogOutputSetPointID" select ctrl).ElementAt(0), (int)Value);
                             break;
                         // Scheduling
                         case "START DATE":
-                            ((MaskedTextBox.Control.MaskedTextBox)(from ctrl in GetChildControls<MaskedTextBox.Control.MaskedTextBox>(this) where ((MaskedTextBox.Control.MaskedTextBox)ctrl).Name == "txtStartDate" select ctrl).ElementAt(0)).Text = String.Format("{0:X2}", tmpArray[0]) + String.Format("{0:X2}", tmpArray[1]) + String.Format("{0:X2}", tmpArray[2]) + String.Format("{0:X2}", tmpArray[3]);
+                            (from ctrl in GetChildControls<MaskedTextBox.Control.MaskedTextBox>(this) where ctrl.Name == "txtStartDate" select ctrl).ElementAt(0).Text = String.Format("{0:X2}", tmpArray[0]) + String.Format("{0:X2}", tmpArray[1]) + String.Format("{0:X2}", tmpArray[2]) + String.Format("{0:X2}", tmpArray[3]);
                             break;
                         case "PERIOD1":
                         case "PERIOD2":
@@ -1010,13 +1010,13 @@ namespace WintoolNET209
                         case "PERIOD13":
                         case "PERIOD14":
                         case "PERIOD15":
-                            if (QueryModbusRegister.Parameter == "PERIOD" + ((ComboBox)(from ctrl in GetChildControls<ComboBox>(this) where ((ComboBox)ctrl).Name == "cbPeriodNumber" select ctrl).ElementAt(0)).Text)
+                            if (QueryModbusRegister.Parameter == "PERIOD" + (from ctrl in GetChildControls<ComboBox>(this) where ctrl.Name == "cbPeriodNumber" select ctrl).ElementAt(0).Text)
                             {
-                                ((MaskedTextBox.Control.MaskedTextBox)(from ctrl in GetChildControls<MaskedTextBox.Control.MaskedTextBox>(this) where ((MaskedTextBox.Control.MaskedTextBox)ctrl).Name == "txtPeriodDCR" select ctrl).ElementAt(0)).Text = (tmpArray[0] & 31).ToString();
-                                ((ComboBox)(from ctrl in GetChildControls<ComboBox>(this) where ((ComboBox)ctrl).Name == "cbPeriodTolerance" select ctrl).ElementAt(0)).SelectedIndex = tmpArray[0] >> 8;
-                                ((MaskedTextBox.Control.MaskedTextBox)(from ctrl in GetChildControls<MaskedTextBox.Control.MaskedTextBox>(this) where ((MaskedTextBox.Control.MaskedTextBox)ctrl).Name == "txtPeriodDDR" select ctrl).ElementAt(0)).Text = (tmpArray[1] & 0xff).ToString();
-                                ((ComboBox)(from ctrl in GetChildControls<ComboBox>(this) where ((ComboBox)ctrl).Name == "cbPeriodType" select ctrl).ElementAt(0)).SelectedIndex = tmpArray[1] >> 8;
-                                ((MaskedTextBox.Control.MaskedTextBox)(from ctrl in GetChildControls<MaskedTextBox.Control.MaskedTextBox>(this) where ((MaskedTextBox.Control.MaskedTextBox)ctrl).Name == "txtPeriodStartTime" select ctrl).ElementAt(0)).Text = String.Format("{0:X2}", tmpArray[2] >> 8) + String.Format("{0:X2}", tmpArray[2] & 0xff) + String.Format("{0:X2}", tmpArray[3] >> 8) + String.Format("{0:X2}", tmpArray[3] & 0xff);
+                                (from ctrl in GetChildControls<MaskedTextBox.Control.MaskedTextBox>(this) where ctrl.Name == "txtPeriodDCR" select ctrl).ElementAt(0).Text = (tmpArray[0] & 31).ToString();
+                                (from ctrl in GetChildControls<ComboBox>(this) where ctrl.Name == "cbPeriodTolerance" select ctrl).ElementAt(0).SelectedIndex = tmpArray[0] >> 8;
+                                (from ctrl in GetChildControls<MaskedTextBox.Control.MaskedTextBox>(this) where ctrl.Name == "txtPeriodDDR" select ctrl).ElementAt(0).Text = (tmpArray[1] & 0xff).ToString();
+                                (from ctrl in GetChildControls<ComboBox>(this) where ctrl.Name == "cbPeriodType" select ctrl).ElementAt(0).SelectedIndex = tmpArray[1] >> 8;
+                                (from ctrl in GetChildControls<MaskedTextBox.Control.MaskedTextBox>(this) where ctrl.Name == "txtPeriodStartTime" select ctrl).ElementAt(0).Text = String.Format("{0:X2}", tmpArray[2] >> 8) + String.Format("{0:X2}", tmpArray[2] & 0xff) + String.Format("{0:X2}", tmpArray[3] >> 8) + String.Format("{0:X2}", tmpArray[3] & 0xff);
                             }
                             break;
                         case "MONDAY SCHEDULE":
@@ -1028,54 +1028,54 @@ namespace WintoolNET209
                         case "SUNDAY SCHEDULE":
                             // The day is taken from the second word of cbDay's text, so that text
                             // must be at least two words long.
-                            if (QueryModbusRegister.Parameter == ((ComboBox)(from ctrl in GetChildControls<ComboBox>(this) where ((ComboBox)ctrl).Name == "cbDay" select ctrl).ElementAt(0)).Text.Split(new char[] { ' ' })[1] + " SCHEDULE")
+                            if (QueryModbusRegister.Parameter == (from ctrl in GetChildControls<ComboBox>(this) where ctrl.Name == "cbDay" select ctrl).ElementAt(0).Text.Split(new char[] { ' ' })[1] + " SCHEDULE")
                                 for (int cb = 0; cb < 32; cb++)
-                                    ((CheckBox)(from ctrl in GetChildControls<CheckBox>(this) where ((CheckBox)ctrl).Name == "cb" + cb select ctrl).ElementAt(0)).IsChecked = (((tmpArray[cb / 16] & (1 << (cb % 16))) != 0)) ? true : false;
+                                    (from ctrl in GetChildControls<CheckBox>(this) where ctrl.Name == "cb" + cb select ctrl).ElementAt(0).IsChecked = (((tmpArray[cb / 16] & (1 << (cb % 16))) != 0)) ? true : false;
                             break;
                         case "HOLIDAYS":
                             for (int cb = 0; cb < 32; cb++)
-                                ((CheckBox)(from ctrl in GetChildControls<CheckBox>(this) where ((CheckBox)ctrl).Name == "cb" + cb select ctrl).ElementAt(0)).IsChecked = (((tmpArray[cb / 16] & (1 << (cb % 16))) != 0)) ? true : false;
+                                (from ctrl in GetChildControls<CheckBox>(this) where ctrl.Name == "cb" + cb select ctrl).ElementAt(0).IsChecked = (((tmpArray[cb / 16] & (1 << (cb % 16))) != 0)) ? true : false;
                             break;
                         case "HOLIDAY1":
-                            ((MaskedTextBox.Control.MaskedTextBox)(from ctrl in GetChildControls<MaskedTextBox.Control.MaskedTextBox>(this) where ((MaskedTextBox.Control.MaskedTextBox)ctrl).Name == "txtHoliday1" select ctrl).ElementAt(0)).Text = String.Format("{0:X2}", tmpArray[0] >> 8) + String.Format("{0:X2}", tmpArray[0] & 0xff) + "/" + (((tmpArray[1] & 0xff) == 0xff) ? "** " : String.Format("{0:X2}", tmpArray[1] >> 8) + String.Format("{0:X2}", tmpArray[1] & 0xff) + "/") + (((tmpArray[2] & 0xff) == 0xff) ? "**" : String.Format("{0:X2}", tmpArray[2] >> 8) + String.Format("{0:X2}", tmpArray[2] & 0xff));
+                            (from ctrl in GetChildControls<MaskedTextBox.Control.MaskedTextBox>(this) where ctrl.Name == "txtHoliday1" select ctrl).ElementAt(0).Text = String.Format("{0:X2}", tmpArray[0] >> 8) + String.Format("{0:X2}", tmpArray[0] & 0xff) + "/" + (((tmpArray[1] & 0xff) == 0xff) ? "** " : String.Format("{0:X2}", tmpArray[1] >> 8) + String.Format("{0:X2}", tmpArray[1] & 0xff) + "/") + (((tmpArray[2] & 0xff) == 0xff) ? "**" : String.Format("{0:X2}", tmpArray[2] >> 8) + String.Format("{0:X2}", tmpArray[2] & 0xff));
                             break;
                         case "HOLIDAY2":
-                            ((MaskedTextBox.Control.MaskedTextBox)(from ctrl in GetChildControls<MaskedTextBox.Control.MaskedTextBox>(this) where ((MaskedTextBox.Control.MaskedTextBox)ctrl).Name == "txtHoliday2" select ctrl).ElementAt(0)).Text = String.Format("{0:X2}", tmpArray[0] >> 8) + String.Format("{0:X2}", tmpArray[0] & 0xff) + "/" + (((tmpArray[1] & 0xff) == 0xff) ? "** " : String.Format("{0:X2}", tmpArray[1] >> 8) + String.Format("{0:X2}", tmpArray[1] & 0xff) + "/") + (((tmpArray[2] & 0xff) == 0xff) ? "**" : String.Format("{0:X2}", tmpArray[2] >> 8) + String.Format("{0:X2}", tmpArray[2] & 0xff));
+                            (from ctrl in GetChildControls<MaskedTextBox.Control.MaskedTextBox>(this) where ctrl.Name == "txtHoliday2" select ctrl).ElementAt(0).Text = String.Format("{0:X2}", tmpArray[0] >> 8) + String.Format("{0:X2}", tmpArray[0] & 0xff) + "/" + (((tmpArray[1] & 0xff) == 0xff) ? "** " : String.Format("{0:X2}", tmpArray[1] >> 8) + String.Format("{0:X2}", tmpArray[1] & 0xff) + "/") + (((tmpArray[2] & 0xff) == 0xff) ? "**" : String.Format("{0:X2}", tmpArray[2] >> 8) + String.Format("{0:X2}", tmpArray[2] & 0xff));
                             break;
                         case "HOLIDAY3":
-                            ((MaskedTextBox.Control.MaskedTextBox)(from ctrl in GetChildControls<MaskedTextBox.Control.MaskedTextBox>(this) where ((MaskedTextBox.Control.MaskedTextBox)ctrl).Name == "txtHoliday3" select ctrl).ElementAt(0)).Text = String.Format("{0:X2}", tmpArray[0] >> 8) + String.Format("{0:X2}", tmpArray[0] & 0xff) + "/" + (((tmpArray[1] & 0xff) == 0xff) ? "** " : String.Format("{0:X2}", tmpArray[1] >> 8) + String.Format("{0:X2}", tmpArray[1] & 0xff) + "/") + (((tmpArray[2] & 0xff) == 0xff) ? "**" : String.Format("{0:X2}", tmpArray[2] >> 8) + String.Format("{0:X2}", tmpArray[2] & 0xff));
+                            (from ctrl in GetChildControls<MaskedTextBox.Control.MaskedTextBox>(this) where ctrl.Name == "txtHoliday3" select ctrl).ElementAt(0).Text = String.Format("{0:X2}", tmpArray[0] >> 8) + String.Format("{0:X2}", tmpArray[0] & 0xff) + "/" + (((tmpArray[1] & 0xff) == 0xff) ? "** " : String.Format("{0:X2}", tmpArray[1] >> 8) + String.Format("{0:X2}", tmpArray[1] & 0xff) + "/") + (((tmpArray[2] & 0xff) == 0xff) ? "**" : String.Format("{0:X2}", tmpArray[2] >> 8) + String.Format("{0:X2}", tmpArray[2] & 0xff));
                             break;
                         case "HOLIDAY4":
-                            ((MaskedTextBox.Control.MaskedTextBox)(from ctrl in GetChildControls<MaskedTextBox.Control.MaskedTextBox>(this) where ((MaskedTextBox.Control.MaskedTextBox)ctrl).Name == "txtHoliday4" select ctrl).ElementAt(0)).Text = String.Format("{0:X2}", tmpArray[0] >> 8) + String.Format("{0:X2}", tmpArray[0] & 0xff) + "/" + (((tmpArray[1] & 0xff) == 0xff) ? "** " : String.Format("{0:X2}", tmpArray[1] >> 8) + String.Format("{0:X2}", tmpArray[1] & 0xff) + "/") + (((tmpArray[2] & 0xff) == 0xff) ? "**" : String.Format("{0:X2}", tmpArray[2] >> 8) + String.Format("{0:X2}", tmpArray[2] & 0xff));
+                            (from ctrl in GetChildControls<MaskedTextBox.Control.MaskedTextBox>(this) where ctrl.Name == "txtHoliday4" select ctrl).ElementAt(0).Text = String.Format("{0:X2}", tmpArray[0] >> 8) + String.Format("{0:X2}", tmpArray[0] & 0xff) + "/" + (((tmpArray[1] & 0xff) == 0xff) ? "** " : String.Format("{0:X2}", tmpArray[1] >> 8) + String.Format("{0:X2}", tmpArray[1] & 0xff) + "/") + (((tmpArray[2] & 0xff) == 0xff) ? "**" : String.Format("{0:X2}", tmpArray[2] >> 8) + String.Format("{0:X2}", tmpArray[2] & 0xff));
                             break;
                         // File Transfers
                         case "SETUP FILE TARGET":
-                            ComboBoxSelectTag((from ctrl in GetChildControls<ComboBox>(this) where ((ComboBox)ctrl).Name == "cbFileTarget" select ctrl).ElementAt(0), (int)Value);
+                            ComboBoxSelectTag((from ctrl in GetChildControls<ComboBox>(this) where ctrl.Name == "cbFileTarget" select ctrl).ElementAt(0), (int)Value);
                             break;
                         case "SETUP FILE TRANSFER TYPE":
-                            ComboBoxSelectTag((from ctrl in GetChildControls<ComboBox>(this) where ((ComboBox)ctrl).Name == "cbTransferType" select ctrl).ElementAt(0), (int)Value);
+                            ComboBoxSelectTag((from ctrl in GetChildControls<ComboBox>(this) where ctrl.Name == "cbTransferType" select ctrl).ElementAt(0), (int)Value);
                             break;
                         case "SETUP FILE FORMAT":
-                            ComboBoxSelectTag((from ctrl in GetChildControls<ComboBox>(this) where ((ComboBox)ctrl).Name == "cbFileType" select ctrl).ElementAt(0), (int)Value);
+                            ComboBoxSelectTag((from ctrl in GetChildControls<ComboBox>(this) where ctrl.Name == "cbFileType" select ctrl).ElementAt(0), (int)Value);
                             break;
                         case "SETUP FILE DECIMAL POINT":
-                            ComboBoxSelectTag((from ctrl in GetChildControls<ComboBox>(this) where ((ComboBox)ctrl).Name == "cbDecimalPointChar" select ctrl).ElementAt(0), (int)Value);
+                            ComboBoxSelectTag((from ctrl in GetChildControls<ComboBox>(this) where ctrl.Name == "cbDecimalPointChar" select ctrl).ElementAt(0), (int)Value);
                             break;
                         case "SETUP FILE VARIABLE SEPARATOR":
-                            ComboBoxSelectTag((from ctrl in GetChildControls<ComboBox>(this) where ((ComboBox)ctrl).Name == "cbVariableSeparatorChar" select ctrl).ElementAt(0), (int)Value);
+                            ComboBoxSelectTag((from ctrl in GetChildControls<ComboBox>(this) where ctrl.Name == "cbVariableSeparatorChar" select ctrl).ElementAt(0), (int)Value);
                             break;
                         case "SETUP FILE DATE/TIME FORMAT":
-                            ComboBoxSelectTag((from ctrl in GetChildControls<ComboBox>(this) where ((ComboBox)ctrl).Name == "cbDateTimeDisplay" select ctrl).ElementAt(0), (int)Value);
+                            ComboBoxSelectTag((from ctrl in GetChildControls<ComboBox>(this) where ctrl.Name == "cbDateTimeDisplay" select ctrl).ElementAt(0), (int)Value);
                             break;
 
                         ///////////////////////////////////////////
                         // Screen Recording
                         ///////////////////////////////////////////
                         case "SCREEN RECORDING STATE":
-                            (from ctrl in GetChildControls<CheckBox>(this) where ((CheckBox)ctrl).Name == "cbScreenRecord" select ctrl).ElementAt(0).IsChecked = (Value == 1 || Value == 3) ? true : false;
+                            (from ctrl in GetChildControls<CheckBox>(this) where ctrl.Name == "cbScreenRecord" select ctrl).ElementAt(0).IsChecked = (Value == 1 || Value == 3) ? true : false;
                             break;
                         case "SCREEN RECORDING TIME":
-                            ((MaskedTextBox.Control.MaskedTextBox)(from ctrl in GetChildControls<MaskedTextBox.Control.MaskedTextBox>(this) where ((MaskedTextBox.Control.MaskedTextBox)ctrl).Name == "txtScreenRecordTime" select ctrl).ElementAt(0)).Text = Value.ToString();
+                            (from ctrl in GetChildControls<MaskedTextBox.Control.MaskedTextBox>(this) where ctrl.Name == "txtScreenRecordTime" select ctrl).ElementAt(0).Text = Value.ToString();
                             break;
 
                         // Serial Number2

@@ -30,7 +30,7 @@ namespace WintoolNET209
             /// An empty or non-numeric address falls back to 1 rather than 0, so a bad entry still
             /// yields a usable Modbus unit address.
             /// </summary>
-            public void ReadModbusAddress1() { try { this.Value = int.Parse(((System.Windows.Controls.TextBox)this.page.txtBoxChangeModbusAddress).Text); } catch { this.Value = 1; } }
+            public void ReadModbusAddress1() { try { this.Value = int.Parse(this.page.txtBoxChangeModbusAddress.Text); } catch { this.Value = 1; } }
             /// <summary>
             /// A null SelectedItem (NullReferenceException on .Tag) or a Tag that is not a boxed
             /// int (InvalidCastException) both land in the catch, so an unselected combo box yields
@@ -84,12 +84,12 @@ namespace WintoolNET209
             /// <summary>
             /// A parse failure leaves the ratio at 1, which acts as a neutral multiplier.
             /// </summary>
-            public void ReadCTRatio1() { try { this.Value = int.Parse(((System.Windows.Controls.TextBox)this.page.txtCTRatio).Text.Replace('_', '\0')); } catch { this.Value = 1; } }
-            public void ReadPTRatio1() { try { this.Value = int.Parse(((System.Windows.Controls.TextBox)this.page.txtPTRatio).Text.Replace('_', '\0')); } catch { this.Value = 1; } }
+            public void ReadCTRatio1() { try { this.Value = int.Parse(this.page.txtCTRatio.Text.Replace('_', '\0')); } catch { this.Value = 1; } }
+            public void ReadPTRatio1() { try { this.Value = int.Parse(this.page.txtPTRatio.Text.Replace('_', '\0')); } catch { this.Value = 1; } }
             public void ReadWiringMode1() { try { this.Value = (int)((System.Windows.Controls.ComboBoxItem)this.page.cbWiringMode.SelectedItem).Tag; } catch { this.Value = 0; } }
             public void ReadDemandIntegrationTime1() { try { this.Value = (int)((System.Windows.Controls.ComboBoxItem)this.page.cbDemandIntegrationTime.SelectedItem).Tag; } catch { this.Value = 0; } }
 
-            public void ReadModbusAddress2() { try { this.Value = int.Parse(((System.Windows.Controls.TextBox)this.page.txtBoxChangeModbusAddress).Text); } catch { this.Value = 1; } }
+            public void ReadModbusAddress2() { try { this.Value = int.Parse(this.page.txtBoxChangeModbusAddress.Text); } catch { this.Value = 1; } }
             public void ReadBaudRate2() { try { this.Value = (int)((System.Windows.Controls.ComboBoxItem)this.page.cbChangeBaudRate.SelectedItem).Tag; } catch { this.Value = 0; } }
             private void ShowPortBaudRate2() { page.serialSetupWindow.comboBoxBaudrate.Text = MainWindow.SerialComPort.BaudRate.ToString(); }
             private void ApplyBaudRate2() { MainWindow.SerialComPort.BaudRate = int.Parse(page.cbChangeBaudRate.Text); }
@@ -111,12 +111,12 @@ namespace WintoolNET209
                 else if (page.CurrentDevice.ModbusMode == Device.ModbusModes.RTU) page.CurrentDevice.ModbusMode = Device.ModbusModes.ASCII;
             }
 
-            public void ReadCTRatio2() { try { this.Value = int.Parse(((System.Windows.Controls.TextBox)this.page.txtCTRatio).Text.Replace('_', '\0')); } catch { this.Value = 1; } }
-            public void ReadPTRatio2() { try { this.Value = int.Parse(((System.Windows.Controls.TextBox)this.page.txtPTRatio).Text.Replace('_', '\0')); } catch { this.Value = 1; } }
+            public void ReadCTRatio2() { try { this.Value = int.Parse(this.page.txtCTRatio.Text.Replace('_', '\0')); } catch { this.Value = 1; } }
+            public void ReadPTRatio2() { try { this.Value = int.Parse(this.page.txtPTRatio.Text.Replace('_', '\0')); } catch { this.Value = 1; } }
             public void ReadWiringMode2() { try { this.Value = (int)((System.Windows.Controls.ComboBoxItem)this.page.cbWiringMode.SelectedItem).Tag; } catch { this.Value = 0; } }
             public void ReadDemandIntegrationTime2() { try { this.Value = (int)((System.Windows.Controls.ComboBoxItem)this.page.cbDemandIntegrationTime.SelectedItem).Tag; } catch { this.Value = 0; } }
 
-            public void ReadModbusAddress3() { try { this.Value = int.Parse(((System.Windows.Controls.TextBox)this.page.txtBoxChangeModbusAddress).Text); } catch { this.Value = 1; } }
+            public void ReadModbusAddress3() { try { this.Value = int.Parse(this.page.txtBoxChangeModbusAddress.Text); } catch { this.Value = 1; } }
             public void ReadBaudRate3() { try { this.Value = (int)((System.Windows.Controls.ComboBoxItem)this.page.cbChangeBaudRate.SelectedItem).Tag; } catch { this.Value = 0; } }
             private void ShowPortBaudRate3() { page.serialSetupWindow.comboBoxBaudrate.Text = MainWindow.SerialComPort.BaudRate.ToString(); }
             private void ApplyBaudRate3() { MainWindow.SerialComPort.BaudRate = int.Parse(page.cbChangeBaudRate.Text); }
@@ -139,14 +139,14 @@ namespace WintoolNET209
                 else if (page.CurrentDevice.ModbusMode == Device.ModbusModes.RTU) page.CurrentDevice.ModbusMode = Device.ModbusModes.ASCII;
             }
 
-            public void ReadCTRatio3() { try { this.Value = int.Parse(((System.Windows.Controls.TextBox)this.page.txtCTRatio).Text.Replace('_', '\0')); } catch { this.Value = 1; } }
+            public void ReadCTRatio3() { try { this.Value = int.Parse(this.page.txtCTRatio.Text.Replace('_', '\0')); } catch { this.Value = 1; } }
 
             public void ReadPTRatio3()
             {
                 // The string is read once into raw, and the Substring indexes come from raw, while
                 // parsing uses the replaced copy. Replacing one char with another keeps the
                 // length, so the indexes still line up.
-                string raw = ((System.Windows.Controls.TextBox)this.page.txtPTRatio).Text;
+                string raw = this.page.txtPTRatio.Text;
                 // The integer part goes in the upper 16 bits and the fractional digits in the
                 // lower 16. For example, "12.5" gives 12 << 16 = 786432, plus 5 = 786437. With no
                 // '.', IndexOf returns -1 and Substring(0, -1) throws, so Value becomes 0.
@@ -171,7 +171,7 @@ namespace WintoolNET209
             {
                 try
                 {
-                    string rest = ((System.Windows.Controls.TextBox)this.page.txtGeneralDate).Text.Replace('_', '\0');
+                    string rest = this.page.txtGeneralDate.Text.Replace('_', '\0');
                     this.Value = int.Parse(rest.Substring(0, rest.IndexOf('/'))); rest = rest.Substring(rest.IndexOf('/') + 1);
                     this.Data[4] = 0; this.Data[5] = (byte)this.Value;
                     this.Value = int.Parse(rest.Substring(0, rest.IndexOf('/'))); rest = rest.Substring(rest.IndexOf('/') + 1);
@@ -191,7 +191,7 @@ namespace WintoolNET209
             {
                 try
                 {
-                    string rest = ((System.Windows.Controls.TextBox)this.page.txtGeneralTime).Text.Replace('_', '\0');
+                    string rest = this.page.txtGeneralTime.Text.Replace('_', '\0');
                     this.Value = int.Parse(rest.Substring(0, rest.IndexOf(':'))); rest = rest.Substring(rest.IndexOf(':') + 1);
                     this.Data[0] = 0; this.Data[1] = (byte)this.Value;
                     this.Value = int.Parse(rest.Substring(0, rest.IndexOf(':'))); rest = rest.Substring(rest.IndexOf(':') + 1);
@@ -207,7 +207,7 @@ namespace WintoolNET209
             /// An empty or invalid backlight time gives 0, unlike the address and ratio fields,
             /// which fall back to 1.
             /// </summary>
-            public void ReadBackLightOnTime3() { try { this.Value = int.Parse(((System.Windows.Controls.TextBox)this.page.txtBackLightOnTime).Text.Replace('_', '\0')); } catch { this.Value = 0; } }
+            public void ReadBackLightOnTime3() { try { this.Value = int.Parse(this.page.txtBackLightOnTime.Text.Replace('_', '\0')); } catch { this.Value = 0; } }
             public void ReadLanguage3() { try { this.Value = (int)((System.Windows.Controls.ComboBoxItem)this.page.cbLanguage.SelectedItem).Tag; } catch { this.Value = 0; } }
 
             /// <summary>
@@ -217,7 +217,7 @@ namespace WintoolNET209
             /// </summary>
             internal void ApplyModbusAddress4()
             {
-                ((System.Windows.Controls.TextBox)page.connectionParametersWindow.textBoxModbusAddress).Text = page.CurrentDevice.ModbusAddress.ToString("X2");
+                page.connectionParametersWindow.textBoxModbusAddress.Text = page.CurrentDevice.ModbusAddress.ToString("X2");
                 page.connectionParametersWindow.buttonApply_Click(null, null);
             }
 
@@ -289,13 +289,13 @@ namespace WintoolNET209
             /// <summary>
             /// Unlike the other PT ratio readers, a parse failure here gives 0, not 1.
             /// </summary>
-            public void ReadPTRatio4() { try { this.Value = int.Parse(((System.Windows.Controls.TextBox)this.page.txtPTRatio).Text.Replace('_', '\0')); } catch { this.Value = 0; } }
-            public void ReadPTRatioSecondary4() { try { this.Value = int.Parse(((System.Windows.Controls.TextBox)this.page.txtPTRatioSec).Text.Replace('_', '\0')); } catch { this.Value = 0; } }
+            public void ReadPTRatio4() { try { this.Value = int.Parse(this.page.txtPTRatio.Text.Replace('_', '\0')); } catch { this.Value = 0; } }
+            public void ReadPTRatioSecondary4() { try { this.Value = int.Parse(this.page.txtPTRatioSec.Text.Replace('_', '\0')); } catch { this.Value = 0; } }
             public void ReadWiringMode4() { try { this.Value = (int)((System.Windows.Controls.ComboBoxItem)this.page.cbWiringMode.SelectedItem).Tag; } catch { this.Value = 0; } }
             public void ReadDemandIntegrationTime4() { try { this.Value = (int)((System.Windows.Controls.ComboBoxItem)this.page.cbDemandIntegrationTime.SelectedItem).Tag; } catch { this.Value = 0; } }
             public void ReadDemandCalculationMode4() { try { this.Value = (int)((System.Windows.Controls.ComboBoxItem)this.page.cbDemandCalculationMode.SelectedItem).Tag; } catch { this.Value = 0; } }
 
-            public void ReadModbusAddress5() { try { this.Value = int.Parse(((System.Windows.Controls.TextBox)this.page.txtBoxChangeModbusAddress).Text); } catch { this.Value = 1; } }
+            public void ReadModbusAddress5() { try { this.Value = int.Parse(this.page.txtBoxChangeModbusAddress.Text); } catch { this.Value = 1; } }
             public void ReadBaudRate5() { try { this.Value = (int)((System.Windows.Controls.ComboBoxItem)this.page.cbChangeBaudRate.SelectedItem).Tag; } catch { this.Value = 0; } }
             private void ShowPortBaudRate5() { page.serialSetupWindow.comboBoxBaudrate.Text = MainWindow.SerialComPort.BaudRate.ToString(); }
             private void ApplyBaudRate5() { MainWindow.SerialComPort.BaudRate = int.Parse(page.cbChangeBaudRate.Text); }
@@ -317,14 +317,14 @@ namespace WintoolNET209
                 else if (page.CurrentDevice.ModbusMode == Device.ModbusModes.RTU) page.CurrentDevice.ModbusMode = Device.ModbusModes.ASCII;
             }
 
-            public void ReadCTRatio5() { try { this.Value = int.Parse(((System.Windows.Controls.TextBox)this.page.txtCTRatio).Text.Replace('_', '\0')); } catch { this.Value = 1; } }
-            public void ReadPTRatio5() { try { this.Value = int.Parse(((System.Windows.Controls.TextBox)this.page.txtPTRatio).Text.Replace('_', '\0')); } catch { this.Value = 1; } }
+            public void ReadCTRatio5() { try { this.Value = int.Parse(this.page.txtCTRatio.Text.Replace('_', '\0')); } catch { this.Value = 1; } }
+            public void ReadPTRatio5() { try { this.Value = int.Parse(this.page.txtPTRatio.Text.Replace('_', '\0')); } catch { this.Value = 1; } }
             public void ReadWiringMode5() { try { this.Value = (int)((System.Windows.Controls.ComboBoxItem)this.page.cbWiringMode.SelectedItem).Tag; } catch { this.Value = 0; } }
             public void ReadDemandIntegrationTime5() { try { this.Value = (int)((System.Windows.Controls.ComboBoxItem)this.page.cbDemandIntegrationTime.SelectedItem).Tag; } catch { this.Value = 0; } }
-            public void ReadBackLightOnTime5() { try { this.Value = int.Parse(((System.Windows.Controls.TextBox)this.page.txtBackLightOnTime).Text.Replace('_', '\0')); } catch { this.Value = 0; } }
+            public void ReadBackLightOnTime5() { try { this.Value = int.Parse(this.page.txtBackLightOnTime.Text.Replace('_', '\0')); } catch { this.Value = 0; } }
             public void ReadLanguage5() { try { this.Value = (int)((System.Windows.Controls.ComboBoxItem)this.page.cbLanguage.SelectedItem).Tag; } catch { this.Value = 0; } }
 
-            public void ReadModbusAddress6() { try { this.Value = int.Parse(((System.Windows.Controls.TextBox)this.page.txtBoxChangeModbusAddress).Text); } catch { this.Value = 1; } }
+            public void ReadModbusAddress6() { try { this.Value = int.Parse(this.page.txtBoxChangeModbusAddress.Text); } catch { this.Value = 1; } }
             public void ReadBaudRate6() { try { this.Value = (int)((System.Windows.Controls.ComboBoxItem)this.page.cbChangeBaudRate.SelectedItem).Tag; } catch { this.Value = 0; } }
             private void ShowPortBaudRate6() { page.serialSetupWindow.comboBoxBaudrate.Text = MainWindow.SerialComPort.BaudRate.ToString(); }
             private void ApplyBaudRate6() { MainWindow.SerialComPort.BaudRate = int.Parse(page.cbChangeBaudRate.Text); }
@@ -347,11 +347,11 @@ namespace WintoolNET209
                 else if (page.CurrentDevice.ModbusMode == Device.ModbusModes.RTU) page.CurrentDevice.ModbusMode = Device.ModbusModes.ASCII;
             }
 
-            public void ReadCTRatio6() { try { this.Value = int.Parse(((System.Windows.Controls.TextBox)this.page.txtCTRatio).Text.Replace('_', '\0')); } catch { this.Value = 1; } }
+            public void ReadCTRatio6() { try { this.Value = int.Parse(this.page.txtCTRatio.Text.Replace('_', '\0')); } catch { this.Value = 1; } }
 
             public void ReadPTRatio6()
             {
-                string raw = ((System.Windows.Controls.TextBox)this.page.txtPTRatio).Text;
+                string raw = this.page.txtPTRatio.Text;
                 try { this.Value = int.Parse(raw.Replace('_', '\0').Substring(0, raw.IndexOf('.'))) << 16; } catch { this.Value = 0; }
                 try { this.Value += int.Parse(raw.Replace('_', '\0').Substring(raw.IndexOf('.') + 1)); } catch { }
             }
@@ -368,7 +368,7 @@ namespace WintoolNET209
             {
                 try
                 {
-                    string rest = ((System.Windows.Controls.TextBox)this.page.txtGeneralDate).Text.Replace('_', '\0');
+                    string rest = this.page.txtGeneralDate.Text.Replace('_', '\0');
                     this.Value = int.Parse(rest.Substring(0, rest.IndexOf('/'))); rest = rest.Substring(rest.IndexOf('/') + 1);
                     this.Data[4] = 0; this.Data[5] = (byte)this.Value;
                     this.Value = int.Parse(rest.Substring(0, rest.IndexOf('/'))); rest = rest.Substring(rest.IndexOf('/') + 1);
@@ -383,7 +383,7 @@ namespace WintoolNET209
             {
                 try
                 {
-                    string rest = ((System.Windows.Controls.TextBox)this.page.txtGeneralTime).Text.Replace('_', '\0');
+                    string rest = this.page.txtGeneralTime.Text.Replace('_', '\0');
                     this.Value = int.Parse(rest.Substring(0, rest.IndexOf(':'))); rest = rest.Substring(rest.IndexOf(':') + 1);
                     this.Data[0] = 0; this.Data[1] = (byte)this.Value;
                     this.Value = int.Parse(rest.Substring(0, rest.IndexOf(':'))); rest = rest.Substring(rest.IndexOf(':') + 1);
@@ -395,7 +395,7 @@ namespace WintoolNET209
             }
 
             public void ReadDayOfWeek6() { try { this.Value = (int)((System.Windows.Controls.ComboBoxItem)this.page.cbGeneralDayOfWeek.SelectedItem).Tag; } catch { this.Value = 0; } }
-            public void ReadBackLightOnTime6() { try { this.Value = int.Parse(((System.Windows.Controls.TextBox)this.page.txtBackLightOnTime).Text.Replace('_', '\0')); } catch { this.Value = 0; } }
+            public void ReadBackLightOnTime6() { try { this.Value = int.Parse(this.page.txtBackLightOnTime.Text.Replace('_', '\0')); } catch { this.Value = 0; } }
 
             /// <summary>
             /// The value is stored in tenths: "50.0" gives 50 * 10 + 0 = 500. The fractional digits
@@ -408,7 +408,7 @@ namespace WintoolNET209
                 {
                     // Indexes come from raw, while parsing uses the replaced copy. The two have
                     // equal length because one char is swapped for one char.
-                    string raw = ((System.Windows.Controls.TextBox)this.page.txtSynchronizationHz).Text;
+                    string raw = this.page.txtSynchronizationHz.Text;
                     this.Value = int.Parse(raw.Replace('_', '\0').Substring(0, raw.IndexOf('.'))) * 10 + int.Parse(raw.Replace('_', '\0').Substring(raw.IndexOf('.') + 1));
                 }
                 catch { this.Value = 0; }
@@ -416,7 +416,7 @@ namespace WintoolNET209
 
             public void ReadLanguage6() { try { this.Value = (int)((System.Windows.Controls.ComboBoxItem)this.page.cbLanguage.SelectedItem).Tag; } catch { this.Value = 0; } }
 
-            public void ReadModbusAddress7() { try { this.Value = int.Parse(((System.Windows.Controls.TextBox)this.page.txtBoxChangeModbusAddress).Text); } catch { this.Value = 1; } }
+            public void ReadModbusAddress7() { try { this.Value = int.Parse(this.page.txtBoxChangeModbusAddress.Text); } catch { this.Value = 1; } }
             public void ReadBaudRate7() { try { this.Value = (int)((System.Windows.Controls.ComboBoxItem)this.page.cbChangeBaudRate.SelectedItem).Tag; } catch { this.Value = 0; } }
             private void ShowPortBaudRate7() { page.serialSetupWindow.comboBoxBaudrate.Text = MainWindow.SerialComPort.BaudRate.ToString(); }
             private void ApplyBaudRate7() { MainWindow.SerialComPort.BaudRate = int.Parse(page.cbChangeBaudRate.Text); }
@@ -439,11 +439,11 @@ namespace WintoolNET209
                 else if (page.CurrentDevice.ModbusMode == Device.ModbusModes.RTU) page.CurrentDevice.ModbusMode = Device.ModbusModes.ASCII;
             }
 
-            public void ReadCTRatio7() { try { this.Value = int.Parse(((System.Windows.Controls.TextBox)this.page.txtCTRatio).Text.Replace('_', '\0')); } catch { this.Value = 1; } }
+            public void ReadCTRatio7() { try { this.Value = int.Parse(this.page.txtCTRatio.Text.Replace('_', '\0')); } catch { this.Value = 1; } }
 
             public void ReadPTRatio7()
             {
-                string raw = ((System.Windows.Controls.TextBox)this.page.txtPTRatio).Text;
+                string raw = this.page.txtPTRatio.Text;
                 try { this.Value = int.Parse(raw.Replace('_', '\0').Substring(0, raw.IndexOf('.'))) << 16; } catch { this.Value = 0; }
                 try { this.Value += int.Parse(raw.Replace('_', '\0').Substring(raw.IndexOf('.') + 1)); } catch { }
             }
@@ -456,7 +456,7 @@ namespace WintoolNET209
             {
                 try
                 {
-                    string rest = ((System.Windows.Controls.TextBox)this.page.txtGeneralDate).Text.Replace('_', '\0');
+                    string rest = this.page.txtGeneralDate.Text.Replace('_', '\0');
                     this.Value = int.Parse(rest.Substring(0, rest.IndexOf('/'))); rest = rest.Substring(rest.IndexOf('/') + 1);
                     this.Data[4] = 0; this.Data[5] = (byte)this.Value;
                     this.Value = int.Parse(rest.Substring(0, rest.IndexOf('/'))); rest = rest.Substring(rest.IndexOf('/') + 1);
@@ -471,7 +471,7 @@ namespace WintoolNET209
             {
                 try
                 {
-                    string rest = ((System.Windows.Controls.TextBox)this.page.txtGeneralTime).Text.Replace('_', '\0');
+                    string rest = this.page.txtGeneralTime.Text.Replace('_', '\0');
                     this.Value = int.Parse(rest.Substring(0, rest.IndexOf(':'))); rest = rest.Substring(rest.IndexOf(':') + 1);
                     this.Data[0] = 0; this.Data[1] = (byte)this.Value;
                     this.Value = int.Parse(rest.Substring(0, rest.IndexOf(':'))); rest = rest.Substring(rest.IndexOf(':') + 1);
@@ -484,7 +484,7 @@ namespace WintoolNET209
 
             public void ReadDayOfWeek7() { try { this.Value = (int)((System.Windows.Controls.ComboBoxItem)this.page.cbGeneralDayOfWeek.SelectedItem).Tag; } catch { this.Value = 0; } }
 
-            public void ReadModbusAddress8() { try { this.Value = int.Parse(((System.Windows.Controls.TextBox)this.page.txtBoxChangeModbusAddress).Text); } catch { this.Value = 1; } }
+            public void ReadModbusAddress8() { try { this.Value = int.Parse(this.page.txtBoxChangeModbusAddress.Text); } catch { this.Value = 1; } }
             public void ReadBaudRate8() { try { this.Value = (int)((System.Windows.Controls.ComboBoxItem)this.page.cbChangeBaudRate.SelectedItem).Tag; } catch { this.Value = 0; } }
             private void ShowPortBaudRate8() { page.serialSetupWindow.comboBoxBaudrate.Text = MainWindow.SerialComPort.BaudRate.ToString(); }
             private void ApplyBaudRate8() { MainWindow.SerialComPort.BaudRate = int.Parse(page.cbChangeBaudRate.Text); }
