@@ -24,10 +24,6 @@ namespace WintoolNET209 {
 				int step;
 				string response;
 				int signalQuality;
-				System.Action showConnecting = null;
-				System.Action showDialing = null;
-				System.Action showConnected = null;
-				System.Action showSyncing = null;
 				buffer = new byte[200];
 				bytesRead = 0;
 				command = "";
@@ -36,31 +32,26 @@ namespace WintoolNET209 {
 				MainWindow.GSMSignalStrength = "";
 				try {
 					while (step < 6) {
-						int currentStep = step;
-						switch (currentStep) {
+						switch (step) {
 						case 0:
 							cmdRetry++;
-							System.Windows.Threading.Dispatcher connectingDispatcher = owner.Dispatcher;
-							if (showConnecting == null) {
-								showConnecting = new System.Action(() => {
-									owner.statusBarModemStatusClosed.Visibility = 
-										System.Windows.Visibility.Collapsed;
-									owner.statusBarModemStatusClosing.Visibility = 
-										System.Windows.Visibility.Collapsed;
-									owner.statusBarModemStatusConnected.Visibility = 
-										System.Windows.Visibility.Collapsed;
-									owner.statusBarModemStatusConnecting.Visibility = 
-										System.Windows.Visibility.Visible;
-									owner.statusBarModemStatusDialing.Visibility = 
-										System.Windows.Visibility.Collapsed;
-									owner.statusBarModemDialNumber.Visibility = 
-										System.Windows.Visibility.Collapsed;
-									owner.statusBarModemStatusSyncing.Visibility = 
-										System.Windows.Visibility.Collapsed;
-									return;
-								} );
-							}
-							connectingDispatcher.Invoke(showConnecting, new object[0]);
+							owner.Dispatcher.Invoke(new System.Action(() => {
+								owner.statusBarModemStatusClosed.Visibility = 
+									System.Windows.Visibility.Collapsed;
+								owner.statusBarModemStatusClosing.Visibility = 
+									System.Windows.Visibility.Collapsed;
+								owner.statusBarModemStatusConnected.Visibility = 
+									System.Windows.Visibility.Collapsed;
+								owner.statusBarModemStatusConnecting.Visibility = 
+									System.Windows.Visibility.Visible;
+								owner.statusBarModemStatusDialing.Visibility = 
+									System.Windows.Visibility.Collapsed;
+								owner.statusBarModemDialNumber.Visibility = 
+									System.Windows.Visibility.Collapsed;
+								owner.statusBarModemStatusSyncing.Visibility = 
+									System.Windows.Visibility.Collapsed;
+								return;
+							} ));
 							command = "ATE0\r\n";
 							owner.SerialPortWriteReadSafe(System.Text.Encoding.ASCII.GetBytes(command), 0, command.Length, 500, ref buffer, ref bytesRead);
 							if (bytesRead > 0 && System.Text.Encoding.ASCII.GetString(buffer, 0, bytesRead).Contains("OK")) {
@@ -132,29 +123,25 @@ namespace WintoolNET209 {
 							cmdRetry++;
 							command = "ATD " + WintoolNET209.Classes.Modem.PhoneNumber + "\r\n";
 							MainWindow.DataCallConnectionActive = true;
-							System.Windows.Threading.Dispatcher dialingDispatcher = owner.Dispatcher;
-							if (showDialing == null) {
-								showDialing = new System.Action(() => {
-									owner.statusBarModemDialNumber.Text = WintoolNET209.Classes.Modem.
-										PhoneNumber;
-									owner.statusBarModemStatusClosed.Visibility = 
-										System.Windows.Visibility.Collapsed;
-									owner.statusBarModemStatusClosing.Visibility = 
-										System.Windows.Visibility.Collapsed;
-									owner.statusBarModemStatusConnected.Visibility = 
-										System.Windows.Visibility.Collapsed;
-									owner.statusBarModemStatusConnecting.Visibility = 
-										System.Windows.Visibility.Collapsed;
-									owner.statusBarModemStatusDialing.Visibility = 
-										System.Windows.Visibility.Visible;
-									owner.statusBarModemDialNumber.Visibility = 
-										System.Windows.Visibility.Visible;
-									owner.statusBarModemStatusSyncing.Visibility = 
-										System.Windows.Visibility.Collapsed;
-									return;
-								} );
-							}
-							dialingDispatcher.Invoke(showDialing, new object[0]);
+							owner.Dispatcher.Invoke(new System.Action(() => {
+								owner.statusBarModemDialNumber.Text = WintoolNET209.Classes.Modem.
+									PhoneNumber;
+								owner.statusBarModemStatusClosed.Visibility = 
+									System.Windows.Visibility.Collapsed;
+								owner.statusBarModemStatusClosing.Visibility = 
+									System.Windows.Visibility.Collapsed;
+								owner.statusBarModemStatusConnected.Visibility = 
+									System.Windows.Visibility.Collapsed;
+								owner.statusBarModemStatusConnecting.Visibility = 
+									System.Windows.Visibility.Collapsed;
+								owner.statusBarModemStatusDialing.Visibility = 
+									System.Windows.Visibility.Visible;
+								owner.statusBarModemDialNumber.Visibility = 
+									System.Windows.Visibility.Visible;
+								owner.statusBarModemStatusSyncing.Visibility = 
+									System.Windows.Visibility.Collapsed;
+								return;
+							} ));
 							MainWindow.dw.WriteLog("[Write Serial]: " + command);
 							owner.SerialPortWrite(System.Text.Encoding.ASCII.GetBytes(command), 0, command.Length);
 							while (true) {
@@ -165,69 +152,58 @@ namespace WintoolNET209 {
 								MainWindow.dw.WriteLog("[Read Serial]: " + System.Text.Encoding.ASCII.GetString(buffer, 0, bytesRead));
 								if (System.Text.Encoding.ASCII.GetString(buffer, 0, bytesRead).Contains("CONNECT")) {
 									step++;
-									System.Windows.Threading.Dispatcher connectedDispatcher = owner.Dispatcher;
-									if (showConnected == null) {
-										showConnected = new System.Action(() => {
-											owner.statusBarModemStatusClosed
-												.Visibility = System
-												.Windows.Visibility.Collapsed;
-											owner.statusBarModemStatusClosing
-												.Visibility = System
-												.Windows.Visibility.Collapsed;
-											owner.statusBarModemStatusConnected
-												.Visibility = System
-												.Windows.Visibility.Visible;
-											owner.statusBarModemStatusConnecting
-												.Visibility = System
-												.Windows.Visibility.Collapsed;
-											owner.statusBarModemStatusDialing
-												.Visibility = System
-												.Windows.Visibility.Collapsed;
-											owner.statusBarModemDialNumber
-												.Visibility = System
-												.Windows.Visibility.Collapsed;
-											owner.statusBarModemStatusSyncing
-												.Visibility = System
-												.Windows.Visibility.Collapsed;
-											if (MainWindow.GSMSignalStrength != "")
-												owner.statusBarModemSignalLevel
-													.Text = MainWindow.GSMSignalStrength;
-											return;
-										} );
-									}
-									connectedDispatcher.Invoke(showConnected, new object[0]);
+									owner.Dispatcher.Invoke(new System.Action(() => {
+										owner.statusBarModemStatusClosed
+											.Visibility = System
+											.Windows.Visibility.Collapsed;
+										owner.statusBarModemStatusClosing
+											.Visibility = System
+											.Windows.Visibility.Collapsed;
+										owner.statusBarModemStatusConnected
+											.Visibility = System
+											.Windows.Visibility.Visible;
+										owner.statusBarModemStatusConnecting
+											.Visibility = System
+											.Windows.Visibility.Collapsed;
+										owner.statusBarModemStatusDialing
+											.Visibility = System
+											.Windows.Visibility.Collapsed;
+										owner.statusBarModemDialNumber
+											.Visibility = System
+											.Windows.Visibility.Collapsed;
+										owner.statusBarModemStatusSyncing
+											.Visibility = System
+											.Windows.Visibility.Collapsed;
+										if (MainWindow.GSMSignalStrength != "")
+											owner.statusBarModemSignalLevel
+												.Text = MainWindow.GSMSignalStrength;
+										return;
+									} ));
 									break;
 								}
 								if (!System.Text.Encoding.ASCII.GetString(buffer, 0, bytesRead).Contains("SYNC")) {
 									System.Threading.Thread.Sleep(1000);
 									break;
 								}
-								System.Windows.Threading.Dispatcher syncingDispatcher = owner.Dispatcher;
-								if (showSyncing == null) {
-									showSyncing = new System.Action(
-										() => {
-											owner.statusBarModemStatusClosed.Visibility = 
-												System.Windows.Visibility.Collapsed;
-											owner.statusBarModemStatusClosing.Visibility = 
-												System.Windows.Visibility.Collapsed;
-											owner.statusBarModemStatusConnected.Visibility = 
-												System.Windows.Visibility.Collapsed;
-											owner.statusBarModemStatusConnecting.Visibility = 
-												System.Windows.Visibility.Collapsed;
-											owner.statusBarModemStatusDialing.Visibility = 
-												System.Windows.Visibility.Collapsed;
-											owner.statusBarModemDialNumber.Visibility = 
-												System.Windows.Visibility.Collapsed;
-											owner.statusBarModemStatusSyncing.Visibility = 
-												System.Windows.Visibility.Visible;
-											return;
-										}
-									);
-								}
-								syncingDispatcher.Invoke(
-									showSyncing,
-									new object[0]
-								);
+								owner.Dispatcher.Invoke(new System.Action(
+									() => {
+										owner.statusBarModemStatusClosed.Visibility = 
+											System.Windows.Visibility.Collapsed;
+										owner.statusBarModemStatusClosing.Visibility = 
+											System.Windows.Visibility.Collapsed;
+										owner.statusBarModemStatusConnected.Visibility = 
+											System.Windows.Visibility.Collapsed;
+										owner.statusBarModemStatusConnecting.Visibility = 
+											System.Windows.Visibility.Collapsed;
+										owner.statusBarModemStatusDialing.Visibility = 
+											System.Windows.Visibility.Collapsed;
+										owner.statusBarModemDialNumber.Visibility = 
+											System.Windows.Visibility.Collapsed;
+										owner.statusBarModemStatusSyncing.Visibility = 
+											System.Windows.Visibility.Visible;
+										return;
+									}
+								));
 							}
 							// A dial that never reached CONNECT leaves no data call up.
 							if (step == 5 && cmdRetry == 2) { step = 6; MainWindow.DataCallConnectionActive = false; }
@@ -236,7 +212,7 @@ namespace WintoolNET209 {
 					}
 				}
 				catch (System.Exception ex) when (!(ex is System.Threading.ThreadAbortException)) { MainWindow.DataCallConnectionActive = false; }
-				owner.Dispatcher.Invoke(new System.Action(FinishConnect), new object[0]);
+				owner.Dispatcher.Invoke(new System.Action(FinishConnect));
 			}
 			
 			private void ShowClosing() {
@@ -358,8 +334,6 @@ namespace WintoolNET209 {
 				int bytesRead;
 				string command;
 				int step;
-				System.Action showLoading = null;
-				System.Action closeAndExit = null;
 				try { owner.generalMutex.Release(); }
 				catch (System.Threading.SemaphoreFullException) { }
 				try {
@@ -369,24 +343,16 @@ namespace WintoolNET209 {
 						command = "";
 						step = 0;
 						cmdRetry = 0;
-						System.Windows.Threading.Dispatcher loadingDispatcher = owner.Dispatcher;
-						if (showLoading == null) {
-							showLoading = new System.Action(
-								() => {
-									owner.LoadingControl.Visibility = 
-										System.Windows.Visibility.Visible;
-									return;
-								}
-							);
-						}
-						loadingDispatcher.Invoke(
-							showLoading,
-							new object[0]
-						);
+						owner.Dispatcher.Invoke(new System.Action(
+							() => {
+								owner.LoadingControl.Visibility = 
+									System.Windows.Visibility.Visible;
+								return;
+							}
+						));
 						System.Threading.Thread.Sleep(3000);
 						while (step < 2) {
-							int currentStep = step;
-							switch (currentStep) {
+							switch (step) {
 							case 0:
 								cmdRetry++;
 								command = "+++";
@@ -413,20 +379,13 @@ namespace WintoolNET209 {
 							}
 						}
 					}
-					System.Windows.Threading.Dispatcher exitDispatcher = owner.Dispatcher;
-					if (closeAndExit == null) {
-						closeAndExit = new System.Action(
-							() => {
-								owner._COMPort.Close();
-								System.Environment.Exit(0);
-								return;
-							}
-						);
-					}
-					exitDispatcher.Invoke(
-						closeAndExit,
-						new object[0]
-					);
+					owner.Dispatcher.Invoke(new System.Action(
+						() => {
+							owner._COMPort.Close();
+							System.Environment.Exit(0);
+							return;
+						}
+					));
 				}
 				catch { }
 			}
