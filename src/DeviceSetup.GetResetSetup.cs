@@ -587,14 +587,15 @@ namespace WintoolNET209
                         bitmask = 0x0F;
                         try
                         {
+                            cbMaxReset.SelectedIndex = 0;
                             // Four bits are used here; 0x0F selects the "All" entry (Tag 22).
                             if ((Data[4] & bitmask) == 0x0F)
                             {
-                                cbMaxReset.SelectedIndex = IndexForTag(cbMaxReset, 22);
+                                ComboBoxSelectTag(cbMaxReset, 22);
                             }
                             else
                             {
-                                cbMaxReset.SelectedIndex = IndexForTag(cbMaxReset, Data[4] & bitmask);
+                                ComboBoxSelectTag(cbMaxReset, Data[4] & bitmask);
                             }
                         }
                         catch
@@ -651,7 +652,8 @@ namespace WintoolNET209
                         {
                             // There is no "All" check here; the masked value is matched against
                             // the item Tags, and a value with no matching Tag selects "None".
-                            cbDMDReset.SelectedIndex = IndexForTag(cbDMDReset, Data[6] & bitmask);
+                            cbDMDReset.SelectedIndex = 0;
+                            ComboBoxSelectTag(cbDMDReset, Data[6] & bitmask);
                         }
                         catch
                         {
@@ -660,19 +662,6 @@ namespace WintoolNET209
                     }//_GUIInvoke;
                 );
             }//lock
-        }
-
-        private static int IndexForTag(ComboBox comboBox, int tag)
-        {
-            for (int i = 0; i < comboBox.Items.Count; i++)
-            {
-                ComboBoxItem item = comboBox.Items[i] as ComboBoxItem;
-                if (item != null && object.Equals(item.Tag, tag))
-                {
-                    return i;
-                }
-            }
-            return 0;
         }
     }
 }
