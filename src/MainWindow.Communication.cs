@@ -1027,7 +1027,7 @@ namespace WintoolNET209
 
                             // The admin password is reset to the hash of the built-in default and
                             // saved through ConfigFile.
-                            adminPassword = Utility.Hash(Encoding.ASCII.GetBytes(password));
+                            adminPassword = Utility.Hash(Encoding.UTF8.GetBytes(password));
                             ConfigFile(null, null, "", false);
 
                         }

@@ -492,7 +492,7 @@ namespace WintoolNET209
             {
                 IEnumerable<ApplicationPassword> atts = Assembly.GetExecutingAssembly().GetCustomAttributes(typeof(ApplicationPassword), false).Cast<ApplicationPassword>();
                 string pass = atts.First().defaultPassword;
-                adminPassword = Utility.Hash(Encoding.ASCII.GetBytes(pass));
+                adminPassword = Utility.Hash(Encoding.UTF8.GetBytes(pass));
             }
         }
 

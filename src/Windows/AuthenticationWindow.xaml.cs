@@ -33,7 +33,7 @@ namespace WintoolNET209.Windows
 
         private bool VerifyPassword()
         {
-            byte[] temp = System.Text.Encoding.ASCII.GetBytes(txtBoxPassword.Password);
+            byte[] temp = System.Text.Encoding.UTF8.GetBytes(txtBoxPassword.Password);
             return Utility.Hash(temp) == MainWindow.adminPassword;
 	    }
 

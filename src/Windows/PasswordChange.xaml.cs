@@ -29,9 +29,9 @@ namespace WintoolNET209.Windows
                     case PasswordComparisonResult.Successfull:
                         MainWindow.isAdministrator = true;
                         // The stored value must be built the same way VerifyPasswords builds its
-                        // check (ASCII bytes, then Utility.Hash), or the next old-password check
+                        // check (UTF-8 bytes, then Utility.Hash), or the next old-password check
                         // will fail.
-                        MainWindow.adminPassword = Utility.Hash(Encoding.ASCII.GetBytes(txtBoxNewPassword.Password));
+                        MainWindow.adminPassword = Utility.Hash(Encoding.UTF8.GetBytes(txtBoxNewPassword.Password));
                         DialogResult = true;
                         break;
                     case PasswordComparisonResult.WrongOldPassword:
@@ -55,7 +55,7 @@ namespace WintoolNET209.Windows
             {
                 case PasswordComparisonResult.Successfull:
                     MainWindow.isAdministrator = true;
-                    MainWindow.adminPassword = Utility.Hash(Encoding.ASCII.GetBytes(txtBoxNewPassword.Password));
+                    MainWindow.adminPassword = Utility.Hash(Encoding.UTF8.GetBytes(txtBoxNewPassword.Password));
                     DialogResult = true;
                     break;
                 case PasswordComparisonResult.WrongOldPassword:
@@ -83,8 +83,8 @@ namespace WintoolNET209.Windows
         /// </summary>
         private PasswordComparisonResult VerifyPasswords()
         {
-            // These are raw ASCII bytes; the hash is taken in the comparison below.
-            byte[] hashOldPassword = Encoding.ASCII.GetBytes(txtBoxOldPassword.Password);
+            // These are raw UTF-8 bytes; the hash is taken in the comparison below.
+            byte[] hashOldPassword = Encoding.UTF8.GetBytes(txtBoxOldPassword.Password);
 
             if (Utility.Hash(hashOldPassword) == MainWindow.adminPassword)
             {
