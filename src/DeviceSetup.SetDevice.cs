@@ -220,7 +220,7 @@ namespace WintoolNET209
                     }
 
                     // An empty address box passes validation. In that case Byte.Parse further down
-                    // throws outside the validation try block.
+                    // throws inside the write's try block, which shows its message.
                     if (txtBoxChangeModbusAddress.Text.Length > 0)
                     {
                             // The text is read as hexadecimal, with upper- or lower-case A–F
@@ -268,6 +268,8 @@ namespace WintoolNET209
             // address typed by the user.
             NewModbusAddress = 0;
             byte NumberOfRegisters = 0;
+            try
+            {
             switch (((Button)sender).Name)
             {
                 case "btnApplyChanges":
@@ -289,8 +291,6 @@ namespace WintoolNET209
                 default:
                     break;
             }
-            try
-            {
                 
                 byte[] Receivebuffer = new byte[520];
                 int ReceivedBytes = 0;
@@ -385,15 +385,23 @@ namespace WintoolNET209
                         }
                         break;
                     case ModbusModes.MODBUSTCP:
-                        // Writing these registers is refused over Modbus TCP. RTUOverTCP has no
-                        // case here, so no write is made and "done" is still shown.
+                    case ModbusModes.RTUOverTCP:
+                        // Writing these registers is refused over Modbus TCP and RTU over TCP.
                         if (((Button)sender).Name == "btnApplyChanges")
                         {
                             throw new Exception("Cannot set registers via Modbus TCP");
                         }
                         break;
                 }
+                // A serial write that got no reply has not been made.
+                if (ReceivedBytes <= 0)
+                    throw new Exception((string)this.FindResource("messageCantCommunicateWithDevice"));
                 System.Windows.MessageBox.Show((string)this.FindResource("messageDone"));
+            }
+            catch (ThreadAbortException)
+            {
+                // A closed port has shown its message and aborts the calling thread, here the UI thread.
+                Thread.ResetAbort();
             }
             catch (Exception ex)
             {
