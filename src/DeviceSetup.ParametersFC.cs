@@ -138,7 +138,8 @@ namespace WintoolNET209
               else
               {
                 // If there is no reply, the PC port is moved to the rate typed in the combo and
-                // the probe is repeated. This loop only ends when some reply is received.
+                // the probe is repeated once. With no reply at either rate the loop ends too.
+                if (ActiveComPort) break;
                 ActiveComPort = true;
                 Dispatcher.Invoke(new Action(() =>{MainWindow.SerialComPort.BaudRate = Int32.Parse(cbChangeBaudRate.Text);}));
               }
@@ -211,9 +212,9 @@ namespace WintoolNET209
                 }
                 else
                 {
+                  if (ActiveComPort) break;
                   ActiveComPort = true;
-                  // If there is no reply, the PC tries RTU and probes again. This loop also only
-                  // ends on a reply.
+                  // If there is no reply, the PC tries RTU and probes again, once.
                   Dispatcher.Invoke(new Action(DeviceModbusModeRTU));
                 }
               }
@@ -436,6 +437,7 @@ namespace WintoolNET209
               }
               else
               {
+                if (ActiveComPort) break;
                 ActiveComPort = true;
                 Dispatcher.Invoke(new Action(() => {MainWindow.SerialComPort.BaudRate = Int32.Parse(cbChangeBaudRate.Text);}));
               }
@@ -498,6 +500,7 @@ namespace WintoolNET209
                 }
                 else
                 {
+                  if (ActiveComPort) break;
                   ActiveComPort = true;
                   Dispatcher.Invoke(new Action(DeviceModbusModeRTU));
                 }
@@ -710,6 +713,7 @@ namespace WintoolNET209
               }
               else
               {
+                if (ActiveComPort) break;
                 ActiveComPort = true;
                 Dispatcher.Invoke(new Action(() => {MainWindow.SerialComPort.BaudRate = Int32.Parse(cbChangeBaudRate.Text);}));
               }
@@ -776,6 +780,7 @@ namespace WintoolNET209
                 }
                 else
                 {
+                  if (ActiveComPort) break;
                   ActiveComPort = true;
                   Dispatcher.Invoke(new Action(DeviceModbusModeRTU));
                 }
@@ -823,7 +828,7 @@ namespace WintoolNET209
               {
                   // The PT ratio for these models is a fixed-point value: the digits before the
                   // dot go in the upper 16 bits and the digits after the dot go in the lower 16
-                  // bits. For example, "12.5" gives 12 << 16 = 786432, plus 5, which is 786437. If
+                  // bits. For example, "12.5" gives 12 << 16 = 786432, plus 500, which is 786932. If
                   // there is no dot, IndexOf returns -1, Substring throws, and the integer part
                   // falls back to 0.
                   Value = int.Parse(txtPTRatio.Text.Replace('_', '\0').Substring(0, txtPTRatio.Text.IndexOf('.'))) << 16;
@@ -834,10 +839,10 @@ namespace WintoolNET209
               }
               try
               {
-                  // The fractional digits are added as a plain integer, not scaled by a power of
-                  // ten. So "12.5" and "12.05" both add 5. If this parse fails, the integer part
+                  // The fractional digits are read as thousandths, the mask's three places, so
+                  // "12.5" adds 500 and "12.05" adds 50. If this parse fails, the integer part
                   // set above is kept and nothing is added.
-                  Value += int.Parse(txtPTRatio.Text.Replace('_', '\0').Substring(txtPTRatio.Text.IndexOf('.') + 1));
+                  Value += int.Parse(txtPTRatio.Text.Replace('_', '0').Substring(txtPTRatio.Text.IndexOf('.') + 1).PadRight(3, '0'));
               }
               catch
               {
@@ -845,14 +850,12 @@ namespace WintoolNET209
               }
               ));
 
-              // The bounds are tested against the packed 32-bit value, not against the ratio the
-              // user typed. With 786437 from "12.5", the value passes because it lies between 1000
-              // and 9999000.
-              if (Value >= 1000 && Value <= 9999000)
+              // The ratio must lie between 1.000 and 9999.000; the bounds are packed the same way.
+              if (Value >= 1 << 16 && Value <= 9999 << 16)
               {
                 Register = SearchParameter("PT RATIO", CurrentDevice.MBSetupRegisters);
                 // The value is written as four bytes, most significant first, so it spans two
-                // 16-bit registers. For example, 786437 = 0x000C0005 goes out as 00 0C 00 05.
+                // 16-bit registers. For example, 786932 = 0x000C01F4 goes out as 00 0C 01 F4.
                 Data[0] = (byte)(Value >> 24 & 0xFF);
                 Data[1] = (byte)(Value >> 16 & 0xFF);
                 Data[2] = (byte)(Value >> 8 & 0xFF);
@@ -1787,6 +1790,7 @@ namespace WintoolNET209
               }
               else
               {
+                if (ActiveComPort) break;
                 ActiveComPort = true;
                 Dispatcher.Invoke(new Action(() => {MainWindow.SerialComPort.BaudRate = Int32.Parse(cbChangeBaudRate.Text);}));
                }
@@ -1836,6 +1840,7 @@ namespace WintoolNET209
                 }
                 else
                 {
+                  if (ActiveComPort) break;
                   ActiveComPort = true;
                   Dispatcher.Invoke(new Action(DeviceModbusModeRTU));
                 }
@@ -2107,6 +2112,7 @@ namespace WintoolNET209
               }
               else
               {
+                if (ActiveComPort) break;
                 ActiveComPort = true;
                 Dispatcher.Invoke(new Action(() => {MainWindow.SerialComPort.BaudRate = Int32.Parse(cbChangeBaudRate.Text);}));
                }
@@ -2172,6 +2178,7 @@ namespace WintoolNET209
                 }
                 else
                 {
+                  if (ActiveComPort) break;
                   ActiveComPort = true;
                   Dispatcher.Invoke(new Action(DeviceModbusModeRTU));
                 }
@@ -2218,8 +2225,8 @@ namespace WintoolNET209
               try
               {
                   // This uses the same fixed-point packing as the other PT ratio path: the integer
-                  // part shifted left by 16, plus the fractional digits as a plain integer. For
-                  // example, "3.2" gives 196608 + 2 = 196610.
+                  // part shifted left by 16, plus the fractional digits in thousandths. For
+                  // example, "3.2" gives 196608 + 200 = 196808.
                   Value = int.Parse(txtPTRatio.Text.Replace('_', '\0').Substring(0, txtPTRatio.Text.IndexOf('.'))) << 16;
               }
               catch
@@ -2228,7 +2235,7 @@ namespace WintoolNET209
               }
               try
               {
-                  Value += int.Parse(txtPTRatio.Text.Replace('_', '\0').Substring(txtPTRatio.Text.IndexOf('.') + 1));
+                  Value += int.Parse(txtPTRatio.Text.Replace('_', '0').Substring(txtPTRatio.Text.IndexOf('.') + 1).PadRight(3, '0'));
               }
               catch
               {
@@ -2236,8 +2243,8 @@ namespace WintoolNET209
               }
               ));
 
-              // This range check applies to the packed value, not to the ratio as typed.
-              if (Value >= 1000 && Value <= 9999000)
+              // The ratio must lie between 1.000 and 9999.000; the bounds are packed the same way.
+              if (Value >= 1 << 16 && Value <= 9999 << 16)
               {
                 Register = SearchParameter("PT RATIO", CurrentDevice.MBSetupRegisters);
                 Data[0] = (byte)(Value >> 24 & 0xFF);
@@ -2755,6 +2762,7 @@ namespace WintoolNET209
               }
               else
               {
+                if (ActiveComPort) break;
                 ActiveComPort = true;
                 Dispatcher.Invoke(new Action(() => {MainWindow.SerialComPort.BaudRate = Int32.Parse(cbChangeBaudRate.Text);}));
               }
@@ -2821,6 +2829,7 @@ namespace WintoolNET209
                 }
                 else
                 {
+                  if (ActiveComPort) break;
                   ActiveComPort = true;
                   Dispatcher.Invoke(new Action(DeviceModbusModeRTU));
                 }
@@ -2867,8 +2876,8 @@ namespace WintoolNET209
               try
               {
                   // This uses the same fixed-point packing: the integer part in the high word and
-                  // the fractional digits in the low word. For example, "100.1" gives 6553600 + 1
-                  // = 6553601, which is within 1000..9999000.
+                  // the fractional digits in the low word. For example, "100.1" gives 6553600 + 100
+                  // = 6553700.
                   Value = int.Parse(txtPTRatio.Text.Replace('_', '\0').Substring(0, txtPTRatio.Text.IndexOf('.'))) << 16;
               }
               catch
@@ -2877,7 +2886,7 @@ namespace WintoolNET209
               }
               try
               {
-                  Value += int.Parse(txtPTRatio.Text.Replace('_', '\0').Substring(txtPTRatio.Text.IndexOf('.') + 1));
+                  Value += int.Parse(txtPTRatio.Text.Replace('_', '0').Substring(txtPTRatio.Text.IndexOf('.') + 1).PadRight(3, '0'));
               }
               catch
               {
@@ -2885,7 +2894,7 @@ namespace WintoolNET209
               }
               ));
 
-              if (Value >= 1000 && Value <= 9999000)
+              if (Value >= 1 << 16 && Value <= 9999 << 16)
               {
                 Register = SearchParameter("PT RATIO", CurrentDevice.MBSetupRegisters);
                 Data[0] = (byte)(Value >> 24 & 0xFF);
@@ -3195,6 +3204,7 @@ namespace WintoolNET209
               }
               else
               {
+                if (ActiveComPort) break;
                 ActiveComPort = true;
                 Dispatcher.Invoke(new Action(() => {MainWindow.SerialComPort.BaudRate = Int32.Parse(cbChangeBaudRate.Text);}));
                }
@@ -3260,6 +3270,7 @@ namespace WintoolNET209
                 }
                 else
                 {
+                  if (ActiveComPort) break;
                   ActiveComPort = true;
                   Dispatcher.Invoke(new Action(DeviceModbusModeRTU));
                 }
