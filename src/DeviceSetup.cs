@@ -305,9 +305,10 @@ namespace WintoolNET209
             }
             else // Threshold
             {
-                // Threshold mode shows the hysteresis field again and reuses the coefficient field
-                // as the threshold value.
+                // Threshold mode shows and enables the hysteresis field again and reuses the
+                // coefficient field as the threshold value.
                 txtDigitalOutputHysteresis.Visibility = Visibility.Visible;
+                txtDigitalOutputHysteresis.IsEnabled = true;
                 txtDigitalOutputPulseCoefficient.Visibility = Visibility.Visible;
                 lblHysteresis.Visibility = Visibility.Visible;
 
