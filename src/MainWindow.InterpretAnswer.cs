@@ -242,12 +242,11 @@ namespace WintoolNET209
                                 break;
                             case "FW REL(COM)":
                                 result = "rel. ";
-                                // Example: 305 has 5 below 10, so it shows "rel. 305.00". 312
-                                // takes the decimal path, 312/10 = "rel. 31.2". The two paths
-                                // scale differently.
+                                // One implied decimal: 305 has 5 below 10 and shows "rel. 30.5";
+                                // 312 takes the decimal path, 312/10 = "rel. 31.2".
                                 if (uLongTemp % 100 < 10)
                                 {
-                                    result += (uLongTemp + ".00");
+                                    result += (uLongTemp / 10 + "." + uLongTemp % 10);
                                 }
                                 else
                                 {
