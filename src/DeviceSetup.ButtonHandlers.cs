@@ -491,10 +491,9 @@ namespace WintoolNET209
                                 Test = Test.Replace('_', '\0');
                                 Test = Test.Replace('%', '\0');
                                 // The text is split at the dot and sent in hundredths. For
-                                // example, "12.34" gives 12*100+34 = 1234. The fraction digits are
-                                // added as an integer, so "12.5" gives 1205. Text with no dot
-                                // fails and is sent as 0.
-                                Value = int.Parse(Test.Substring(0, Test.IndexOf('.'))) * 100 + int.Parse(Test.Substring(Test.IndexOf('.') + 1));
+                                // example, "12.34" gives 12*100+34 = 1234, and "12.5" gives 1250.
+                                // Text with no dot fails and is sent as 0.
+                                Value = int.Parse(Test.Substring(0, Test.IndexOf('.'))) * 100 + int.Parse(Test.Substring(Test.IndexOf('.') + 1).TrimEnd('\0').PadRight(2, '0'));
                             }
                             catch
                             {
