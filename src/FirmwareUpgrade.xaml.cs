@@ -291,9 +291,9 @@ namespace WintoolNET209
                                     filePos += 2;
 
                                     // Only lines with '3' as the second character (S3-style
-                                    // records with a 4-byte address) are packed. Any other line is
-                                    // consumed and adds nothing.
-                                    if (line[1] == '3')
+                                    // records with a 4-byte address) are packed. Any other line,
+                                    // an empty one too, is consumed and adds nothing.
+                                    if (line.Length > 1 && line[1] == '3')
                                     {
                                         // The count field minus 5 removes the 4 address bytes and
                                         // the checksum byte, leaving the number of data bytes.
